@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FoxWindAnytimeState : FoxAnimState
+{
+	
+	public FoxWindAnytimeState(GameObject obj)
+		: base(obj)
+	{
+
+	}
+	
+}

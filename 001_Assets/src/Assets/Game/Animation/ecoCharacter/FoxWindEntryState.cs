@@ -1,0 +1,12 @@
+using UnityEngine;
+
+public class FoxWindEntryState : FoxAnimState
+{
+	
+	public FoxWindEntryState(GameObject obj)
+		: base(obj)
+	{
+
+	}
+	
+}

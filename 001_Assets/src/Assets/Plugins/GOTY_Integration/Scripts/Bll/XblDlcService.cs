@@ -1,0 +1,6 @@
+namespace Miviro.Engine.Bll {
+	public class XblDlcService : DlcService
+    {
+        public XblDlcService() { }
+    }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class CharacterDelegateListener : MonoBehaviour {
+	public virtual void SetupDelegates (ActorType type) {
+	}
+}

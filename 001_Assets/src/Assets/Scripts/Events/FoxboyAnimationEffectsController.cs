@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+	public class FoxboyAnimationEffectsController : AnimationEffectsController { /* Intentionally Left Blank */ }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+	public class ManslayerAnimationEffectsController : AnimationEffectsController { /* Intentionally Left Blank */ }
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class GameObjectUniqueSingleton<T> : MonoBehaviour where T : Component 
+{
+	private static T s_instance;
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class StandardTrigger : TriggerBase
+{
+	public StandardTrigger(): base()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuWidget : MonoBehaviour
+{
+    public GameObject m_confirmActionPrefab;
+}

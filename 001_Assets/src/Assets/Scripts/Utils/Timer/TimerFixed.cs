@@ -1,0 +1,7 @@
+public class TimerFixed : Timer
+{
+    override public float GetTime()
+    {
+        return UnityEngine.Time.fixedTime;
+    }
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GirlWindAnytimeState : GirlAnimState
+{
+	public GirlWindAnytimeState(GameObject obj) : base(obj)
+	{
+	}
+}

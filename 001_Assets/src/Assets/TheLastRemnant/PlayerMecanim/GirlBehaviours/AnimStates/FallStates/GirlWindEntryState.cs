@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GirlWindEntryState : GirlAnimState
+{
+	public GirlWindEntryState(GameObject obj) : base(obj)
+	{
+	}
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class GirlPullAdzeState : GirlAnimState
+{
+	public GirlPullAdzeState(GameObject obj) : base(obj)
+	{
+	}
+}

@@ -1,0 +1,9 @@
+using UnityEngine;
+
+public class MainCamera : MonoBehaviour
+{
+  [SerializeField]
+  bool m_masterCamera = false;
+
+  public bool IsMasterCamera { get { return m_masterCamera; } }
+}

@@ -1,0 +1,5 @@
+using UnityEngine;
+using Miviro.Commands;
+
+public class PlayMovieTexture : MonoBehaviour 
+{}

@@ -1,0 +1,10 @@
+using UnityEngine;
+
+public class StubServices : SystemServices
+{
+    public StubServices() :
+        base()
+    { 
+    // Empty
+    }
+}

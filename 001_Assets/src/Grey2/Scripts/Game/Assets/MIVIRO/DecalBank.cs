@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+    public class DecalBank : AssetBank<GameObject> {}
+}

@@ -1,0 +1,10 @@
+using UnityEngine;
+using MIVIRO;
+
+public class AlphaCamera : MonoBehaviour
+{
+	// Use this for initialization
+	void Awake()
+	{
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+public class MenuListSelection : MonoBehaviour
+{
+    public int m_levelIndex;
+}

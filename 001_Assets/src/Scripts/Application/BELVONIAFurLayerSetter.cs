@@ -1,0 +1,8 @@
+using UnityEngine;
+
+public class BELVONIAFurLayerSetter : MonoBehaviour
+{
+	void Start () 
+    {
+	}
+}

@@ -1,0 +1,6 @@
+using UnityEngine;
+
+namespace MIVIRO
+{
+    public class ParticleSystemBank : AssetBank<ParticleSystem> {}
+}

@@ -1,0 +1,11 @@
+using MIVIRO;
+
+namespace Miviro.Engine.Bll
+{
+    public class PsnDlcService : DlcService
+    {
+        public PsnDlcService()
+        {
+        }
+    }
+}

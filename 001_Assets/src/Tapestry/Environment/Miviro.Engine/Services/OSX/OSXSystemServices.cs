@@ -1,0 +1,7 @@
+public class OSXSystemServices : SystemServices
+{
+	public OSXSystemServices() :
+		base()
+	{
+	}
+}

@@ -1,0 +1,8 @@
+public class WindowsSystemServices : SystemServices
+{
+    public WindowsSystemServices() :
+        base()
+    {
+    // Empty
+    }
+}

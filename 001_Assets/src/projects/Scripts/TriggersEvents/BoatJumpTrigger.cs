@@ -1,0 +1,11 @@
+using UnityEngine;
+
+public class BoatEventArgs : GameEventArgs
+{
+    public Boat m_boat;
+
+    public BoatEventArgs(Boat b)
+    {
+        m_boat = b;
+    }
+}
