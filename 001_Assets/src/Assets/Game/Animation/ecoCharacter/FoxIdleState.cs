@@ -1,8 +1,6 @@
 using UnityEngine;
 
 
-using InControl;
-using Game.Rewired;
 
 
 

@@ -1,6 +1,4 @@
 using UnityEngine;
-using InControl;
-using Game.Rewired;
 
 
 public class FoxJumpStartState : QuadrupedJumpStartState

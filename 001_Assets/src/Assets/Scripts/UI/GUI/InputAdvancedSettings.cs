@@ -1,5 +1,4 @@
 using UnityEngine;
-using InControl;
 
 public class InputAdvancedSettings : MonoBehaviour
 {

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System;
-using Boomlagoon.JSON;
 
 public abstract partial class CharacterAnimBase : BasicAnimation
 {

@@ -3,8 +3,6 @@ using UnityEngine;
 using System.Collections;
 using System.Collections.Generic;
 using System.Linq;
-using MapMagic;
-using FenmeRio;
 using Random = UnityEngine.Random;
 
 public abstract partial class CharacterAnimBase : BasicAnimation
