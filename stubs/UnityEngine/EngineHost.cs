@@ -68,6 +68,7 @@ namespace UnityEngine
 			Animator.AdvanceAll(Time.deltaTime);
 			RunPendingStarts();
 			DispatchAll("LateUpdate");
+			GUI.BeginFrame();
 			DispatchAll("OnGUI");
 			ResumeCoroutines(true);
 			ProcessDestroyQueue();
@@ -109,6 +110,12 @@ namespace UnityEngine
 		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
 		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 		public static void SetJoystickNames(params string[] names) { Input.SetJoystickNames(names); }
+
+		/// <summary>Clicks the immediate-mode GUI control that shows this text, in the next frame's OnGUI.</summary>
+		public static void Click(string text) { GUI.Click(text); }
+
+		/// <summary>The texts the immediate-mode GUI drew in the last frame.</summary>
+		public static IList<string> GuiTexts { get { return GUI.Drawn.AsReadOnly(); } }
 
 		// ----- scene bookkeeping -----
 

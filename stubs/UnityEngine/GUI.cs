@@ -1,5 +1,6 @@
 // Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI, GUILayout, styles, skins, fonts and
-// gizmos. Nothing is drawn and nothing is clicked: controls hand back the value they were given.
+// gizmos. Nothing is drawn: the texts of labels, boxes and controls are recorded for the host, and the host
+// clicks a control by its text (EngineHost.Click); other controls hand back the value they were given.
 using System;
 using System.Collections.Generic;
 
@@ -354,15 +355,12 @@ namespace UnityEngine
 		public delegate void WindowFunction(int id);
 
 		static GUISkin s_skin;
+		static readonly List<string> s_drawn = new List<string>();
+		static string s_pendingClick;
+		static string s_click;
 
 		public static Color color { get; set; } = Color.white;
-		public static Color backgroundColor { get; set; } = Color.white;
-		public static Color contentColor { get; set; } = Color.white;
 		public static Matrix4x4 matrix { get; set; } = Matrix4x4.identity;
-		public static bool enabled { get; set; } = true;
-		public static bool changed { get; set; }
-		public static int depth { get; set; }
-		public static string tooltip { get; set; } = "";
 
 		/// <summary>The skin in use: a default one until set (setting null restores the default).</summary>
 		public static GUISkin skin
@@ -379,50 +377,52 @@ namespace UnityEngine
 			set { s_skin = value; }
 		}
 
-		// ----- labels and boxes (drawn nowhere) -----
+		// ----- what the host sees and does: the texts drawn in the last frame, and a click by text -----
 
-		public static void Label(Rect position, string text) { }
-		public static void Label(Rect position, Texture image) { }
-		public static void Label(Rect position, GUIContent content) { }
-		public static void Label(Rect position, string text, GUIStyle style) { }
-		public static void Label(Rect position, Texture image, GUIStyle style) { }
-		public static void Label(Rect position, GUIContent content, GUIStyle style) { }
+		internal static List<string> Drawn { get { return s_drawn; } }
 
-		public static void Box(Rect position, string text) { }
-		public static void Box(Rect position, Texture image) { }
-		public static void Box(Rect position, GUIContent content) { }
-		public static void Box(Rect position, string text, GUIStyle style) { }
-		public static void Box(Rect position, Texture image, GUIStyle style) { }
-		public static void Box(Rect position, GUIContent content, GUIStyle style) { }
+		internal static void Click(string text)
+		{
+			s_pendingClick = text;
+		}
 
+		internal static void BeginFrame()
+		{
+			s_drawn.Clear();
+			s_click = s_pendingClick;
+			s_pendingClick = null;
+		}
+
+		internal static void Record(string text)
+		{
+			if (!string.IsNullOrEmpty(text))
+				s_drawn.Add(text);
+		}
+
+		internal static bool Clicked(string text)
+		{
+			Record(text);
+			if (s_click == null || s_click != text)
+				return false;
+			s_click = null;
+			return true;
+		}
+
+		// ----- controls -----
+
+		public static void Label(Rect position, string text) { Record(text); }
+		public static void Label(Rect position, GUIContent content, GUIStyle style) { Record(content != null ? content.text : null); }
+		public static void Box(Rect position, string text) { Record(text); }
+		public static void Box(Rect position, string text, GUIStyle style) { Record(text); }
+		public static void Box(Rect position, GUIContent content, GUIStyle style) { Record(content != null ? content.text : null); }
 		public static void DrawTexture(Rect position, Texture image) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend) { }
-		public static void DrawTexture(Rect position, Texture image, ScaleMode scaleMode, bool alphaBlend, float imageAspect) { }
-		public static void DrawTextureWithTexCoords(Rect position, Texture image, Rect texCoords) { }
 
-		// ----- controls (never clicked: they hand back what they were given) -----
+		public static bool Button(Rect position, string text) { return Clicked(text); }
 
-		public static bool Button(Rect position, string text) { return false; }
-		public static bool Button(Rect position, Texture image) { return false; }
-		public static bool Button(Rect position, GUIContent content) { return false; }
-		public static bool Button(Rect position, string text, GUIStyle style) { return false; }
-		public static bool Button(Rect position, Texture image, GUIStyle style) { return false; }
-		public static bool Button(Rect position, GUIContent content, GUIStyle style) { return false; }
+		public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
 
-		public static bool RepeatButton(Rect position, string text) { return false; }
-		public static bool RepeatButton(Rect position, string text, GUIStyle style) { return false; }
-
-		public static bool Toggle(Rect position, bool value, string text) { return value; }
-		public static bool Toggle(Rect position, bool value, Texture image) { return value; }
-		public static bool Toggle(Rect position, bool value, GUIContent content) { return value; }
-		public static bool Toggle(Rect position, bool value, string text, GUIStyle style) { return value; }
-		public static bool Toggle(Rect position, bool value, GUIContent content, GUIStyle style) { return value; }
-
-		public static int Toolbar(Rect position, int selected, string[] texts) { return selected; }
-		public static int Toolbar(Rect position, int selected, string[] texts, GUIStyle style) { return selected; }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount) { return selected; }
-		public static int SelectionGrid(Rect position, int selected, string[] texts, int xCount, GUIStyle style) { return selected; }
+		public static string TextField(Rect position, string text) { return Cut(text, -1); }
+		public static string TextField(Rect position, string text, int maxLength) { return Cut(text, maxLength); }
 
 		internal static string Cut(string text, int maxLength)
 		{
@@ -431,181 +431,55 @@ namespace UnityEngine
 			return maxLength >= 0 && text.Length > maxLength ? text.Substring(0, maxLength) : text;
 		}
 
-		public static string TextField(Rect position, string text) { return Cut(text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return Cut(text, maxLength); }
-		public static string TextField(Rect position, string text, GUIStyle style) { return Cut(text, -1); }
-		public static string TextField(Rect position, string text, int maxLength, GUIStyle style) { return Cut(text, maxLength); }
-		public static string TextArea(Rect position, string text) { return Cut(text, -1); }
-		public static string TextArea(Rect position, string text, int maxLength) { return Cut(text, maxLength); }
-		public static string PasswordField(Rect position, string password, char maskChar) { return Cut(password, -1); }
-		public static string PasswordField(Rect position, string password, char maskChar, int maxLength) { return Cut(password, maxLength); }
-
-		internal static float Clamp(float value, float a, float b)
+		internal static int Select(int selected, string[] texts)
 		{
-			float lo = Math.Min(a, b), hi = Math.Max(a, b);
-			return value < lo ? lo : (value > hi ? hi : value);
+			for (int i = 0; i < texts.Length; i++)
+				if (Clicked(texts[i]))
+					selected = i;
+			return selected;
 		}
 
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue) { return Clamp(value, leftValue, rightValue); }
-		public static float HorizontalSlider(Rect position, float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb) { return Clamp(value, leftValue, rightValue); }
-		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue) { return Clamp(value, topValue, bottomValue); }
-		public static float VerticalSlider(Rect position, float value, float topValue, float bottomValue, GUIStyle slider, GUIStyle thumb) { return Clamp(value, topValue, bottomValue); }
-		public static float HorizontalScrollbar(Rect position, float value, float size, float leftValue, float rightValue) { return Clamp(value, leftValue, rightValue); }
-		public static float VerticalScrollbar(Rect position, float value, float size, float topValue, float bottomValue) { return Clamp(value, topValue, bottomValue); }
-
-		// ----- scroll views, groups and windows -----
-
 		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect) { return scrollPosition; }
-		public static Vector2 BeginScrollView(Rect position, Vector2 scrollPosition, Rect viewRect, bool alwaysShowHorizontal, bool alwaysShowVertical) { return scrollPosition; }
 		public static void EndScrollView() { }
-		public static void EndScrollView(bool handleScrollWheel) { }
-		public static void ScrollTo(Rect position) { }
-
-		public static void BeginGroup(Rect position) { }
-		public static void BeginGroup(Rect position, string text) { }
-		public static void BeginGroup(Rect position, GUIStyle style) { }
-		public static void BeginGroup(Rect position, string text, GUIStyle style) { }
-		public static void EndGroup() { }
 
 		/// <summary>Calls the window function once with the id and hands back the rect.</summary>
 		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text)
 		{
+			Record(text);
 			if (func != null)
 				func(id);
 			return clientRect;
 		}
-
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, string text, GUIStyle style)
-		{
-			return Window(id, clientRect, func, text);
-		}
-
-		public static Rect Window(int id, Rect clientRect, WindowFunction func, GUIContent content)
-		{
-			return Window(id, clientRect, func, content != null ? content.text : "");
-		}
-
-		public static void DragWindow() { }
-		public static void DragWindow(Rect position) { }
-		public static void BringWindowToFront(int windowID) { }
-		public static void FocusWindow(int windowID) { }
-		public static void UnfocusWindow() { }
-
-		static string s_nextControlName;
-		static string s_focusedControl = "";
-
-		public static void SetNextControlName(string name) { s_nextControlName = name; }
-		public static string GetNameOfFocusedControl() { return s_focusedControl; }
-		public static void FocusControl(string name) { s_focusedControl = name ?? ""; }
 	}
 
 	public static class GUILayout
 	{
-		// ----- options -----
-
-		public static GUILayoutOption Width(float width) { return new GUILayoutOption(GUILayoutOption.Kind.Width, width); }
-		public static GUILayoutOption Height(float height) { return new GUILayoutOption(GUILayoutOption.Kind.Height, height); }
-		public static GUILayoutOption MinWidth(float minWidth) { return new GUILayoutOption(GUILayoutOption.Kind.MinWidth, minWidth); }
-		public static GUILayoutOption MaxWidth(float maxWidth) { return new GUILayoutOption(GUILayoutOption.Kind.MaxWidth, maxWidth); }
-		public static GUILayoutOption MinHeight(float minHeight) { return new GUILayoutOption(GUILayoutOption.Kind.MinHeight, minHeight); }
-		public static GUILayoutOption MaxHeight(float maxHeight) { return new GUILayoutOption(GUILayoutOption.Kind.MaxHeight, maxHeight); }
-		public static GUILayoutOption ExpandWidth(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandWidth, expand ? 1f : 0f); }
-		public static GUILayoutOption ExpandHeight(bool expand) { return new GUILayoutOption(GUILayoutOption.Kind.ExpandHeight, expand ? 1f : 0f); }
-
-		// ----- windows -----
-
-		/// <summary>Calls the window function once with the id and hands back the rect.</summary>
 		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, params GUILayoutOption[] options)
 		{
 			return GUI.Window(id, screenRect, func, text);
 		}
 
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, string text, GUIStyle style, params GUILayoutOption[] options)
-		{
-			return GUI.Window(id, screenRect, func, text);
-		}
-
-		public static Rect Window(int id, Rect screenRect, GUI.WindowFunction func, GUIContent content, params GUILayoutOption[] options)
-		{
-			return GUI.Window(id, screenRect, func, content);
-		}
-
-		// ----- labels and boxes -----
-
-		public static void Label(string text, params GUILayoutOption[] options) { }
-		public static void Label(Texture image, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, params GUILayoutOption[] options) { }
-		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { }
-		public static void Label(Texture image, GUIStyle style, params GUILayoutOption[] options) { }
-		public static void Label(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { }
-
-		public static void Box(string text, params GUILayoutOption[] options) { }
-		public static void Box(Texture image, params GUILayoutOption[] options) { }
-		public static void Box(GUIContent content, params GUILayoutOption[] options) { }
-		public static void Box(string text, GUIStyle style, params GUILayoutOption[] options) { }
-
-		// ----- controls -----
-
-		public static bool Button(string text, params GUILayoutOption[] options) { return false; }
-		public static bool Button(Texture image, params GUILayoutOption[] options) { return false; }
-		public static bool Button(GUIContent content, params GUILayoutOption[] options) { return false; }
-		public static bool Button(string text, GUIStyle style, params GUILayoutOption[] options) { return false; }
-		public static bool Button(Texture image, GUIStyle style, params GUILayoutOption[] options) { return false; }
-		public static bool Button(GUIContent content, GUIStyle style, params GUILayoutOption[] options) { return false; }
-
-		public static bool RepeatButton(string text, params GUILayoutOption[] options) { return false; }
-
-		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return value; }
-		public static bool Toggle(bool value, Texture image, params GUILayoutOption[] options) { return value; }
-		public static bool Toggle(bool value, GUIContent content, params GUILayoutOption[] options) { return value; }
-		public static bool Toggle(bool value, string text, GUIStyle style, params GUILayoutOption[] options) { return value; }
-
-		public static string TextField(string text, params GUILayoutOption[] options) { return GUI.Cut(text, -1); }
-		public static string TextField(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Cut(text, maxLength); }
-		public static string TextField(string text, GUIStyle style, params GUILayoutOption[] options) { return GUI.Cut(text, -1); }
-		public static string TextArea(string text, params GUILayoutOption[] options) { return GUI.Cut(text, -1); }
-		public static string TextArea(string text, int maxLength, params GUILayoutOption[] options) { return GUI.Cut(text, maxLength); }
-		public static string PasswordField(string password, char maskChar, params GUILayoutOption[] options) { return GUI.Cut(password, -1); }
+		public static void Label(string text, params GUILayoutOption[] options) { GUI.Record(text); }
+		public static void Label(string text, GUIStyle style, params GUILayoutOption[] options) { GUI.Record(text); }
+		public static bool Button(string text, params GUILayoutOption[] options) { return GUI.Clicked(text); }
+		public static bool Toggle(bool value, string text, params GUILayoutOption[] options) { return GUI.Clicked(text) ? !value : value; }
 
 		/// <summary>The value, clamped between the two ends (in either order).</summary>
-		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options) { return GUI.Clamp(value, leftValue, rightValue); }
-		public static float HorizontalSlider(float value, float leftValue, float rightValue, GUIStyle slider, GUIStyle thumb, params GUILayoutOption[] options) { return GUI.Clamp(value, leftValue, rightValue); }
-		public static float VerticalSlider(float value, float topValue, float bottomValue, params GUILayoutOption[] options) { return GUI.Clamp(value, topValue, bottomValue); }
-		public static float HorizontalScrollbar(float value, float size, float leftValue, float rightValue, params GUILayoutOption[] options) { return GUI.Clamp(value, leftValue, rightValue); }
-		public static float VerticalScrollbar(float value, float size, float topValue, float bottomValue, params GUILayoutOption[] options) { return GUI.Clamp(value, topValue, bottomValue); }
+		public static float HorizontalSlider(float value, float leftValue, float rightValue, params GUILayoutOption[] options)
+		{
+			float lo = Math.Min(leftValue, rightValue), hi = Math.Max(leftValue, rightValue);
+			return value < lo ? lo : (value > hi ? hi : value);
+		}
 
-		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return selected; }
-		public static int SelectionGrid(int selected, GUIContent[] content, int xCount, params GUILayoutOption[] options) { return selected; }
-		public static int SelectionGrid(int selected, string[] texts, int xCount, GUIStyle style, params GUILayoutOption[] options) { return selected; }
-		public static int Toolbar(int selected, string[] texts, params GUILayoutOption[] options) { return selected; }
-		public static int Toolbar(int selected, GUIContent[] content, params GUILayoutOption[] options) { return selected; }
-		public static int Toolbar(int selected, string[] texts, GUIStyle style, params GUILayoutOption[] options) { return selected; }
-
-		// ----- layout -----
+		public static int SelectionGrid(int selected, string[] texts, int xCount, params GUILayoutOption[] options) { return GUI.Select(selected, texts); }
 
 		public static void Space(float pixels) { }
-		public static void FlexibleSpace() { }
-
 		public static void BeginArea(Rect screenRect) { }
-		public static void BeginArea(Rect screenRect, string text) { }
-		public static void BeginArea(Rect screenRect, GUIStyle style) { }
-		public static void BeginArea(Rect screenRect, string text, GUIStyle style) { }
 		public static void EndArea() { }
-
 		public static void BeginHorizontal(params GUILayoutOption[] options) { }
-		public static void BeginHorizontal(GUIStyle style, params GUILayoutOption[] options) { }
-		public static void BeginHorizontal(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndHorizontal() { }
-
 		public static void BeginVertical(params GUILayoutOption[] options) { }
-		public static void BeginVertical(GUIStyle style, params GUILayoutOption[] options) { }
-		public static void BeginVertical(string text, GUIStyle style, params GUILayoutOption[] options) { }
 		public static void EndVertical() { }
-
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, params GUILayoutOption[] options) { return scrollPosition; }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, GUIStyle style, params GUILayoutOption[] options) { return scrollPosition; }
-		public static Vector2 BeginScrollView(Vector2 scrollPosition, bool alwaysShowHorizontal, bool alwaysShowVertical, params GUILayoutOption[] options) { return scrollPosition; }
-		public static void EndScrollView() { }
 	}
 
 	public static class Gizmos

@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using TextureBlending = AdvTex4.TerrainTextureBlending;
 
 namespace AdvTex4
 {

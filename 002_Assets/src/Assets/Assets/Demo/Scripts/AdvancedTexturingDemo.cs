@@ -1,5 +1,6 @@
 using UnityEngine;
 using AdvTex4;
+using TextureBlending = AdvTex4.TerrainTextureBlending;
 
 public class AdvancedTexturingDemo : MonoBehaviour
 {
