@@ -1,12 +1,5 @@
 using UnityEngine;
 
-public enum TraversalEventType
-{
-    StartMove,
-    EndMove,
-    TransitionMount,
-}
-
 public class TraversalArgs : System.EventArgs
 {
     public TraversalEventType m_event;

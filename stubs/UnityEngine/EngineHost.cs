@@ -458,13 +458,23 @@ namespace UnityEngine
 		{
 			foreach (Transform child in go.transform.Children.ToArray())
 				DestroyTree(child.gameObject, active && child.gameObject.activeSelf);
-			foreach (Component c in go.m_components.ToArray())
-				DestroyComponent(c, active);
+			Component[] components = go.m_components.ToArray();
+			foreach (Component c in components)
+				NotifyDestroy(c, active);
+			foreach (Component c in components)
+				c.m_destroyed = true;
 			go.m_destroyed = true;
 			s_sceneObjects.Remove(go);
 		}
 
 		static void DestroyComponent(Component c, bool active)
+		{
+			NotifyDestroy(c, active);
+			c.m_destroyed = true;
+		}
+
+		// OnDisable and OnDestroy, while the object's other components can still be reached.
+		static void NotifyDestroy(Component c, bool active)
 		{
 			if (c.m_destroyed)
 				return;
@@ -477,7 +487,6 @@ namespace UnityEngine
 			}
 			if (c is MonoBehaviour)
 				StopCoroutines((MonoBehaviour)c);
-			c.m_destroyed = true;
 		}
 
 		// ----- levels -----

@@ -1,5 +1,4 @@
 using UnityEngine;
-using Miviro.Commands;
 
 public class PlayMovieTexture : MonoBehaviour 
 {}

@@ -1,7 +1,7 @@
 using UnityEngine;
 using System;
 using System.Collections.Generic;
-using MathUtils;
+using static MathUtils;
 
 public class CameraBehavior : MonoBehaviour 
 {

@@ -18,7 +18,7 @@ public class AttractMode : MonoBehaviour
     m_pressToConfirm = obj.GetComponent<TweenAlpha>();
 
     UIWidget widget = m_pressToConfirm.GetComponent<UIWidget>();
-    UIManager.AnchorToParent(widget, UIAnchor.Side.TopLeft);
+    UIManager.AnchorToParent(widget, 1);
 
     widget.bottomAnchor.relative = 0.75f;
     widget.topAnchor.relative = 0.9f;

@@ -34,11 +34,11 @@ public class PredatorAIAlertedState : PredatorAIState
 		
 		if(m_predatorAI.CanAttack())
 		{
-			m_predatorAI.GotoState((int)PredatorAI.PredatorAIStateID.ATTACK);
+			m_predatorAI.GotoState((int)PredatorAIStateID.ATTACK);
 		}
 		else if(m_predatorAI.TargetsHaveEscaped())
 		{
-			m_predatorAI.GotoState((int)PredatorAI.PredatorAIStateID.PATROL);
+			m_predatorAI.GotoState((int)PredatorAIStateID.PATROL);
 		}
 		else if(m_predatorAI.ShouldStartIntimidateTimer)
 		{
@@ -47,7 +47,7 @@ public class PredatorAIAlertedState : PredatorAIState
 		else if(m_predatorAI.IsIntimidateTimeComplete)
 		{
 			m_predatorAI.StopIntimidateTimer();
-			m_predatorAI.GotoState((int)PredatorAI.PredatorAIStateID.PURSUE);
+			m_predatorAI.GotoState((int)PredatorAIStateID.PURSUE);
 		}
 	}
 

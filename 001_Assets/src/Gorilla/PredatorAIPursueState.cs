@@ -28,7 +28,7 @@ public class PredatorAIPursueState : NonPlayerAIPursueState
 		
 		if(m_predatorAI.GetCurrentTarget() != null && m_predatorAI.CanAttack())
 		{
-			m_predatorAI.GotoState((int)PredatorAI.PredatorAIStateID.ATTACK);
+			m_predatorAI.GotoState((int)PredatorAIStateID.ATTACK);
 		}
 	}
 }

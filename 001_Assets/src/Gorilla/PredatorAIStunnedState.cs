@@ -15,7 +15,7 @@ public class PredatorAIStunnedState : PredatorAIState
 		{
 			m_predatorAI.UnStun();
 			m_predatorAI.StopVulnerableTimer();
-			m_predatorAI.GotoState((int)PredatorAI.PredatorAIStateID.PURSUE);
+			m_predatorAI.GotoState((int)PredatorAIStateID.PURSUE);
 		}
 	}
 }

@@ -162,7 +162,7 @@ public abstract class PreyAI : NonPlayerAI
 			
 			for(int i = 0; i < waypoints.Count; ++i)
 			{
-				float distance = m_waypoints.GetPath(this, waypoints[i].transform.position, bidirectional: false);
+				float distance = m_waypoints.GetPath(this, waypoints[i].transform.position, sweepCharCtrl: false);
 				if(distance > 0.0f && distance < shortestPath)
 				{
 					shortestPath = distance;
@@ -174,7 +174,7 @@ public abstract class PreyAI : NonPlayerAI
 			{
 				Vector3 targetPos = waypoints[shortestIndex].transform.position;
 				targetPos.x += m_escapeAnimDistance * (targetPos.x > this.transform.position.x ? -1.0f : 1.0f);
-				MoveToPoint(targetPos, createPath: false);
+				MoveToPoint(targetPos, force: false);
 			}
 		}
 		else

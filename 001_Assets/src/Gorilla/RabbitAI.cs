@@ -278,7 +278,7 @@ public class RabbitAI : PreyAI
 			float range = UnityEngine.Random.Range(m_exploreRangeMin, m_exploreRangeMax) * (UnityEngine.Random.value < turnChance ? 1.0f : -1.0f);
 			dest.x += range;
 			
-			MoveToPoint(dest, createPath: false);
+			MoveToPoint(dest, force: false);
 		}
 		else
 		{
@@ -286,7 +286,7 @@ public class RabbitAI : PreyAI
 			Waypoint wp = m_waypoints.SelectRandomWaypoint(transform, UnityEngine.Random.value < m_exploreAdjacentChance, true, true);
 			if(wp)
 			{
-				MoveToPoint(wp.transform.position, createPath: false);
+				MoveToPoint(wp.transform.position, force: false);
 			}
 		}
 	}

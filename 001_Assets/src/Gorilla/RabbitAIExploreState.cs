@@ -31,6 +31,6 @@ public class RabbitAIExploreState: RabbitAIState
 	public override void OnReachedDestination(bool arriving)
 	{
 		// done exploring
-		m_rabbitAI.GotoState((int)RabbitAI.PreyAIStateID.IDLE);
+		m_rabbitAI.GotoState((int)PreyAIStateID.IDLE);
 	}
 }

@@ -34,7 +34,7 @@ public class RabbitAIFleeState: RabbitAIState
 		// in case we get trapped while fleeing
 		if(m_rabbitAI.IsTrapped)
 		{
-			m_rabbitAI.GotoState((int)RabbitAI.PreyAIStateID.PANICKING);
+			m_rabbitAI.GotoState((int)PreyAIStateID.PANICKING);
 		}
 		
 		m_rabbitAI.UpdateDestination();

@@ -23,7 +23,7 @@ public class RabbitAIIdleState : RabbitAIState
 		
 		if(m_rabbitAI.IsScanForDangerTime)
 		{
-			m_rabbitAI.GotoState((int)RabbitAI.PreyAIStateID.SCANNING);
+			m_rabbitAI.GotoState((int)PreyAIStateID.SCANNING);
 		}
 		else
 		{

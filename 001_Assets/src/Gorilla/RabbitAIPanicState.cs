@@ -31,7 +31,7 @@ public class RabbitAIPanicState : RabbitAIState
 			else
 			{
 				m_rabbitAI.PlayPanicAnimation(false);
-				m_rabbitAI.GotoState((int)RabbitAI.PreyAIStateID.IDLE);
+				m_rabbitAI.GotoState((int)PreyAIStateID.IDLE);
 			}
 		}
 		else

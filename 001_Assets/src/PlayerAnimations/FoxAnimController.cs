@@ -852,9 +852,9 @@ public class FoxAnimController : QuadrupedAnimController
                     {
                         if (base.StealthMode)
                         {
-                            girlAI.GotoWaitState(WaitIdleType.Smelling);
+                            girlAI.GotoWaitState((int)WaitIdleType.Smelling);
                         }
-                        else if (girlAI.AIWaitStyle == WaitIdleType.Smelling)
+                        else if (girlAI.AIWaitStyle == (int)WaitIdleType.Smelling)
                         {
                             girlAI.GotoFollowState();
                         }
@@ -912,11 +912,11 @@ public class FoxAnimController : QuadrupedAnimController
         Quaternion rot = transform.rotation;
         switch (m_curDirection)
         {
-            case Direction.Right:
+            case CurrentDirection.DirForward:
             default:
                 rot *= Quaternion.Euler(0.0f, -90.0f, 0.0f);
                 break;
-            case Direction.Left:
+            case CurrentDirection.DirBackward:
                 rot *= Quaternion.Euler(0.0f, 270.0f, 0.0f);
                 break;
         }

@@ -9,7 +9,7 @@ public class GamestateFollower : MonoBehaviour {
 
 		if( m_firedOnce ) return;
 		
-		if( GameObjectSingleton<GamestateManager>.HasInstance() && GamestateManager.Instance.GetGamestate() >= Gamestate.InspectingCarInScene ) {
+		if( GameObjectSingleton<GamestateManager>.HasInstance() && GamestateManager.Instance.GetGamestate() >= GamestateManager.Gamestate.Playing ) {
 
 			m_firedOnce = true;
 

@@ -454,7 +454,7 @@ public class MenuPanel : MonoBehaviour
 	/// Stops accepting input and fades the menu out.
 	/// </summary>
 	/// <param name="destroy">If set to <c>true</c> OnFinished tweener will destroy the object after playing.</param>
-	public void Hide(bool destroy)
+	public void Hide(bool destroy = true)
 	{
 
 		m_acceptInput = false;

@@ -13,6 +13,10 @@ namespace MIVIRO
 		
 		protected DialogManager.Subtitle[]	m_subtitles;
 
+		protected bool		m_playStarted;
+		protected float		m_playStartTime;
+		protected float		m_duration;
+
 		public virtual bool Load(string path, string file)
 		{
 			if(m_playback == null)
@@ -80,7 +84,11 @@ namespace MIVIRO
 		{
 			if(this.audio)
 			{
+				this.audio.Play();
+				m_duration = this.audio.clip != null ? this.audio.clip.length : 0.0f;
 			}			
+			m_playStartTime = Time.realtimeSinceStartup;
+			m_playStarted = true;
 		}
 		
 		public virtual void Close()
@@ -101,21 +109,25 @@ namespace MIVIRO
 		
 		public virtual bool IsPlaying()
 		{
-			return false;
+			return m_playStarted && PositionSeconds() < m_duration;
 		}
 		
 		public virtual float PositionSeconds()
 		{
-            return 0;
+			if(!m_playStarted)
+				return 0;
+            return Mathf.Min(Time.realtimeSinceStartup - m_playStartTime, m_duration);
 		}
 		public virtual bool HasEnded()
 		{
-			return true;
+			return m_playStarted && !IsPlaying();
 		}
 		
 		public virtual float AmountViewed()
 		{
-			return 0.0f;
+			if(m_duration <= 0.0f)
+				return HasEnded() ? 1.0f : 0.0f;
+			return PositionSeconds() / m_duration;
 		}
 	}
 

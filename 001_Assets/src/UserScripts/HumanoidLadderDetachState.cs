@@ -31,7 +31,7 @@ public class HumanoidLadderDetachState : HumanoidAnimState
 		{
 			// Match target
 			m_humanCtrl.MatchLadderMountTarget();
-			if (m_humanCtrl.ActiveLadderTrigger != null && m_humanCtrl.ActiveLadderTrigger.m_mountType == LadderMountType.Bottom)
+			if (m_humanCtrl.ActiveLadderTrigger != null && m_humanCtrl.ActiveLadderTrigger.m_mountType == LadderMountTrigger.LadderMountType.Bottom)
 			{
 				m_humanCtrl.CheckForFalling();
 			}
@@ -52,7 +52,7 @@ public class HumanoidLadderDetachState : HumanoidAnimState
 		switch (paramName)
 		{
 		case "EventLadderReleased":
-			if (m_humanCtrl.ActiveLadderTrigger != null && m_humanCtrl.ActiveLadderTrigger.m_mountType == LadderMountType.Bottom)
+			if (m_humanCtrl.ActiveLadderTrigger != null && m_humanCtrl.ActiveLadderTrigger.m_mountType == LadderMountTrigger.LadderMountType.Bottom)
 			{
 				m_humanCtrl.CharController.Bypass = false;
 			}

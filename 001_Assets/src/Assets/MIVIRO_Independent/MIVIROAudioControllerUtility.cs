@@ -3,7 +3,6 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Linq;
 using UnityEngine;
-using MIVIRO.Utility;
 
 namespace MIVIRO
 {

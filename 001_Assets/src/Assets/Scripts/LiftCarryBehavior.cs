@@ -6,6 +6,7 @@ public class LiftCarryBehavior : ManipulatingBehavior
     {
         Lifted,
         Dropped,
+        ReleasingP1 = Dropped,
         TossedForward,
         TossedAside
     }

@@ -153,7 +153,7 @@ public class Player : MonoBehaviour
             return;
         }
 
-        m_charAnim.SetPlayerInputProxy(CharacterAnimBase.InputProxyType.AI);
+        m_charAnim.SetPlayerInputProxy((int)CharacterAnimBase.InputProxyType.AI);
         m_charAnim.EnableAIInputProxy(true);
         m_charAnim.OnSwitchToAI();
     }
@@ -166,7 +166,7 @@ public class Player : MonoBehaviour
             return;
         }
 
-        m_charAnim.SetPlayerInputProxy(CharacterAnimBase.InputProxyType.Player);
+        m_charAnim.SetPlayerInputProxy((int)CharacterAnimBase.InputProxyType.Player);
         m_charAnim.OnSwitchFromAI();
     }
 

@@ -177,10 +177,30 @@ public class VideoSettings : MonoBehaviour
 	
 	void SetResolution(MenuList.MenuListOption resOption)
 	{
+		string[] dim = resOption.m_title.Split(new char[] {'x'});
+		int width = int.Parse(dim[0]);
+		int height = int.Parse(dim[1]);
+		
+		m_currentResolution.width = width;
+		m_currentResolution.height = height;
+		
+		if (Screen.width != width || Screen.height != height)
+		{
+			Screen.SetResolution(width, height, Screen.fullScreen);
+			m_resolutionChanged = true;
+		}
 	}
 	
 	void SetFullScreen(MenuList.MenuListOption fsOption)
 	{
+		m_fullscreen = fsOption.m_index;
+		
+		bool fullscreen = fsOption.m_yes;
+		if (Screen.fullScreen != fullscreen)
+		{
+			Screen.SetResolution(Screen.width, Screen.height, fullscreen);
+			m_resolutionChanged = true;
+		}
 	}
 	
 	public static void Load()
@@ -203,15 +223,22 @@ public class VideoSettings : MonoBehaviour
 		
 		if(serializer.HasKey(VIDEO_RESOLUTION_WIDTH))
 		{
+			m_currentResolution.width = serializer.LoadInt(VIDEO_RESOLUTION_WIDTH);
 		}
 		
 		if(serializer.HasKey(VIDEO_RESOLUTION_HEIGHT))
 		{
+			m_currentResolution.height = serializer.LoadInt(VIDEO_RESOLUTION_HEIGHT);
 		}
 		
 		if(serializer.HasKey(VIDEO_FULLSCREEN))
 		{
 			m_fullscreen = serializer.LoadInt(VIDEO_FULLSCREEN);
+		}
+		
+		if (m_currentResolution.width > 0 && m_currentResolution.height > 0)
+		{
+			Screen.SetResolution(m_currentResolution.width, m_currentResolution.height, m_fullscreen == 0);
 		}
 		
 		if (serializer.HasKey(VIDEO_SUBTITLES_GAME))

@@ -631,6 +631,22 @@ public class BezierCurve : Spline
 		return resultPoint;
 	}
 
+	public Vector3 CalculateClosestPointAndHorizontalTangentFromPosition(Vector3 position, ref Vector3 tangent)
+	{
+		Vector3 resultPoint = CalculateClosestPointAndTangentFromPosition(position, ref tangent);
+		tangent.y = 0.0f;
+		tangent.Normalize();
+		return resultPoint;
+	}
+
+	public Vector3 CalculateClosestPointAndYawOnlyTangentFromPosition(Vector3 position, Vector3 up, ref Vector3 tangent)
+	{
+		Vector3 resultPoint = CalculateClosestPointAndTangentFromPosition(position, ref tangent);
+		tangent -= Vector3.Project(tangent, up);
+		tangent.Normalize();
+		return resultPoint;
+	}
+
 	public bool CalculateBasisVectorsFromPosition(Vector3 position, ref MathUtils.BasisVectors basisVectors)
 	{
 		for (int i = 0; i < curvePoints.Count - 3; i += 3)

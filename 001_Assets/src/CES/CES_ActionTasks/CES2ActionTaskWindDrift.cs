@@ -38,7 +38,7 @@ public class CES2ActionTaskWindDrift : CESActionTask
 	{
 		base.Init(parent);
 
-        if( m_parent.m_subjectType == SubjectObjectType._sto )
+        if( m_parent.m_subjectType == CESSubjectType.Other )
 		{
             m_theSubject = m_otherWindDriftSubject;
 		}

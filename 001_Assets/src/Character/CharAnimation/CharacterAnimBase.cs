@@ -2,7 +2,7 @@ using System;
 using UnityEngine;
 
 [RequireComponent(typeof(VelocityAggregate))]
-public abstract class CharacterAnimBase : BasicAnimation
+public abstract partial class CharacterAnimBase : BasicAnimation
 {
 	#region Initialization
 	protected override void PreUpdate()

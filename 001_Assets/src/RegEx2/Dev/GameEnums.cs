@@ -33,6 +33,13 @@ public enum CESSubjectType {
     Other,
     Girl,
     Companion,
+    Actor = Other,
+    Custom = Other,
+    Level = Other,
+    None = Other,
+    OBJECT_REF = Other,
+    Static = Other,
+    Subject = Other,
 }
 
 public enum CESTaskCategory {
@@ -90,6 +97,7 @@ public enum ComparisonType {
     Equals,
     GreaterThan,
     LessThan,
+    Equal = Equals,
 }
 
 public enum ConditionTaskType {
@@ -164,6 +172,9 @@ public enum CostumeType {
 public enum CurrentDirection {
     DirForward,
     DirBackward,
+    Forward = DirForward,
+    Right = DirForward,
+    Left = DirBackward,
 }
 
 public enum DamageType {
@@ -177,11 +188,13 @@ public enum DamageType {
     Underwater,
     Wind,
     BottomlessPit,
+    ALL,
 }
 
 public enum DeathReactionType {
     None,
     Mourn,
+    NONE = None,
 }
 
 public enum DebugGameMode {
@@ -202,12 +215,6 @@ public enum DiggingEvent {
     Started,
     Stopped,
     Completed,
-}
-
-public enum EnduranceState {
-    Alert,
-    Strained,
-    Exhausted,
 }
 
 public enum EventSourceType {
@@ -267,6 +274,9 @@ public enum FloatingThreatAIStateID {
     PURSUIT,
     RETREAT,
     NUM_FLOATING_THREAT_STATES,
+    ATTACK,
+    AUTOMATON,
+    GETUP,
 }
 
 public enum FloatingThreatBehaviorType {
@@ -274,16 +284,23 @@ public enum FloatingThreatBehaviorType {
     Patterned,
     Passive,
     Aggressive,
+    Flight,
+    Idle = Stationary,
 }
 
 public enum FoxBoyCompanionAIStateID {
     SURPRISE = 8,
+    CHASED = (int)PartnerAIStateID.CHASED,
+    BEACON = (int)PartnerAIStateID.BEACON,
+    TIGHT_FOLLOW = (int)PartnerAIStateID.TIGHT_FOLLOW,
 }
 
 public enum GameDirection {
     LeftToRight,
     RightToLeft,
     Both,
+    Right = LeftToRight,
+    Left = RightToLeft,
 }
 
 public enum GameEvent {
@@ -352,6 +369,8 @@ public enum GameEvent {
     GamestateChange,
     LiftCarryEvent,
     ObjectSpawned,
+    GirlSpawned = GirlIsActivePlayer,
+    CompanionSpawned = CompanionIsActivePlayer,
 }
 
 public enum HuntingEventType {
@@ -405,6 +424,7 @@ public enum JumpLandEventType {
     Normal,
     Ledge,
     Brink,
+    ALL = Any,
 }
 
 public enum LayerName {
@@ -437,6 +457,7 @@ public enum LedgeDangleEventType {
     Finish,
     Drop,
     Brink,
+    Depart = Finish,
 }
 
 public enum LittlePeopleAIStateID {
@@ -446,6 +467,7 @@ public enum LittlePeopleAIStateID {
     FLEE,
     TOSSED,
     AUTOMATON,
+    RANGED_ATTACK = RANGE_ATTACK,
 }
 
 public enum ManslayerAIStateID {
@@ -494,6 +516,12 @@ public enum PartnerAIStateID {
     BEACON,
     TIGHT_FOLLOW,
     NUM_PLAYER_STATES,
+    SWIM = SWIM_FOLLOW,
+    SWIMFOLLOW = SWIM_FOLLOW,
+    BUBBLE = SWIM_BUBBLE,
+    CHASE = CHASED,
+    TIGHTFOLLOW = TIGHT_FOLLOW,
+    TOOL_SELECT = TIGHT_FOLLOW,
 }
 
 public enum PlayerHealthState {
@@ -508,6 +536,7 @@ public enum PlayerResetType {
     DeathFox,
     Teleport,
     SpawnOnCompanion,
+    DeathActivePlayer = DeathActive,
 }
 
 public enum PlayerWaitType {
@@ -530,6 +559,10 @@ public enum PredatorAIStateID {
     DEATH,
     AUTOMATON,
     NUM_PREDATOR_STATES,
+    ALERTED_OBSERVE = ALERTED,
+    PURSUING_CHASE = PURSUE,
+    STUNNED_DAZED = STUNNED,
+    FLEEING = FLEE,
 }
 
 public enum PreyAIStateID {
@@ -539,11 +572,17 @@ public enum PreyAIStateID {
     EXPLORE,
     FLEE,
     DEATH,
+    SCANNING = SCAN_FOR_DANGER,
+    PANICKING = PANIC,
+    EXPLORING = EXPLORE,
+    FLEEING = FLEE,
+    DEAD = DEATH,
 }
 
 public enum PublisherFormulaType {
     Addition,
     Multiplication,
+    Add = Addition,
 }
 
 public enum PublisherTaskType {
@@ -609,6 +648,7 @@ public enum RopeMountType {
     Bottom,
     Top,
     Middle,
+    Base = Bottom,
 }
 
 public enum SkyPeopleAIStateID {
@@ -619,6 +659,8 @@ public enum SlideType {
     ForwardSliding,
     BackSliding,
     Both,
+    None,
+    Crouch = ForwardSliding,
 }
 
 public enum SlipperyDriftType {
@@ -633,6 +675,7 @@ public enum SlipperyDriftType {
 public enum SpawnerType {
     SpecificSpot,
     AreaBased,
+    Indirect = SpecificSpot,
 }
 
 public enum SpiritActivatorType {
@@ -692,6 +735,7 @@ public enum TargetMotionType {
     Grounded,
     Flying,
     Immovable,
+    FixedObstacle,
 }
 
 public enum TimeOfDayEventType {
@@ -724,6 +768,8 @@ public enum TransitionSource {
 public enum TraversalEventType {
     Mount,
     Dismount,
+    MountAttempt = Mount,
+    DismountAttempt = Dismount,
     Fall,
     JumpOn,
     JumpOff,
@@ -732,23 +778,13 @@ public enum TraversalEventType {
 public enum TraversalType {
     Ladder,
     Rope,
-}
-
-public enum VarFlag {
-    Developer,
-    Public,
-}
-
-public enum VarType {
-    Integer,
-    Float,
-    String,
-    Invalid,
+    Ladders = Ladder,
 }
 
 public enum WindPatternType {
     Time,
     Location,
+    PARTICLE,
 }
 
 public enum WptAdditionalCost {
@@ -762,6 +798,14 @@ public enum WptAdditionalCost {
     Slide,
     Crouch,
     Count,
+    LedgeUp = Ledge,
+    LedgeDown = Drop,
+    LadderUp = Ladder,
+    LadderDown = LadderSlide,
+    RopeVertical = VerticalRope,
+    RopeAcross = HorizontalRope,
+    SlideUp = Slide,
+    CrawlHeight = Crouch,
 }
 
 public enum ZoneManagerState {

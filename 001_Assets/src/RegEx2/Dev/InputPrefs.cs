@@ -7,5 +7,6 @@ public static class InputPrefs {
         BIND_PRIMARY,
         BIND_SECONDARY,
         Count,
+        BIND_COUNT = Count,
     }
 }

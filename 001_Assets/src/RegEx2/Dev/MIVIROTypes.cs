@@ -58,6 +58,7 @@ namespace MIVIRO {
 
     public enum InputMode {
         All,
+        IM_NONE = All,
         XInput,
         DirectInput,
     }

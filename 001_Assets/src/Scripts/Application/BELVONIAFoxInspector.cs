@@ -5,7 +5,7 @@ public class BELVONIAFoxInspector : MonoBehaviour
     Animator _foxAnimatior;
     PathController _pathController;
     CharacterVelocity _characterVelocity;
-    ActorControllerRootMotion _rootMotion;
+    ActorController _rootMotion;
     FoxAnimController _foxAnimController;
     CompanionAI _companionAI;
 
@@ -15,7 +15,7 @@ public class BELVONIAFoxInspector : MonoBehaviour
         _foxAnimatior = GetComponent<Animator>();
         _pathController = GetComponent<PathController>();
         _characterVelocity = GetComponent<CharacterVelocity>();
-        _rootMotion = GetComponent<ActorControllerRootMotion>();
+        _rootMotion = GetComponent<ActorController>();
         _foxAnimController = GetComponent<FoxAnimController>();
         _companionAI = GetComponent<CompanionAI>();
 	}

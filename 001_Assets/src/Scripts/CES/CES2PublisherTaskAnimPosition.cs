@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MathFunc = VectorMath;
 
 /// <summary>
 /// Animation playhead for various types of animation controllers

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MathFunc = VectorMath;
 
 /// <summary>
 /// Constant value

@@ -1,5 +1,4 @@
 using UnityEngine;
-using MathFunc = VectorMath;
 
 /// <summary>
 /// Thumbstick input of the subject

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using MathFunc = VectorMath;
 
 /// <summary>
 /// Scalar object velocity

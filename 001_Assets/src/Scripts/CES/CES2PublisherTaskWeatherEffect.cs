@@ -1,5 +1,4 @@
 using UnityEngine;
-using MathFunc = VectorMath;
 
 /// <summary>
 /// Output the current horizontal wind velocity

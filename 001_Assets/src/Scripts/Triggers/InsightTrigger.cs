@@ -1,5 +1,4 @@
 using UnityEngine;
-using Levels.Acts;
 
 public class InsightTrigger : TriggerBase
 {

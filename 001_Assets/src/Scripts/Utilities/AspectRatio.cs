@@ -1,6 +1,6 @@
 using UnityEngine;
 using MIVIRO;
-using Spline;
+using Spline = Miviro.Spline;
 
 public class AspectRatio : MonoBehaviour
 {

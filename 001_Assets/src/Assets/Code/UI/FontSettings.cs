@@ -5,6 +5,8 @@ public class FontSettings : MonoBehaviour
 	public enum FontType
 	{
 		UILarge,
+		Normal = UILarge,
+		Large = UILarge,
 		UISmall,
 		Subtitle,
 		Ignore

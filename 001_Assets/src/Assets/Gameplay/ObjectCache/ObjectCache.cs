@@ -35,7 +35,7 @@ public class ObjectCache : GameSystem
         {
             if(kvp.Value != null)
             {
-                Destroy(kvp.Value);
+                Object.Destroy(kvp.Value);
             }
         }
 

@@ -1596,10 +1596,11 @@ public class DynamicCamera : MonoBehaviour
     {
         get
         {
-            return false;
+            return m_pauseCameraRamping;
         }
         set
         {
+            m_pauseCameraRamping = value;
         }
     }
 

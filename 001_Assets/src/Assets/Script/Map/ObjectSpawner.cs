@@ -461,7 +461,7 @@ public class ObjectSpawner : TriggerBase
 		GameEventManager.Instance.FireEvent(GameEvent.ObjectSpawned,
 			gameObject,
 			new SpawnArgs(m_lastSpawnedObject,
-						  this));
+						  this, null, 0.0f));
 	}
 
 

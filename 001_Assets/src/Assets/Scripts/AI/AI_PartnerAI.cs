@@ -1,6 +1,7 @@
 using System.Collections.Generic;
 
 using UnityEngine;
+using Ash;
 
 /// <summary>
 /// Base logic for the partner AI.

@@ -14,6 +14,11 @@ public abstract class Ability
 		Toggle
 	};
 	
+	public enum AbilityType
+	{
+		SpiritReveal
+	};
+	
 	private float m_maxTimeActive = 5.0f;
 	private float m_useDelay = 2.0f;
 	

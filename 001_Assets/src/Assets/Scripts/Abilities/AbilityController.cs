@@ -20,7 +20,7 @@ public class AbilityController : UnityEngine.MonoBehaviour {
 		}
 	}
 	
-	public bool CanUseAbility (AbilityType type)
+	public bool CanUseAbility (Ability.AbilityType type)
 	{
 		foreach (Ability ability in abilities)
 		{

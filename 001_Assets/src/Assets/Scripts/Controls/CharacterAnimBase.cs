@@ -2,6 +2,7 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
+using Ash;
 
 /// <summary>
 /// Class to manage the animation of the character based on distinct idle, walk, and run behavior.

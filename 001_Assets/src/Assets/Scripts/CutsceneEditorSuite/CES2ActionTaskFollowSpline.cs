@@ -58,7 +58,7 @@ public class CES2ActionTaskFollowSpline : CESActionTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == ActorType.Girl)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_otherSplineObject;
         }
@@ -89,7 +89,7 @@ public class CES2ActionTaskFollowSpline : CESActionTask
 
         m_parent.UpdateSubscriptions();
 
-        if(m_parent.m_subjectType != ActorType.Girl)
+        if(m_parent.m_subjectType != CESSubjectType.Other)
         {
             m_theSubject.MovementMode = PathController.MoveMode.Follow;
 

@@ -28,7 +28,7 @@ public class CES2ActionTaskFreezeAI : CESActionTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == ActorType.Girl)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_freezeSubject;
         }

@@ -18,6 +18,7 @@ public enum VarFlag
 {
 	None = 0,
 	ReadOnly,
+	Public,
 }
 
 /// <summary>

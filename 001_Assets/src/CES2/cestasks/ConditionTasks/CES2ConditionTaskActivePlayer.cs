@@ -1,5 +1,4 @@
 using UnityEngine;
-using SpecialFX;
 
 public class CES2ConditionTaskActivePlayer : CESConditionTask
 {

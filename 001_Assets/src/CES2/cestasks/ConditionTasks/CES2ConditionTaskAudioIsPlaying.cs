@@ -1,5 +1,4 @@
 using System;
-using SpecialFX;
 using UnityEngine;
 
 public class CES2ConditionTaskAudioIsPlaying : CESConditionTask

@@ -1,6 +1,5 @@
 using UnityEngine;
 using System.Collections.Generic;
-using SpecialFX;
 
 public class CES2ConditionTaskCarry : CESConditionTask
 {

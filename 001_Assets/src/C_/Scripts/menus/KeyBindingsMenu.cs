@@ -173,7 +173,7 @@ public class KeyBindingsMenu : MonoBehaviour, ISystemNotifyReceiver
     {
         switch (notification)
         {
-            case (uint)SystemNotification.InputRebind:
+            case (uint)SystemNotifier.SystemNotification.InputRebind:
                 KeyRebindingArgs rebindArgs = args as KeyRebindingArgs;
                 if (rebindArgs != null)
                 {

@@ -77,8 +77,8 @@ public class PauseMenu : MonoBehaviour, ISystemNotifyReceiver
     {
         switch (notification)
         {
-            case (uint)SystemNotification.PlayerPause:
-            case (uint)SystemNotification.SecondPlayerConnect:
+            case (uint)SystemNotifier.SystemNotification.PlayerPause:
+            case (uint)SystemNotifier.SystemNotification.SecondPlayerConnect:
                 m_updateCoopPending = true;
                 break;
         }

@@ -23,7 +23,7 @@ public class SlideObject : MonoBehaviour
     
     void StartSliding(HumanoidAnimController humanCtrl, TraversalArgs args)
     {
-        if (args.m_event == TraversalEvent.Happened)
+        if (args.m_event == TraversalEventType.Mount)
         {
             sliding = true;
         }

@@ -285,7 +285,7 @@ public class Boat : MonoBehaviour
 
 	void SetIdleAmount()
 	{
-		float idlerPercent = m_currentResponder.CurrentSpeed / GameObjectSingleton<GamestateManager>.Instance.m_waterSurfaceSpeeds[(int)SurfaceSpeed.FAST]; // Match speed of strongest current!
+		float idlerPercent = m_currentResponder.CurrentSpeed / GameObjectSingleton<GamestateManager>.Instance.m_waterSurfaceSpeeds[(int)SurfaceWaterType.Rapids]; // Match speed of strongest current!
 
 
 		if(m_animation != null)

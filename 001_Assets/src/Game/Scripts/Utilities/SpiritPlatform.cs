@@ -221,7 +221,7 @@ public class SpiritPlatform : SpiritPlatformBase
 		if (evt == GameEvent.HangOnLedge && args is LedgeDangleArgs)
 		{
 			LedgeDangleArgs ledgeDangleArgs = args as LedgeDangleArgs;
-			if (ledgeDangleArgs.m_dangleType == LedgeDangleArgs.DangleType.Hang)
+			if (ledgeDangleArgs.m_dangleType == LedgeDangleEventType.Initiate)
 			{
 				if (m_leftLedge != null && ledgeDangleArgs.m_ledge == m_leftLedge.gameObject)
 				{

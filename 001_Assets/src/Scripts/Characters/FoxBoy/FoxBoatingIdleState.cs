@@ -1,7 +1,4 @@
 using UnityEngine;
-using DraraLin;
-using DraraLin.Ark;
-using DraraLin.Ark.SpecialEvent;
 
 public class FoxBoatingIdleState : FoxIdleState
 {

@@ -1,7 +1,6 @@
 using UnityEngine;
 
 // External Libraries
-using MathUtils = DraraLin.MathUtils;
 
 public class FoxBoyAnimController : GirlAnimController
 {

@@ -3,8 +3,6 @@ using System.Collections;
 using System.Collections.Generic;
 using MIVIRO;
 using UnityEngine;
-using Brinoro.ScriptPipeline;
-using Brinoro.Telemetries;
 
 public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 {
@@ -422,6 +420,8 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
 
     public void HideInsightIcon()
     {
+        TweenAlpha icon = m_insightIcon.GetComponent<TweenAlpha>();
+        icon.PlayReverse();
     }
 
     public void ShowCoopPopup()

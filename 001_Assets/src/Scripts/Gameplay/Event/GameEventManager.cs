@@ -29,7 +29,7 @@ public class GameEventManager : GameSystem
 		}
 	}
 
-	public void FireEvent( GameEvent evt, GameObject instigator, GameEventArgs args )
+	public void FireEvent( GameEvent evt, GameObject instigator = null, GameEventArgs args = null )
 	{
         if ( !GamestateManager.HasInstance() )
         {

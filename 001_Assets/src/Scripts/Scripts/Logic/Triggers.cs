@@ -27,6 +27,8 @@ public abstract class TriggerBase : MonoBehaviour
         Capsule,
     }
 
+    public enum Axis { X, Y, Z }
+
     [HideInInspector]
     public TriggerBase.TriggerShape m_shape;
 

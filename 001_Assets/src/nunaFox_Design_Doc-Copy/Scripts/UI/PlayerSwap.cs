@@ -166,9 +166,9 @@ public class PlayerSwap : MonoBehaviour, ISystemNotifyReceiver
             return;
         }
 
-        if (notification == (uint)ESystemNotification.EInput)
+        if (notification == (uint)SystemNotifier.ESystemNotification.EInput)
         {
-            if (subnotification == (uint)SystemNotificationInput.EStartMenu)
+            if (subnotification == (uint)SystemNotifier.SystemNotificationInput.EStartMenu)
             {
                 // turn on the glow
                 OutlineGlowRenderer outline = m_currPlayer.GetComponentInChildren<OutlineGlowRenderer>();

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAllowFidgets : CESActionTask
 {
@@ -34,7 +32,7 @@ public class CES2ActionTaskAllowFidgets : CESActionTask
     public override void Init( CES2Action parent ) {
         base.Init( parent );
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             m_theSubject = m_otherFidgetObject;
         } else {
             GameObject senderObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

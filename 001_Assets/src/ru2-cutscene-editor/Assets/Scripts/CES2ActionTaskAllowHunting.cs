@@ -1,6 +1,4 @@
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAllowHunting : CESActionTask
 {

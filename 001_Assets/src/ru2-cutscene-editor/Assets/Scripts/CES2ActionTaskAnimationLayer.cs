@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAnimationLayer : CESActionTask
 {
@@ -36,7 +34,7 @@ public class CES2ActionTaskAnimationLayer : CESActionTask
     public override void Init( CES2Action parent ) {
         base.Init( parent );
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             m_theSubject = m_otherAnimLayerSubject;
         } else {
             GameObject senderObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

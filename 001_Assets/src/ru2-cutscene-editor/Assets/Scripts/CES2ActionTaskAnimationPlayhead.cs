@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAnimPlayhead : CESActionTask
 {
@@ -50,7 +48,7 @@ public class CES2ActionTaskAnimPlayhead : CESActionTask
     public override void Init( CES2Action parent ) {
         base.Init( parent );
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             if ( m_useLegacyAnim ) {
                 m_theLegacySubject = m_legacyAnimationSubject;
             } else {

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAnimationSpeed : CESActionTask
 {
@@ -50,7 +48,7 @@ public class CES2ActionTaskAnimationSpeed : CESActionTask
     public override void Init( CES2Action parent ) {
         base.Init( parent );
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             if ( m_useLegacyAnimSpeed ) {
                 m_theLegacySubject = m_legacyAnimSpeedSubject;
                 if ( m_theLegacySubject != null ) {

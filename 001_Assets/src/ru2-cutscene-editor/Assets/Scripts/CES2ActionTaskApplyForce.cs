@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskApplyForce : CESActionTask
 {
@@ -62,7 +60,7 @@ public class CES2ActionTaskApplyForce : CESActionTask
 
         m_timer = new Timer();
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             m_theSubject = m_applyForceRigidBody;
         } else {
             GameObject senderObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

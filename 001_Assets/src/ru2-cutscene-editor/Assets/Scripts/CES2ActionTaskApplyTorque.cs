@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskApplyTorque : CESActionTask
 {
@@ -61,7 +59,7 @@ public class CES2ActionTaskApplyTorque : CESActionTask
         base.Init( parent );
 
         m_timer = new Timer();
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             m_theSubject = m_applyTorqueRigidBody;
         } else {
             GameObject senderObject = PlayerManager.GetPlayer( m_parent.m_subjectType );
@@ -81,7 +79,7 @@ public class CES2ActionTaskApplyTorque : CESActionTask
         DebugTools.BeginProfile( "CES2ActionTaskApplyTorque.DoWork" );
             m_parent.UpdateSubscriptions();
 
-            if ( m_parent.m_subjectType != ActorType.Custom ) {
+            if ( m_parent.m_subjectType != CESSubjectType.Other ) {
                 m_theSubject.constraints = RigidbodyConstraints.FreezePositionZ;
             }
 

@@ -1,8 +1,6 @@
 using System;
 using System.Collections.Generic;
 using UnityEngine;
-using SaveData;
-using RUSProperties;
 
 public class CES2ActionTaskAttachment : CESActionTask
 {
@@ -38,7 +36,7 @@ public class CES2ActionTaskAttachment : CESActionTask
     public override void Init( CES2Action parent ) {
         base.Init( parent );
 
-        if ( m_parent.m_subjectType == ActorType.Custom ) {
+        if ( m_parent.m_subjectType == CESSubjectType.Other ) {
             m_theSubject = m_otherAttachNodes;
         } else {
             GameObject senderObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

@@ -1,4 +1,3 @@
-using SaveData;
 
 public class CES2ActionTaskAwardAchievement : CESActionTask
 {

@@ -19,7 +19,7 @@ public class DeathTrigger : TriggerBase
     public bool m_cameraFollowOnDeath = false;
 
     [HideInInspector]
-    public CameraDeathEffect m_deathEffect = null;
+    public CameraDeathEffect m_deathEffect = CameraDeathEffect.None;
 
     [HideInInspector]
     public bool m_lock = false;

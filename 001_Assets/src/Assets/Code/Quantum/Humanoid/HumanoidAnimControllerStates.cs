@@ -1,4 +1,5 @@
 using UnityEngine;
+using Ash;
 
 public class HumanoidDrownState : CharacterDrownState
 {

@@ -1,5 +1,6 @@
 using System.Collections.Generic;
 using UnityEngine;
+using Ash;
 
 public class CES2ConditionTaskPushPull : CESConditionTask
 {

@@ -365,7 +365,7 @@ public class SkyPeopleAI : FloatingThreatAI
             return;
 
         // is the tgt a skypeople ?
-        if (m_currentTarget.transform.GetComponentInParents<SkyPeopleAI>() != null)
+        if (GameObjectUtils.GetComponentInParents<SkyPeopleAI>(m_currentTarget.transform) != null)
             return;
   
         m_skyPeopleAnimCtrl.SetAnimFlag("Grab", true);

@@ -23,7 +23,7 @@ public class GameObjectEditor : GameSystem
 			return;
 		}
 		
-		GameObject[] t = FindObjectsOfType( typeof(GameObject) ) as GameObject[];
+		GameObject[] t = Object.FindObjectsOfType( typeof(GameObject) ) as GameObject[];
 		float height = 25;
 		
 		Rect totalRect = new Rect( 5, Screen.height*0.5f, 300, Screen.height*0.5f );

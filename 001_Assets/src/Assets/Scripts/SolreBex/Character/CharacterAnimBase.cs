@@ -676,7 +676,7 @@ public abstract partial class CharacterAnimBase: BasicAnimation
 
     protected virtual void OnTreadDirectionChange() { }
 
-    public void MatchTreadTarget(bool allowMotion)
+    public void MatchTreadTarget(bool allowMotion = true)
     {
         Unparent();
 

@@ -1,6 +1,6 @@
 using UnityEngine;
 using ExtensionMethods;
-using MathUtils;
+using static MathUtils;
 
 // CameraRampTrigger ----------------------------------
 

@@ -56,7 +56,7 @@ public class CES2ActionTaskChangeAIState : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-        if (m_parent.m_subjectType == ActorType.Other)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
 			m_theSubject = m_otherChangeAIStateActor;
         }
@@ -208,7 +208,7 @@ public class CES2ActionTaskChangeStance : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-		if (m_parent.m_subjectType == ActorType.Other)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherStanceSubject;
 		}
@@ -262,7 +262,7 @@ public class CES2ActionTaskCharacterPhysics : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-        if (m_parent.m_subjectType == ActorType.Other)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
 			m_theSubject = m_otherCharPhysicsSubject;
         }
@@ -622,7 +622,7 @@ public class CES2ActionTaskClampAISpeed : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-		if (m_parent.m_subjectType == ActorType.Other)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherClampSubject;
 		}
@@ -827,7 +827,7 @@ public class CES2ActionTaskDestroyObject : CESActionTask
 	public override void Init(CES2Action parent)
 	{
 		base.Init(parent);
-		if (m_parent.m_subjectType == ActorType.Other)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
 		{
 			m_theSubject = m_otherDestroyObject;
 		}

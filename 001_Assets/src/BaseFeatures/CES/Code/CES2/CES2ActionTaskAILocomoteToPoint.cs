@@ -41,7 +41,7 @@ public class CES2ActionTaskAILocomoteToPoint : CESActionTask
   {
     base.Init(parent);
 
-    if (m_parent.m_subjectType== ActorType.None)
+    if (m_parent.m_subjectType== CESSubjectType.Other)
     {
       m_theSubject = m_otherLocomoteSubject;
     }

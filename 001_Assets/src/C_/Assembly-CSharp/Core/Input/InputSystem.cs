@@ -14,6 +14,18 @@ public class InputSystem : GameSystem, ISystemNotifyReceiver, IMonoBehaviourProx
 
 	private ConsoleVariable m_debugInput;
 
+	private ConsoleCommand m_unbindAllCommand;
+
+	private ConsoleCommand m_bindSetCommand;
+
+	private ConsoleCommand m_bindCommand;
+
+	private ConsoleCommand m_bindAxisCommand;
+
+	private ConsoleCommand m_scaleAxisCommand;
+
+	private ConsoleCommand m_deadzoneCommand;
+
 	private bool m_ignorePlayerInput;
 
 	private bool m_ignorePlayerInputPaused;
@@ -289,6 +301,89 @@ public class InputSystem : GameSystem, ISystemNotifyReceiver, IMonoBehaviourProx
 	public override void OnStart()
 	{
 		this.m_debugInput = new ConsoleVariable("in_debug", 0, VarFlag.Public);
+		this.m_unbindAllCommand = new ConsoleCommand("unbindall", "Removes every input binding of every bindset", new ConsoleCommandFn(this.UnbindAllCommandFn), DebugConsole.CommandFlag.Public);
+		this.m_bindSetCommand = new ConsoleCommand("bindset", "bindset <index>: the bindset the next bindings go to", new ConsoleCommandFn(this.BindSetCommandFn), DebugConsole.CommandFlag.Public);
+		this.m_bindCommand = new ConsoleCommand("bind", "bind <KeyCode> <Action> [value]: binds a key or button to an action", new ConsoleCommandFn(this.BindCommandFn), DebugConsole.CommandFlag.Public);
+		this.m_bindAxisCommand = new ConsoleCommand("bindaxis", "bindaxis <axis> <Action>: binds a controller axis to an action", new ConsoleCommandFn(this.BindAxisCommandFn), DebugConsole.CommandFlag.Public);
+		this.m_scaleAxisCommand = new ConsoleCommand("scaleaxis", "scaleaxis <axis> <scale>: scales a bound axis", new ConsoleCommandFn(this.ScaleAxisCommandFn), DebugConsole.CommandFlag.Public);
+		this.m_deadzoneCommand = new ConsoleCommand("deadzone", "deadzone <axis> <deadzone>: sets the deadzone of a bound axis", new ConsoleCommandFn(this.DeadzoneCommandFn), DebugConsole.CommandFlag.Public);
+	}
+
+	private InputBindings GetConsoleBindings(ConsoleCommand command, string[] args, int argCount)
+	{
+		if (this.m_interface == null)
+		{
+			Logging.LogError(command.Name + " - no input system");
+			return null;
+		}
+		if (args.Length < argCount)
+		{
+			command.LogToConsole(command.Help);
+			return null;
+		}
+		return this.m_interface.Bindings;
+	}
+
+	private void UnbindAllCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_unbindAllCommand, args, 1);
+		if (consoleBindings != null)
+		{
+			consoleBindings.UnbindAll();
+		}
+	}
+
+	private void BindSetCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_bindSetCommand, args, 2);
+		if (consoleBindings == null)
+		{
+			return;
+		}
+		int num = StringUtils.StringToInteger(args[1], -1);
+		if (num < 0 || num >= (int)InputPrefs.Bindset.Count)
+		{
+			Logging.LogWarning("BINDSET index is out of range: " + args[1]);
+			return;
+		}
+		consoleBindings.BindSet = (InputPrefs.Bindset)num;
+	}
+
+	private void BindCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_bindCommand, args, 3);
+		if (consoleBindings != null)
+		{
+			float value = (args.Length > 3) ? StringUtils.StringToFloat(args[3], 1f) : 1f;
+			consoleBindings.CreateBinding(args[1], args[2], value);
+		}
+	}
+
+	private void BindAxisCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_bindAxisCommand, args, 3);
+		if (consoleBindings != null)
+		{
+			consoleBindings.CreateAxisBinding(StringUtils.StringToInteger(args[1], -1), args[2]);
+		}
+	}
+
+	private void ScaleAxisCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_scaleAxisCommand, args, 3);
+		if (consoleBindings != null)
+		{
+			consoleBindings.ScaleAxis(StringUtils.StringToInteger(args[1], -1), StringUtils.StringToFloat(args[2], 1f));
+		}
+	}
+
+	private void DeadzoneCommandFn(string command, string[] args)
+	{
+		InputBindings consoleBindings = this.GetConsoleBindings(this.m_deadzoneCommand, args, 3);
+		if (consoleBindings != null)
+		{
+			consoleBindings.Deadzone(StringUtils.StringToInteger(args[1], -1), StringUtils.StringToFloat(args[2], 0f));
+		}
 	}
 
 	public override void OnLateStart()
@@ -307,6 +402,11 @@ public class InputSystem : GameSystem, ISystemNotifyReceiver, IMonoBehaviourProx
 
 	public void OnSystemNotification(uint notification, uint subnotification, EventArgs args)
 	{
+		if (notification == SystemNotifier.EventType.INPUT_DEVICES_SETTINGS_LOADED)
+		{
+			this.UpdateDeviceSettings();
+			return;
+		}
 		if (notification != 1u)
 		{
 			return;
@@ -319,6 +419,20 @@ public class InputSystem : GameSystem, ISystemNotifyReceiver, IMonoBehaviourProx
 		if (userEventArgs != null)
 		{
 			this.m_interface.RemoveDeviceByID(userEventArgs.DeviceID);
+		}
+	}
+
+	private void UpdateDeviceSettings()
+	{
+		SessionManager sessionManager = Game.Acquire<SessionManager>();
+		int deviceCount = this.m_interface.GetDeviceCount();
+		for (int i = 0; i < deviceCount; i++)
+		{
+			InputDevice deviceByIndex = this.m_interface.GetDeviceByIndex(i);
+			if (deviceByIndex != null && sessionManager != null)
+			{
+				deviceByIndex.UpdateSettings(sessionManager.GetUserIndexByDeviceId(deviceByIndex.ID));
+			}
 		}
 	}
 

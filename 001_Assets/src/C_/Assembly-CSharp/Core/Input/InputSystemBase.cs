@@ -142,6 +142,18 @@ public abstract class InputSystemBase
 
 	private bool ApplyInputMappingOverrides(InputDevice device)
 	{
+		for (int i = 0; i < this.m_inputMappingOverrides.Count; i++)
+		{
+			MIVIRO.InputOverrideMapping inputOverrideMapping = this.m_inputMappingOverrides[i];
+			for (int j = 0; j < inputOverrideMapping.m_names.Count; j++)
+			{
+				if (device.Name.Contains(inputOverrideMapping.m_names[j]))
+				{
+					device.ApplyInputMappingOverride(inputOverrideMapping);
+					return true;
+				}
+			}
+		}
 		return false;
 	}
 
@@ -512,6 +524,25 @@ public abstract class InputSystemBase
 						}
 					}
 				}
+			}
+		}
+	}
+
+	protected void PollForKeyboardEvents()
+	{
+		if (this.IsMaxInputDevices || this.DeviceExists(MouseAndKeyboardInputDevice.KEYBOARD_DEVICE_ID))
+		{
+			return;
+		}
+		KeyCode[] keyCodes = MouseAndKeyboardInputDevice.KeyCodes;
+		for (int i = 0; i < keyCodes.Length; i++)
+		{
+			if (InputSystem.GetKeyDown(keyCodes[i], false))
+			{
+				InputDevice inputDevice = new MouseAndKeyboardInputDevice("Keyboard", MouseAndKeyboardInputDevice.KEYBOARD_DEVICE_ID, this.m_inputBindings);
+				this.AddDevice(inputDevice);
+				inputDevice.Update();
+				return;
 			}
 		}
 	}

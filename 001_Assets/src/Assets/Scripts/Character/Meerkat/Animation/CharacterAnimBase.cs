@@ -677,7 +677,7 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 	{
 		if (ExtentsAreViolatedX)
 		{
-			if (RestrictedDirectionX == RestrictedDirection.Left)
+			if (RestrictedDirectionX == CurrentDirection.DirForward)
 			{
 				swimDirection.x = Mathf.Min(swimDirection.x, 0f);
 			}
@@ -688,7 +688,7 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 		}
 		if (ExtentsAreViolatedY)
 		{
-			if (RestrictedDirectionY == RestrictedDirection.Down)
+			if (RestrictedDirectionY == CurrentDirection.DirForward)
 			{
 				swimDirection.y = Mathf.Min(swimDirection.y, 0f);
 			}

@@ -37,7 +37,7 @@ public class CES2EventTaskSwimming : CESEventTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == PlayerHandler.Player_None)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_otherSwimmingSubject;
         }

@@ -27,7 +27,7 @@ public class CES2EventTaskThumbstick : CESEventTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType != PlayerHandler.Player_None)
+        if (m_parent.m_subjectType != CESSubjectType.Other)
         {
             GameObject playerObj = PlayerManager.GetPlayer(m_parent.m_subjectType);
             if (playerObj)

@@ -45,7 +45,7 @@ public class CES2EventTaskTraversalEvent : CESEventTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == PlayerHandler.Player_None)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_otherTraversalSubject;
         }

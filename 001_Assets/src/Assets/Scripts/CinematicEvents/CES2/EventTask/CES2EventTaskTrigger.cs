@@ -44,7 +44,7 @@ public class CES2EventTaskTrigger : CESEventTask
 
     void RefreshSubject()
     {
-		if (m_parent.m_subjectType == PlayerHandler.Player_None)
+		if (m_parent.m_subjectType == CESSubjectType.Other)
         {
 			m_theSubject = m_otherTriggerSubject;
         }

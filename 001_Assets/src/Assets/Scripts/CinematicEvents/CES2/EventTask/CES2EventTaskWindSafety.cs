@@ -49,7 +49,7 @@ public class CES2EventTaskWindSafety : CESEventTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == PlayerHandler.Player_None)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_otherWindSafetySubject;
         }

@@ -50,7 +50,7 @@ public class CES2PublisherTaskAngle : CESPublisherTask
     {
         base.Init(parent);
 
-        if (m_parent.m_subjectType == PlayerHandler.Player_None)
+        if (m_parent.m_subjectType == CESSubjectType.Other)
         {
             m_theSubject = m_otherAngleObject;
         }

@@ -575,7 +575,7 @@ public abstract partial class CharacterAnimBase : BasicAnimation
         m_charCtrl.ResetCollider();
     }
 
-    public void AdjustCharacterCollider(bool radius, bool height, bool centerY, bool centerZ)
+    public void AdjustCharacterCollider(bool radius = true, bool height = true, bool centerY = true, bool centerZ = true)
     {
         if (radius)
         {

@@ -1,7 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Threading;
-using DebugTools;
+using DebugGraph = DebugTools.DebugGraph;
 using UnityEngine;
 
 /// <summary>
@@ -60,7 +60,7 @@ public class JobManager : IAgent, IJobProducer, IJobLogger
 
     public void OnUpdate()
     {
-        DebugTools.DebugTools.BeginProfile("JobManager.OnUpdate");
+        DebugTools.BeginProfile("JobManager.OnUpdate");
 
         m_frameCounter = 0;
 
@@ -70,7 +70,7 @@ public class JobManager : IAgent, IJobProducer, IJobLogger
         m_jobWorkGraph.AddData(((float)m_threadWorkTimeCurrentFrame) * 1e-6f);
         m_jobWorkGraph.Update();
 
-        DebugTools.DebugTools.EndProfile();
+        DebugTools.EndProfile();
     }
 
     public void OnShutdown()

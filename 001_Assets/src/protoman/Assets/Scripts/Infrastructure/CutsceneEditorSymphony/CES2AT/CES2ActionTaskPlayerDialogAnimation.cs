@@ -26,7 +26,7 @@ public class CES2ActionTaskPlayerDialogAnimation : CESActionTask {
 	public override void Init(CES2Action parent) {
 		base.Init(parent);
 		
-		if ( m_parent.m_subjectType == ActorType.Any ) {
+		if ( m_parent.m_subjectType == CESSubjectType.Other ) {
 			m_theSubject = m_otherPlayerDialog;
 		} else {
 			GameObject theObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

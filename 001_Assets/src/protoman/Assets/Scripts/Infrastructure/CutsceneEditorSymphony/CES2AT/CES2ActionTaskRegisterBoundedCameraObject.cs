@@ -34,7 +34,7 @@ public class CES2ActionTaskRegisterBoundedCameraObject : CESActionTask {
 	public override void Init(CES2Action parent) {
 		base.Init(parent);
 
-		if ( m_parent.m_subjectType == ActorType.Any ) {
+		if ( m_parent.m_subjectType == CESSubjectType.Other ) {
 			m_theSubject = m_boundToCameraSpace;
 		} else {
 			m_theSubject = PlayerManager.GetPlayer( m_parent.m_subjectType );

@@ -34,7 +34,7 @@ public class CES2ActionTaskRigidBodyKinematics : CESActionTask {
 		
 		m_dynamicWaitTimer = new Timer();
 
-		if ( m_parent.m_subjectType == ActorType.Any ) {
+		if ( m_parent.m_subjectType == CESSubjectType.Other ) {
 			m_theSubject = m_rigidBody;
 		} else {
 			GameObject theObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

@@ -60,7 +60,7 @@ public class CES2ActionTaskRotateObject : CESActionTask {
 	public override void Init( CES2Action parent ) {
 		base.Init(parent);
 
-		if ( m_parent.m_subjectType == ActorType.Any ) {
+		if ( m_parent.m_subjectType == CESSubjectType.Other ) {
 			m_theSubject = m_objectToRotate;
 		} else {
 			GameObject theObject = PlayerManager.GetPlayer( m_parent.m_subjectType );

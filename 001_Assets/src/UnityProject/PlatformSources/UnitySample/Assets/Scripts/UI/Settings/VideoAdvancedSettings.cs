@@ -96,7 +96,22 @@ public class VideoAdvancedSettings : MonoBehaviour
 	/// </summary>
 	private static void OnLoadSettings()
 	{
+		switch ((ShadowType)s_shadows)
+		{
+			case ShadowType.Soft:
+				SetQualityLevel(QualityPreset.SoftShadows);
+				break;
+			case ShadowType.Hard:
+				SetQualityLevel(QualityPreset.HardShadows);
+				break;
+			default:
+				SetQualityLevel(QualityPreset.NoShadows);
+				break;
+		}
 
+		QualitySettings.masterTextureLimit = s_textureQuality ? FULL_TEXTURE_QUALITY : HALF_TEXTURE_QUALITY;
+		QualitySettings.pixelLightCount = s_pixelLighting ? HIGH_PIXEL_LIGHTING : LOW_PIXEL_LIGHTING;
+		GamestateManager.SetVsync(s_vsync);
 	}
 
 	/// <summary>

@@ -1,0 +1,9 @@
+public enum BlizzardManAIStateID
+{
+	ADZE,
+	SHOVEL,
+	TRAVERSE,
+	DISTRACTED,
+	VICTORY,
+	PURSUE,
+}

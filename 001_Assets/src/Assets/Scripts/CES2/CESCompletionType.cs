@@ -1,0 +1,6 @@
+// why a cause and effect system stopped running
+public enum CESCompletionType {
+    Other,
+    Terminator,
+    TriggerExit,
+}

@@ -1,0 +1,8 @@
+using UnityEngine;
+
+/// <summary>
+/// Marks an object that the GameObjectDisabler must never disable
+/// </summary>
+public class OptimizeExemption : MonoBehaviour
+{
+}

@@ -1,0 +1,7 @@
+public enum ActionLoopType {
+    Once,
+    Loop,
+    PingPong,
+    Single = Once,
+    None = Once,
+}

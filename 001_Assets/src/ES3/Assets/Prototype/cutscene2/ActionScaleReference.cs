@@ -1,0 +1,7 @@
+public enum ActionScaleReference {
+    Center,
+    TopLeft,
+    TopRight,
+    BottomLeft,
+    BottomRight,
+}

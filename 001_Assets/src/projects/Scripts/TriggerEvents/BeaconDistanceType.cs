@@ -1,0 +1,7 @@
+public enum BeaconDistanceType
+{
+	Horizontal,
+	Vertical,
+	Planar,
+	Total,
+}

@@ -1,0 +1,5 @@
+public enum BeaconIntentDirection
+{
+	LeftToRightIntent,
+	RightToLeftIntent,
+}

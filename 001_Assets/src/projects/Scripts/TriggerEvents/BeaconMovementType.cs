@@ -1,0 +1,7 @@
+public enum BeaconMovementType
+{
+	None,
+	Horizontal,
+	Vertical,
+	Any,
+}

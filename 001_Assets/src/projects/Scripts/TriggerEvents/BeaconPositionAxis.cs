@@ -1,0 +1,5 @@
+public enum BeaconPositionAxis
+{
+	Horizontal,
+	Vertical,
+}

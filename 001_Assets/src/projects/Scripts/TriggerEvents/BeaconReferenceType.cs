@@ -1,0 +1,7 @@
+public enum BeaconReferenceType
+{
+	Other,
+	Girl,
+	Companion,
+	Partner,
+}
