@@ -55,6 +55,47 @@ public static class BootScene
 		return instance.GetComponent<Game>();
 	}
 
+	/// <summary>The boot scene's logo screens: two logos fading in and out over a faded background (blank textures).</summary>
+	public static LogoScreens BuildLogoScreens()
+	{
+		GameObject go = new GameObject("LogoScreens");
+		go.SetActive(false);
+		LogoScreens logos = go.AddComponent<LogoScreens>();
+		logos.m_curve = Fades(5f);
+		List<LogoScreens.LogoScreen> screens = new List<LogoScreens.LogoScreen>();
+		foreach (string name in new string[] { "PublisherLogo", "DeveloperLogo" })
+		{
+			LogoScreens.LogoScreen screen = new LogoScreens.LogoScreen();
+			screen.m_background = new Texture2D(1, 1);
+			screen.m_logo = new Texture2D(1, 1);
+			screen.m_logo.name = name;
+			screen.m_curve = Fades(2.5f);
+			screens.Add(screen);
+		}
+		typeof(LogoScreens).GetField("m_logoScreens", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logos, screens);
+		typeof(LogoScreens).GetField("m_backgroundTexture", BindingFlags.NonPublic | BindingFlags.Instance).SetValue(logos, new Texture2D(1, 1));
+		go.SetActive(true);
+		return logos;
+	}
+
+	// an alpha curve: fades in over the first fifth, holds, fades out over the last fifth
+	static AnimationCurve Fades(float duration)
+	{
+		return new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(duration * 0.2f, 1f), new Keyframe(duration * 0.8f, 1f), new Keyframe(duration, 0f));
+	}
+
+	/// <summary>A level scene as it loads (for EngineHost.LevelLoading): the title scene (build index 1) holds the default
+	/// zone 0, a chapter's scene the zone that the game's level list gives for its build index; other scenes load empty.</summary>
+	public static Zone BuildLevel(int buildIndex)
+	{
+		if (buildIndex == 1)
+			return BuildZone(0);
+		foreach (ZoneManager.SceneEntry level in ZoneManager.Instance.Levels)
+			if (level.m_index == buildIndex)
+				return BuildZone(level.m_id);
+		return null;
+	}
+
 	/// <summary>A level's zone with its camera rig, enabled once built (as a level scene holds it); the next frame readies it.</summary>
 	public static Zone BuildZone(int zoneId)
 	{
@@ -67,7 +108,15 @@ public static class BootScene
 		cameraObject.AddComponent<CameraTransitionController>();
 		GameObject aspectObject = new GameObject("AspectRatio");
 		aspectObject.transform.parent = cameraObject.transform;
-		aspectObject.AddComponent<AspectRatio>();
+		AspectRatio aspect = aspectObject.AddComponent<AspectRatio>();
+		aspect.m_orthoCamera = aspectObject.AddComponent<Camera>();
+		aspect.m_orthoCamera.orthographic = true;
+		aspect.m_top = new GameObject("LetterboxTop");
+		aspect.m_bottom = new GameObject("LetterboxBottom");
+		aspect.m_left = new GameObject("LetterboxLeft");
+		aspect.m_right = new GameObject("LetterboxRight");
+		foreach (GameObject bar in new GameObject[] { aspect.m_top, aspect.m_bottom, aspect.m_left, aspect.m_right })
+			bar.transform.parent = aspectObject.transform;
 		ZoneCamera zoneCamera = cameraObject.AddComponent<ZoneCamera>();
 		Zone zone = zoneObject.AddComponent<Zone>();
 		zone.ZoneID = zoneId;
@@ -176,9 +225,10 @@ public static class BootScene
 		ui.m_insightTexture = Texture("Texture", ui.m_insightTooltip.gameObject);
 		ui.m_insightAction = Label("Action", ui.m_insightTooltip.gameObject, "UI.Watch");
 		ui.m_insightLoadingText = Label("InsightLoadingText", loading);
-		ui.m_insightNewText = Label("InsightNewText", cam);
-		ui.m_insightNewGlyphText = Label("InsightNewGlyphText", cam);
-		ui.m_insightNewGlyphBkgd = Texture("InsightNewGlyphBkgd", cam);
+		// the count of new insights shows with the insight icon of the loading screen
+		ui.m_insightNewText = Label("InsightNewText", ui.m_insightIconLoading.gameObject);
+		ui.m_insightNewGlyphText = Label("InsightNewGlyphText", ui.m_insightIconLoading.gameObject);
+		ui.m_insightNewGlyphBkgd = Texture("InsightNewGlyphBkgd", ui.m_insightIconLoading.gameObject);
 		ui.m_inightVideo = BuildVideoPlayback();
 
 		// tooltip

@@ -536,7 +536,7 @@ namespace UnityEngine
 				int level = s_pendingLevel;
 				s_pendingLevel = -1;
 				foreach (GameObject go in s_sceneObjects.ToArray())
-					if (!go.m_destroyed && go.transform.parent == null && !go.m_dontDestroyOnLoad)
+					if (!go.m_destroyed && go.transform.parent == null && !go.m_dontDestroyOnLoad && (go.hideFlags & HideFlags.DontSave) != HideFlags.DontSave)
 						DestroyNow(go);
 				s_destroyQueue.RemoveAll(delegate(KeyValuePair<Object, float> p) { return p.Key.m_destroyed; });
 				Application.SetLoadedLevel(level, LevelName(level));

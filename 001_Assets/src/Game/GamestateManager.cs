@@ -709,6 +709,10 @@ public class GamestateManager : GameObjectSingleton<GamestateManager>, ISystemNo
         {
             case Gamestate.Initializing:
                 {
+                    if (m_timer.IsRunElapsed(m_initializingDuration))
+                    {
+                        SetGamestate(Gamestate.Loading);
+                    }
                 }
                 break;
 

@@ -57,7 +57,7 @@ public class ZoneNode
 
         JSONObject attachments = new JSONObject( JSONObject.Type.ARRAY );
         foreach(int id in m_attachments) {
-            attachments.Add( id );
+            attachments.Add( new JSONObject( id ) );
         }
         node.AddField( "attachments", attachments );
 

@@ -79,6 +79,7 @@ public class JobManager : IAgent, IJobProducer, IJobLogger
         {
             m_jobThreads[i].Terminate();
         }
+        m_event.Set();
     }
 
     public void OnSaveSettings(GamestateSerializer ser)

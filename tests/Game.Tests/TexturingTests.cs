@@ -1,0 +1,60 @@
+using System.Collections.Generic;
+using AdvTex4;
+using UnityEngine;
+using Xunit;
+
+public class TexturingTests
+{
+	public TexturingTests()
+	{
+		TestHost.Reset();
+		TexturingDemo.Build();
+		EngineHost.Step(TestHost.Frame);
+	}
+
+	static void Click(string text)
+	{
+		EngineHost.Click(text);
+		EngineHost.Step(TestHost.Frame);
+		EngineHost.Step(TestHost.Frame);
+	}
+
+	[Fact]
+	public void TheTitleButtonsLoadTheTerrainDemoWhoseQualityButtonsSetTheQuality()
+	{
+		Assert.Contains("Run Converted Unity Terrain Demo", EngineHost.GuiTexts);
+		Click("Run Converted Unity Terrain Demo");
+		Assert.Equal("SimpleTerrain", Application.loadedLevelName);
+		QualityManager manager = Object.FindObjectOfType<QualityManager>();
+		Assert.Equal(QualityTypes.Quality._VeryLow, manager.qualityLevel);
+
+		Click("High");
+
+		Assert.Equal(QualityTypes.Quality._High, manager.qualityLevel);
+		Click("Use Fallback Shader");
+		Assert.True(manager.useFallbackShader);
+	}
+
+	[Fact]
+	public void AQualityChangeRaisesTheLevelsAttributesFromTheXmlAndTheTerrainMaterialTakesThem()
+	{
+		Application.LoadLevel("SimpleTerrain");
+		EngineHost.Run(0.1f, TestHost.Frame);
+		QualityManager manager = Object.FindObjectOfType<QualityManager>();
+		List<QualityManager.QualityArgs> raised = new List<QualityManager.QualityArgs>();
+		manager.QualityEvent += (sender, args) => raised.Add(args);
+
+		manager.qualityLevel = QualityTypes.Quality._Medium;
+
+		QualityTypes.QualityAttributes medium = Assert.Single(raised).m_attributes;
+		Assert.Equal(TerrainTextureBlending.Displacement.Relief, medium.m_displacement);
+		Assert.Equal(0.2f, medium.m_displacementCutoff);
+		Assert.True(medium.m_depthBlending);
+		Assert.False(medium.m_selfShadowing);
+		TerrainTextureBlending blending = Object.FindObjectOfType<TerrainTextureBlending>();
+		Material material = blending.GetComponent<Terrain>().materialTemplate;
+		Assert.Equal(TerrainTextureBlending.Displacement.Relief, blending.m_displacement);
+		Assert.Equal(0.2f, material.GetFloat("_DisplacementDist"));
+		Assert.Contains("Relief", material.shader.name);
+	}
+}
