@@ -43,7 +43,7 @@ namespace UnityEngine
 		public static string dataPath
 		{
 			get { return s_dataPath; }
-			set { s_dataPath = value; Resources.ClearCache(); }
+			set { s_dataPath = value; Resources.ClearCache(); Input.ReloadSettings(); }
 		}
 
 		/// <summary>Where the player keeps its files; the host sets it (by default a folder under the user's local data).</summary>

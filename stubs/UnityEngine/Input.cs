@@ -1,4 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): Input, fed by the host one frame at a time, and KeyCode.
+// The project's Input Manager (the virtual buttons and the keys that press them) is read, as Unity does,
+// from the project's settings: ProjectSettings/InputManager.txt beside the Assets folder, one button a
+// line, "name: key, key, ...", with Unity's key names.
 using System;
 using System.Collections.Generic;
 
@@ -259,6 +262,49 @@ namespace UnityEngine
 		static HashSet<string> s_previousButtons = new HashSet<string>();
 		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
 		static string[] s_joystickNames = new string[0];
+		static Dictionary<string, KeyCode[]> s_virtualButtons;
+
+		static Dictionary<string, KeyCode[]> VirtualButtons
+		{
+			get
+			{
+				if (s_virtualButtons != null)
+					return s_virtualButtons;
+				s_virtualButtons = new Dictionary<string, KeyCode[]>();
+				string path = System.IO.Path.Combine(Application.dataPath, "..", "ProjectSettings", "InputManager.txt");
+				if (!System.IO.File.Exists(path))
+					return s_virtualButtons;
+				foreach (string line in System.IO.File.ReadAllLines(path))
+				{
+					int colon = line.IndexOf(':');
+					if (colon <= 0 || line.TrimStart().StartsWith("#"))
+						continue;
+					List<KeyCode> keys = new List<KeyCode>();
+					foreach (string key in line.Substring(colon + 1).Split(','))
+						if (key.Trim().Length > 0)
+							keys.Add(KeyFromName(key));
+					s_virtualButtons[line.Substring(0, colon).Trim()] = keys.ToArray();
+				}
+				return s_virtualButtons;
+			}
+		}
+
+		internal static void ReloadSettings()
+		{
+			s_virtualButtons = null;
+		}
+
+		static bool ButtonHeld(HashSet<string> buttons, HashSet<KeyCode> keys, string name)
+		{
+			if (buttons.Contains(name))
+				return true;
+			KeyCode[] mapped;
+			if (VirtualButtons.TryGetValue(name, out mapped))
+				foreach (KeyCode key in mapped)
+					if (keys.Contains(key))
+						return true;
+			return false;
+		}
 
 		internal static void SetKey(KeyCode key, bool down)
 		{
@@ -315,9 +361,9 @@ namespace UnityEngine
 
 		public static bool anyKey { get { return s_keys.Count > 0 || s_buttons.Count > 0; } }
 
-		public static bool GetButton(string buttonName) { return s_buttons.Contains(buttonName); }
-		public static bool GetButtonDown(string buttonName) { return s_buttons.Contains(buttonName) && !s_previousButtons.Contains(buttonName); }
-		public static bool GetButtonUp(string buttonName) { return !s_buttons.Contains(buttonName) && s_previousButtons.Contains(buttonName); }
+		public static bool GetButton(string buttonName) { return ButtonHeld(s_buttons, s_keys, buttonName); }
+		public static bool GetButtonDown(string buttonName) { return ButtonHeld(s_buttons, s_keys, buttonName) && !ButtonHeld(s_previousButtons, s_previousKeys, buttonName); }
+		public static bool GetButtonUp(string buttonName) { return !ButtonHeld(s_buttons, s_keys, buttonName) && ButtonHeld(s_previousButtons, s_previousKeys, buttonName); }
 
 		public static float GetAxis(string axisName)
 		{

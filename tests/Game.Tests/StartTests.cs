@@ -26,12 +26,11 @@ public class StartTests
 		EngineHost.Run(0.5f, TestHost.Frame);
 	}
 
-	// A key skips the logos; the next makes the keyboard the player's device, the one after starts.
+	// A key skips the logos; the next makes the keyboard the player's device and starts.
 	static GamestateManager ToTitle()
 	{
 		GamestateManager gm = GamestateManager.Instance;
 		TestHost.RunUntil(() => gm.GetGamestate() == GamestateManager.Gamestate.Loading, 2f);
-		TestHost.TapKey(KeyCode.Return);
 		TestHost.TapKey(KeyCode.Return);
 		TestHost.TapKey(KeyCode.Return);
 		WaitFor(BootScene.TitleMenu);
@@ -62,7 +61,6 @@ public class StartTests
 		EngineHost.Run(5f, TestHost.Frame);
 		Assert.Equal(GamestateManager.Gamestate.Starting, gm.GetGamestate());
 		Assert.False(Object.FindObjectOfType<LogoScreens>());
-		TestHost.TapKey(KeyCode.Return);
 		TestHost.TapKey(KeyCode.Return);
 		WaitFor(BootScene.TitleMenu);
 
