@@ -11,17 +11,6 @@ namespace UnityEngine
 		/// <summary>The bundle's main asset (none here).</summary>
 		public Object mainAsset { get; set; }
 
-		public bool Contains(string name) { return false; }
-
-		/// <summary>No assets are in a stand-in bundle: null.</summary>
-		public Object Load(string name) { return null; }
-
-		public Object Load(string name, Type type) { return null; }
-
-		public Object[] LoadAll() { return new Object[0]; }
-
-		public Object[] LoadAll(Type type) { return new Object[0]; }
-
 		/// <summary>Drops the bundle (and, with unloadAllLoadedObjects, what was loaded from it: nothing here).</summary>
 		public void Unload(bool unloadAllLoadedObjects)
 		{
@@ -61,11 +50,6 @@ namespace UnityEngine
 			}
 		}
 
-		/// <summary>The form data is ignored; as WWW(url).</summary>
-		public WWW(string url, byte[] postData) : this(url)
-		{
-		}
-
 		static string Resolve(string url, out string path)
 		{
 			path = null;
@@ -98,61 +82,14 @@ namespace UnityEngine
 			return null;
 		}
 
-		public string url { get { return m_url; } }
-
-		/// <summary>True at once: the request is done when the constructor returns.</summary>
-		public bool isDone { get { return true; } }
-
-		public float progress { get { return 1f; } }
-		public float uploadProgress { get { return 1f; } }
-
 		/// <summary>Null on success, else why it failed.</summary>
 		public string error { get { return m_error; } }
-
-		/// <summary>The bytes read (empty on failure).</summary>
-		public byte[] bytes { get { return m_bytes != null ? (byte[])m_bytes.Clone() : new byte[0]; } }
-
-		public int size { get { return m_bytes != null ? m_bytes.Length : 0; } }
-
-		/// <summary>The bytes as UTF-8 text (a byte-order mark dropped); empty on failure.</summary>
-		public string text
-		{
-			get
-			{
-				if (m_bytes == null)
-					return "";
-				int start = m_bytes.Length >= 3 && m_bytes[0] == 0xEF && m_bytes[1] == 0xBB && m_bytes[2] == 0xBF ? 3 : 0;
-				return Encoding.UTF8.GetString(m_bytes, start, m_bytes.Length - start);
-			}
-		}
 
 		/// <summary>Bundles cannot be read here: null.</summary>
 		public AssetBundle assetBundle { get { return null; } }
 
-		/// <summary>No image decoder: null.</summary>
-		public Texture2D texture { get { return null; } }
-
-		/// <summary>No sound decoder: null.</summary>
-		public AudioClip audioClip { get { return null; } }
-
 		public void Dispose()
 		{
-		}
-
-		public static string EscapeURL(string s)
-		{
-			return s == null ? null : Uri.EscapeDataString(s);
-		}
-
-		public static string UnEscapeURL(string s)
-		{
-			return s == null ? null : Uri.UnescapeDataString(s);
-		}
-
-		/// <summary>There is no cache: as new WWW(url).</summary>
-		public static WWW LoadFromCacheOrDownload(string url, int version)
-		{
-			return new WWW(url);
 		}
 	}
 }

@@ -26,9 +26,7 @@ namespace UnityEngine
 	public class AudioClip : Object
 	{
 		[SerializeField] int m_samples;
-		[SerializeField] int m_channels = 1;
 		[SerializeField] int m_frequency = 44100;
-		[SerializeField] bool m_3D = true;
 
 		/// <summary>A blank clip of no length.</summary>
 		public AudioClip()
@@ -44,33 +42,6 @@ namespace UnityEngine
 
 		/// <summary>Seconds of sound: samples over frequency.</summary>
 		public float length { get { return m_frequency > 0 ? (float)m_samples / m_frequency : 0f; } }
-		public int samples { get { return m_samples; } }
-		public int channels { get { return m_channels; } }
-		public int frequency { get { return m_frequency; } }
-		public bool isReadyToPlay { get { return true; } }
-
-		public static AudioClip Create(string name, int lengthSamples, int channels, int frequency, bool _3D, bool stream)
-		{
-			AudioClip clip = new AudioClip();
-			clip.name = name;
-			clip.m_samples = Math.Max(0, lengthSamples);
-			clip.m_channels = Math.Max(1, channels);
-			clip.m_frequency = Math.Max(1, frequency);
-			clip.m_3D = _3D;
-			return clip;
-		}
-
-		public bool GetData(float[] data, int offsetSamples)
-		{
-			if (data != null)
-				Array.Clear(data, 0, data.Length);
-			return true;
-		}
-
-		public bool SetData(float[] data, int offsetSamples)
-		{
-			return true;
-		}
 	}
 
 	public class AudioSource : Behaviour
@@ -79,21 +50,9 @@ namespace UnityEngine
 		[SerializeField] float m_volume = 1f;
 		[SerializeField] float m_pitch = 1f;
 		[SerializeField] bool m_loop;
-		[SerializeField] bool m_mute;
 		[SerializeField] bool m_playOnAwake = true;
 		[SerializeField] float m_dopplerLevel = 1f;
-		[SerializeField] float m_minDistance = 1f;
 		[SerializeField] float m_maxDistance = 500f;
-		[SerializeField] float m_panLevel = 1f;
-		[SerializeField] float m_pan;
-		[SerializeField] float m_spread;
-		[SerializeField] int m_priority = 128;
-		[SerializeField] bool m_bypassEffects;
-		[SerializeField] bool m_bypassListenerEffects;
-		[SerializeField] bool m_bypassReverbZones;
-		[SerializeField] bool m_ignoreListenerVolume;
-		[SerializeField] bool m_ignoreListenerPause;
-		[SerializeField] AudioRolloffMode m_rolloffMode = AudioRolloffMode.Logarithmic;
 
 		// Playing state: the clip position (seconds) at the moment m_since (Time.time), advancing at pitch while playing.
 		bool m_playing;
@@ -116,21 +75,9 @@ namespace UnityEngine
 		}
 
 		public bool loop { get { return m_loop; } set { m_loop = value; } }
-		public bool mute { get { return m_mute; } set { m_mute = value; } }
 		public bool playOnAwake { get { return m_playOnAwake; } set { m_playOnAwake = value; } }
 		public float dopplerLevel { get { return m_dopplerLevel; } set { m_dopplerLevel = value; } }
-		public float minDistance { get { return m_minDistance; } set { m_minDistance = value; } }
 		public float maxDistance { get { return m_maxDistance; } set { m_maxDistance = value; } }
-		public float panLevel { get { return m_panLevel; } set { m_panLevel = value; } }
-		public float pan { get { return m_pan; } set { m_pan = value; } }
-		public float spread { get { return m_spread; } set { m_spread = value; } }
-		public int priority { get { return m_priority; } set { m_priority = value; } }
-		public bool bypassEffects { get { return m_bypassEffects; } set { m_bypassEffects = value; } }
-		public bool bypassListenerEffects { get { return m_bypassListenerEffects; } set { m_bypassListenerEffects = value; } }
-		public bool bypassReverbZones { get { return m_bypassReverbZones; } set { m_bypassReverbZones = value; } }
-		public bool ignoreListenerVolume { get { return m_ignoreListenerVolume; } set { m_ignoreListenerVolume = value; } }
-		public bool ignoreListenerPause { get { return m_ignoreListenerPause; } set { m_ignoreListenerPause = value; } }
-		public AudioRolloffMode rolloffMode { get { return m_rolloffMode; } set { m_rolloffMode = value; } }
 
 		float ClipLength { get { return m_clip != null ? m_clip.length : 0f; } }
 
@@ -177,12 +124,6 @@ namespace UnityEngine
 			}
 		}
 
-		public int timeSamples
-		{
-			get { return m_clip != null ? (int)(time * m_clip.frequency) : 0; }
-			set { time = m_clip != null && m_clip.frequency > 0 ? (float)value / m_clip.frequency : 0f; }
-		}
-
 		/// <summary>Starts the clip from the beginning, or resumes it where it was paused.</summary>
 		public void Play()
 		{
@@ -191,13 +132,6 @@ namespace UnityEngine
 			m_playing = true;
 			m_paused = false;
 			m_since = Time.time;
-		}
-
-		/// <summary>Starts after delay samples of 44.1 kHz, as Unity 4's Play(ulong) does.</summary>
-		public void Play(ulong delay)
-		{
-			Play();
-			m_position = -(float)delay / 44100f;
 		}
 
 		public void PlayDelayed(float delay)
@@ -220,46 +154,6 @@ namespace UnityEngine
 			m_position = Position();
 			m_paused = true;
 		}
-
-		/// <summary>Nothing is heard; a one-shot does not change isPlaying.</summary>
-		public void PlayOneShot(AudioClip clip)
-		{
-		}
-
-		public void PlayOneShot(AudioClip clip, float volumeScale)
-		{
-		}
-
-		/// <summary>Makes a temporary object with an AudioSource playing the clip, destroyed when the clip ends.</summary>
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position)
-		{
-			PlayClipAtPoint(clip, position, 1f);
-		}
-
-		public static void PlayClipAtPoint(AudioClip clip, Vector3 position, float volume)
-		{
-			if (clip == null)
-				return;
-			GameObject go = new GameObject("One shot audio");
-			go.transform.position = position;
-			AudioSource source = go.AddComponent<AudioSource>();
-			source.clip = clip;
-			source.volume = volume;
-			source.Play();
-			Object.Destroy(go, clip.length);
-		}
-
-		public void GetOutputData(float[] samples, int channel)
-		{
-			if (samples != null)
-				Array.Clear(samples, 0, samples.Length);
-		}
-
-		public void GetSpectrumData(float[] samples, int channel, FFTWindow window)
-		{
-			if (samples != null)
-				Array.Clear(samples, 0, samples.Length);
-		}
 	}
 
 	public enum FFTWindow
@@ -274,22 +168,6 @@ namespace UnityEngine
 
 	public class AudioListener : Behaviour
 	{
-		static float s_volume = 1f;
-
-		/// <summary>The master volume, 0..1 (1 until set).</summary>
-		public static float volume
-		{
-			get { return s_volume; }
-			set { s_volume = value; }
-		}
-
-		public static bool pause { get; set; }
-
-		public static void GetOutputData(float[] samples, int channel)
-		{
-			if (samples != null)
-				Array.Clear(samples, 0, samples.Length);
-		}
 	}
 
 	public static class AudioSettings
@@ -298,9 +176,6 @@ namespace UnityEngine
 
 		/// <summary>Stereo until set.</summary>
 		public static AudioSpeakerMode speakerMode { get; set; } = AudioSpeakerMode.Stereo;
-
-		/// <summary>The speaker mode the (absent) driver reports: the one set.</summary>
-		public static AudioSpeakerMode driverCaps { get { return speakerMode; } }
 
 		public static int outputSampleRate { get; set; } = 44100;
 
@@ -313,14 +188,5 @@ namespace UnityEngine
 			bufferLength = s_bufferLength;
 			numBuffers = s_numBuffers;
 		}
-
-		public static void SetDSPBufferSize(int bufferLength, int numBuffers)
-		{
-			s_bufferLength = bufferLength;
-			s_numBuffers = numBuffers;
-		}
-
-		/// <summary>Seconds of wall time since the audio system started.</summary>
-		public static double dspTime { get { return (DateTime.UtcNow - s_start).TotalSeconds; } }
 	}
 }

@@ -102,6 +102,7 @@ namespace UnityEngine
 			Time.ResetState();
 			Input.ResetState();
 			Physics.ResetState();
+			Screen.ResetState();
 		}
 
 		// ----- input, fed by the host -----

@@ -68,12 +68,6 @@ namespace UnityEngine
 			s_layerNames[5] = "UI";
 		}
 
-		public int value
-		{
-			get { return m_Mask; }
-			set { m_Mask = value; }
-		}
-
 		public static implicit operator int(LayerMask mask)
 		{
 			return mask.m_Mask;
@@ -117,20 +111,6 @@ namespace UnityEngine
 			return -1;
 		}
 
-		public static int GetMask(params string[] layerNames)
-		{
-			int mask = 0;
-			if (layerNames == null)
-				return 0;
-			foreach (string name in layerNames)
-			{
-				int layer = NameToLayer(name);
-				if (layer >= 0)
-					mask |= 1 << layer;
-			}
-			return mask;
-		}
-
 		public override string ToString()
 		{
 			return m_Mask.ToString();
@@ -161,11 +141,7 @@ namespace UnityEngine
 		public Vector3 point { get { return m_Point; } set { m_Point = value; } }
 		public Vector3 normal { get { return m_Normal; } set { m_Normal = value; } }
 		public float distance { get { return m_Distance; } set { m_Distance = value; } }
-		public Vector3 barycentricCoordinate { get { return m_Barycentric; } set { m_Barycentric = value; } }
-		public int triangleIndex { get { return -1; } }
 		public Vector2 textureCoord { get { return m_UV; } }
-		public Vector2 textureCoord2 { get { return m_UV; } }
-		public Vector2 lightmapCoord { get { return m_UV; } }
 		public Collider collider { get { return m_Collider; } }
 
 		public Rigidbody rigidbody
@@ -215,10 +191,6 @@ namespace UnityEngine
 		internal GameObject m_GameObject;
 		internal Transform m_Transform;
 		internal ContactPoint[] m_Contacts = new ContactPoint[0];
-
-		public Vector3 relativeVelocity { get { return m_RelativeVelocity; } }
-		/// <summary>The rigidbody that was hit (null for a collider without one).</summary>
-		public Rigidbody rigidbody { get { return m_Rigidbody; } }
 		/// <summary>The collider that was hit.</summary>
 		public Collider collider { get { return m_Collider; } }
 		/// <summary>The GameObject of the rigidbody that was hit, or of the collider.</summary>
@@ -240,14 +212,9 @@ namespace UnityEngine
 		internal Vector3 m_Normal;
 		internal Vector3 m_MoveDirection;
 		internal float m_MoveLength;
-
-		public CharacterController controller { get { return m_Controller; } }
-		public Collider collider { get { return m_Collider; } }
-		public Rigidbody rigidbody { get { return m_Collider != null ? m_Collider.attachedRigidbody : null; } }
 		public GameObject gameObject { get { return m_Collider != null ? m_Collider.gameObject : null; } }
 		public Transform transform { get { return m_Collider != null ? m_Collider.transform : null; } }
 		public Vector3 point { get { return m_Point; } }
-		public Vector3 normal { get { return m_Normal; } }
 		public Vector3 moveDirection { get { return m_MoveDirection; } }
 		public float moveLength { get { return m_MoveLength; } }
 	}
@@ -289,23 +256,6 @@ namespace UnityEngine
 			Bounds b = bounds;
 			return Physics.Clamp(position, b.min, b.max);
 		}
-
-		/// <summary>Casts a ray against this collider only (ignoring layers and enabled state, as Unity does).</summary>
-		public bool Raycast(Ray ray, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			Vector3 dir = ray.direction;
-			if (dir.sqrMagnitude < 1e-12f)
-				return false;
-			dir = dir.normalized;
-			Bounds b = bounds;
-			float t;
-			Vector3 n;
-			if (!Physics.RayBox(ray.origin, dir, b.min, b.max, distance, out t, out n))
-				return false;
-			hitInfo = new RaycastHit(this, ray.origin + dir * t, n, t);
-			return true;
-		}
 	}
 
 	public class BoxCollider : Collider
@@ -315,7 +265,6 @@ namespace UnityEngine
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 		public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-		public Vector3 extents { get { return m_Size * 0.5f; } set { m_Size = value * 2f; } }
 
 		public override Bounds bounds
 		{
@@ -380,12 +329,6 @@ namespace UnityEngine
 	public class MeshCollider : Collider
 	{
 		[SerializeField] Mesh m_SharedMesh;
-		[SerializeField] bool m_Convex;
-		[SerializeField] bool m_SmoothSphereCollisions;
-
-		public Mesh sharedMesh { get { return m_SharedMesh; } set { m_SharedMesh = value; } }
-		public bool convex { get { return m_Convex; } set { m_Convex = value; } }
-		public bool smoothSphereCollisions { get { return m_SmoothSphereCollisions; } set { m_SmoothSphereCollisions = value; } }
 
 		public override Bounds bounds
 		{
@@ -415,27 +358,12 @@ namespace UnityEngine
 		[SerializeField] Vector3 m_Center = Vector3.zero;
 		[SerializeField] float m_Radius = 0.5f;
 		[SerializeField] float m_Height = 2f;
-		[SerializeField] float m_SlopeLimit = 45f;
-		[SerializeField] float m_StepOffset = 0.3f;
-		[SerializeField] float m_SkinWidth = 0.08f;
-		[SerializeField] float m_MinMoveDistance = 0f;
-		bool m_IsGrounded;
 		Vector3 m_Velocity;
-		CollisionFlags m_CollisionFlags;
 		bool m_DetectCollisions = true;
-		float m_FallSpeed;
 
 		public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-		public float radius { get { return m_Radius; } set { m_Radius = value; } }
-		public float height { get { return m_Height; } set { m_Height = value; } }
-		public float slopeLimit { get { return m_SlopeLimit; } set { m_SlopeLimit = value; } }
-		public float stepOffset { get { return m_StepOffset; } set { m_StepOffset = value; } }
-		public float skinWidth { get { return m_SkinWidth; } set { m_SkinWidth = value; } }
-		public float minMoveDistance { get { return m_MinMoveDistance; } set { m_MinMoveDistance = value; } }
-		public bool isGrounded { get { return m_IsGrounded; } }
 		/// <summary>The velocity of the last Move (displacement / Time.deltaTime).</summary>
 		public Vector3 velocity { get { return m_Velocity; } }
-		public CollisionFlags collisionFlags { get { return m_CollisionFlags; } }
 		public bool detectCollisions { get { return m_DetectCollisions; } set { m_DetectCollisions = value; } }
 
 		/// <summary>The capsule's box: it stays upright whatever the rotation; radius scales with x/z, height with y.</summary>
@@ -449,88 +377,6 @@ namespace UnityEngine
 				float h = Math.Max(Math.Abs(m_Height * s.y), r * 2f);
 				return new Bounds(t.TransformPoint(m_Center), new Vector3(r * 2f, h, r * 2f));
 			}
-		}
-
-		/// <summary>Moves the transform by motion. A downward move that would take the bottom below the top of a non-trigger
-		/// collider under it (its top not above the bottom by more than stepOffset) stops on that top and grounds the controller.</summary>
-		public CollisionFlags Move(Vector3 motion)
-		{
-			Transform t = transform;
-			Vector3 start = t.position;
-			m_IsGrounded = false;
-			m_CollisionFlags = CollisionFlags.None;
-			if (motion.sqrMagnitude < m_MinMoveDistance * m_MinMoveDistance)
-			{
-				m_Velocity = Vector3.zero;
-				return m_CollisionFlags;
-			}
-
-			Bounds before = bounds;
-			Vector3 min0 = before.min, max0 = before.max;
-			t.position = start + motion;
-
-			Collider ground = null;
-			float groundTop = float.NegativeInfinity;
-			if (motion.y < 0f)
-			{
-				Vector3 min1 = min0 + motion, max1 = max0 + motion;
-				float tolerance = Math.Max(0.01f, m_StepOffset);
-				foreach (Collider c in Physics.LiveColliders())
-				{
-					if (c.isTrigger || ReferenceEquals(c, this) || Physics.IsInHierarchy(c.transform, t) || Physics.IgnoresPair(this, c))
-						continue;
-					Bounds b = c.bounds;
-					Vector3 bmin = b.min, bmax = b.max;
-					if (!Physics.OverlapXZ(min1, max1, bmin, bmax))
-						continue;
-					float top = bmax.y;
-					if (min0.y >= top - tolerance && min1.y < top && top > groundTop)
-					{
-						groundTop = top;
-						ground = c;
-					}
-				}
-			}
-
-			Vector3 hitPoint = Vector3.zero;
-			if (ground != null)
-			{
-				float lift = groundTop - (min0.y + motion.y);
-				t.position = t.position + new Vector3(0f, lift, 0f);
-				m_IsGrounded = true;
-				m_CollisionFlags |= CollisionFlags.Below;
-				Bounds gb = ground.bounds;
-				Bounds now = bounds;
-				hitPoint = Physics.Clamp(new Vector3(now.center.x, now.min.y, now.center.z), gb.min, gb.max);
-			}
-
-			Vector3 moved = t.position - start;
-			float dt = Time.deltaTime;
-			m_Velocity = dt > 0f ? moved / dt : Vector3.zero;
-
-			if (ground != null && gameObject.activeInHierarchy)
-			{
-				ControllerColliderHit hit = new ControllerColliderHit();
-				hit.m_Controller = this;
-				hit.m_Collider = ground;
-				hit.m_Point = hitPoint;
-				hit.m_Normal = Vector3.up;
-				hit.m_MoveDirection = motion.normalized;
-				hit.m_MoveLength = motion.magnitude;
-				gameObject.SendMessage("OnControllerColliderHit", hit, SendMessageOptions.DontRequireReceiver);
-			}
-			return m_CollisionFlags;
-		}
-
-		/// <summary>Moves at speed (units per second) along x/z; y of speed is ignored and gravity is applied. True when grounded.</summary>
-		public bool SimpleMove(Vector3 speed)
-		{
-			float dt = Time.deltaTime;
-			if (m_IsGrounded)
-				m_FallSpeed = 0f;
-			m_FallSpeed += Physics.gravity.y * dt;
-			Move(new Vector3(speed.x * dt, m_FallSpeed * dt, speed.z * dt));
-			return m_IsGrounded;
 		}
 	}
 
@@ -602,31 +448,12 @@ namespace UnityEngine
 					m_Constraints &= ~RigidbodyConstraints.FreezeRotation;
 			}
 		}
-
-		/// <summary>Local-space center of mass (plain: the transform's origin unless set).</summary>
-		public Vector3 centerOfMass { get { return m_CenterOfMass; } set { m_CenterOfMass = value; } }
 		public Vector3 worldCenterOfMass { get { return transform.TransformPoint(m_CenterOfMass); } }
 
 		public Vector3 position
 		{
 			get { return transform.position; }
 			set { transform.position = value; }
-		}
-
-		public Quaternion rotation
-		{
-			get { return transform.rotation; }
-			set { transform.rotation = value; }
-		}
-
-		public void MovePosition(Vector3 position)
-		{
-			transform.position = position;
-		}
-
-		public void MoveRotation(Quaternion rot)
-		{
-			transform.rotation = rot;
 		}
 
 		// ----- forces -----
@@ -648,32 +475,6 @@ namespace UnityEngine
 			m_SleepSteps = 0;
 		}
 
-		public void AddForce(float x, float y, float z)
-		{
-			AddForce(new Vector3(x, y, z), ForceMode.Force);
-		}
-
-		public void AddForce(float x, float y, float z, ForceMode mode)
-		{
-			AddForce(new Vector3(x, y, z), mode);
-		}
-
-		public void AddRelativeForce(Vector3 force)
-		{
-			AddForce(transform.TransformDirection(force), ForceMode.Force);
-		}
-
-		public void AddRelativeForce(Vector3 force, ForceMode mode)
-		{
-			AddForce(transform.TransformDirection(force), mode);
-		}
-
-		/// <summary>Torque in world space. Plain: the inertia is taken as the mass about every axis.</summary>
-		public void AddTorque(Vector3 torque)
-		{
-			AddTorque(torque, ForceMode.Force);
-		}
-
 		public void AddTorque(Vector3 torque, ForceMode mode)
 		{
 			switch (mode)
@@ -684,21 +485,6 @@ namespace UnityEngine
 				default: m_PendingAngularVelocityChange += torque; break;
 			}
 			m_SleepSteps = 0;
-		}
-
-		public void AddTorque(float x, float y, float z)
-		{
-			AddTorque(new Vector3(x, y, z), ForceMode.Force);
-		}
-
-		public void AddRelativeTorque(Vector3 torque)
-		{
-			AddTorque(transform.TransformDirection(torque), ForceMode.Force);
-		}
-
-		public void AddRelativeTorque(Vector3 torque, ForceMode mode)
-		{
-			AddTorque(transform.TransformDirection(torque), mode);
 		}
 
 		/// <summary>The force acts on the center of mass and, through the lever arm, as a torque.</summary>
@@ -713,67 +499,6 @@ namespace UnityEngine
 			AddTorque(Vector3.Cross(position - worldCenterOfMass, force), mode);
 		}
 
-		/// <summary>A force away from explosionPosition, fading linearly to zero at explosionRadius (0 = no falloff).</summary>
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius)
-		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, 0f, ForceMode.Force);
-		}
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier)
-		{
-			AddExplosionForce(explosionForce, explosionPosition, explosionRadius, upwardsModifier, ForceMode.Force);
-		}
-
-		public void AddExplosionForce(float explosionForce, Vector3 explosionPosition, float explosionRadius, float upwardsModifier, ForceMode mode)
-		{
-			Vector3 center = worldCenterOfMass;
-			Vector3 from = explosionPosition - Vector3.up * upwardsModifier;
-			Vector3 dir = center - from;
-			float dist = (center - explosionPosition).magnitude;
-			if (explosionRadius > 0f && dist > explosionRadius)
-				return;
-			float falloff = explosionRadius > 0f ? 1f - dist / explosionRadius : 1f;
-			if (dir.sqrMagnitude < 1e-12f)
-				dir = Vector3.up;
-			AddForce(dir.normalized * (explosionForce * falloff), mode);
-		}
-
-		public Vector3 GetPointVelocity(Vector3 worldPoint)
-		{
-			return m_Velocity + Vector3.Cross(m_AngularVelocity, worldPoint - worldCenterOfMass);
-		}
-
-		public Vector3 GetRelativePointVelocity(Vector3 relativePoint)
-		{
-			return GetPointVelocity(transform.TransformPoint(relativePoint));
-		}
-
-		/// <summary>Sweeps the bounds of this body's colliders along direction against the other colliders.</summary>
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo)
-		{
-			return SweepTest(direction, out hitInfo, Mathf.Infinity);
-		}
-
-		public bool SweepTest(Vector3 direction, out RaycastHit hitInfo, float distance)
-		{
-			hitInfo = new RaycastHit();
-			bool found = false;
-			foreach (Collider own in Physics.LiveColliders())
-			{
-				if (own.isTrigger || !ReferenceEquals(own.attachedRigidbody, this))
-					continue;
-				Bounds b = own.bounds;
-				RaycastHit hit;
-				if (Physics.SweepBox(b.center, b.extents, direction, distance, Physics.AllLayers, false, this, out hit)
-					&& (!found || hit.distance < hitInfo.distance))
-				{
-					hitInfo = hit;
-					found = true;
-				}
-			}
-			return found;
-		}
-
 		// ----- sleeping -----
 
 		/// <summary>Plain: not kinematic and (put to sleep, or both velocities about zero).</summary>
@@ -784,20 +509,6 @@ namespace UnityEngine
 			if (m_SleepSteps > 0)
 				return true;
 			return m_Velocity.sqrMagnitude < 0.005f && m_AngularVelocity.sqrMagnitude < 0.005f;
-		}
-
-		/// <summary>Stops the body and skips it for the next simulation step.</summary>
-		public void Sleep()
-		{
-			m_Velocity = Vector3.zero;
-			m_AngularVelocity = Vector3.zero;
-			ClearPending();
-			m_SleepSteps = 1;
-		}
-
-		public void WakeUp()
-		{
-			m_SleepSteps = 0;
 		}
 
 		internal void ClearPending()
@@ -823,15 +534,8 @@ namespace UnityEngine
 		[SerializeField] Vector3 m_Anchor = Vector3.zero;
 		[SerializeField] Vector3 m_Axis = Vector3.right;
 		[SerializeField] Vector3 m_ConnectedAnchor = Vector3.zero;
-		[SerializeField] float m_BreakForce = Mathf.Infinity;
-		[SerializeField] float m_BreakTorque = Mathf.Infinity;
 
 		public Rigidbody connectedBody { get { return m_ConnectedBody; } set { m_ConnectedBody = value; } }
-		public Vector3 anchor { get { return m_Anchor; } set { m_Anchor = value; } }
-		public Vector3 axis { get { return m_Axis; } set { m_Axis = value; } }
-		public Vector3 connectedAnchor { get { return m_ConnectedAnchor; } set { m_ConnectedAnchor = value; } }
-		public float breakForce { get { return m_BreakForce; } set { m_BreakForce = value; } }
-		public float breakTorque { get { return m_BreakTorque; } set { m_BreakTorque = value; } }
 	}
 
 	public class FixedJoint : Joint
@@ -840,43 +544,16 @@ namespace UnityEngine
 
 	public class HingeJoint : Joint
 	{
-		[SerializeField] bool m_UseSpring;
-		[SerializeField] bool m_UseMotor;
-		[SerializeField] bool m_UseLimits;
-
-		public bool useSpring { get { return m_UseSpring; } set { m_UseSpring = value; } }
-		public bool useMotor { get { return m_UseMotor; } set { m_UseMotor = value; } }
-		public bool useLimits { get { return m_UseLimits; } set { m_UseLimits = value; } }
-		public float angle { get { return 0f; } }
-		public float velocity { get { return 0f; } }
 	}
 
 	public class SpringJoint : Joint
 	{
-		[SerializeField] float m_Spring = 2f;
-		[SerializeField] float m_Damper = 0.2f;
-		[SerializeField] float m_MinDistance;
-		[SerializeField] float m_MaxDistance;
-
-		public float spring { get { return m_Spring; } set { m_Spring = value; } }
-		public float damper { get { return m_Damper; } set { m_Damper = value; } }
-		public float minDistance { get { return m_MinDistance; } set { m_MinDistance = value; } }
-		public float maxDistance { get { return m_MaxDistance; } set { m_MaxDistance = value; } }
 	}
 
 	public class ConfigurableJoint : Joint
 	{
 		[SerializeField] Vector3 m_SecondaryAxis = Vector3.up;
-		[SerializeField] Vector3 m_TargetPosition;
-		[SerializeField] Vector3 m_TargetVelocity;
 		[SerializeField] Quaternion m_TargetRotation = Quaternion.identity;
-		[SerializeField] Vector3 m_TargetAngularVelocity;
-
-		public Vector3 secondaryAxis { get { return m_SecondaryAxis; } set { m_SecondaryAxis = value; } }
-		public Vector3 targetPosition { get { return m_TargetPosition; } set { m_TargetPosition = value; } }
-		public Vector3 targetVelocity { get { return m_TargetVelocity; } set { m_TargetVelocity = value; } }
-		public Quaternion targetRotation { get { return m_TargetRotation; } set { m_TargetRotation = value; } }
-		public Vector3 targetAngularVelocity { get { return m_TargetAngularVelocity; } set { m_TargetAngularVelocity = value; } }
 	}
 
 	// ===== cloth (kept, not simulated) =====
@@ -884,65 +561,15 @@ namespace UnityEngine
 	public class Cloth : Component
 	{
 		[SerializeField] bool m_Enabled = true;
-		[SerializeField] bool m_UseGravity = true;
-		[SerializeField] float m_BendingStiffness = 1f;
-		[SerializeField] float m_StretchingStiffness = 1f;
-		[SerializeField] float m_Damping;
-		[SerializeField] float m_Thickness = 0.2f;
-		[SerializeField] bool m_SelfCollision;
-		[SerializeField] Vector3 m_ExternalAcceleration;
-		[SerializeField] Vector3 m_RandomAcceleration;
 
 		public bool enabled { get { return m_Enabled; } set { m_Enabled = value; } }
-		public bool useGravity { get { return m_UseGravity; } set { m_UseGravity = value; } }
-		public float bendingStiffness { get { return m_BendingStiffness; } set { m_BendingStiffness = value; } }
-		public float stretchingStiffness { get { return m_StretchingStiffness; } set { m_StretchingStiffness = value; } }
-		public float damping { get { return m_Damping; } set { m_Damping = value; } }
-		public float thickness { get { return m_Thickness; } set { m_Thickness = value; } }
-		public bool selfCollision { get { return m_SelfCollision; } set { m_SelfCollision = value; } }
-		public Vector3 externalAcceleration { get { return m_ExternalAcceleration; } set { m_ExternalAcceleration = value; } }
-		public Vector3 randomAcceleration { get { return m_RandomAcceleration; } set { m_RandomAcceleration = value; } }
 	}
 
 	public class InteractiveCloth : Cloth
 	{
-		[SerializeField] float m_Mass = 1f;
-		[SerializeField] float m_Friction = 0.5f;
-		[SerializeField] float m_Density = 1f;
-		[SerializeField] float m_Pressure;
-		[SerializeField] float m_CollisionResponse;
-		[SerializeField] float m_TearFactor;
-		[SerializeField] float m_AttachmentTearFactor = 0.5f;
-		[SerializeField] float m_AttachmentResponse = 0.2f;
-
-		public float mass { get { return m_Mass; } set { m_Mass = value; } }
-		public float friction { get { return m_Friction; } set { m_Friction = value; } }
-		public float density { get { return m_Density; } set { m_Density = value; } }
-		public float pressure { get { return m_Pressure; } set { m_Pressure = value; } }
-		public float collisionResponse { get { return m_CollisionResponse; } set { m_CollisionResponse = value; } }
-		public float tearFactor { get { return m_TearFactor; } set { m_TearFactor = value; } }
-		public float attachmentTearFactor { get { return m_AttachmentTearFactor; } set { m_AttachmentTearFactor = value; } }
-		public float attachmentResponse { get { return m_AttachmentResponse; } set { m_AttachmentResponse = value; } }
-		public bool isTeared { get { return false; } }
 
 		/// <summary>No cloth is simulated: the force is accepted and nothing is kept.</summary>
 		public void AddForceAtPosition(Vector3 force, Vector3 position, float radius)
-		{
-		}
-
-		public void AddForceAtPosition(Vector3 force, Vector3 position, float radius, ForceMode mode)
-		{
-		}
-
-		public void AttachToCollider(Collider collider)
-		{
-		}
-
-		public void AttachToCollider(Collider collider, bool tearable, bool twoWayInteraction)
-		{
-		}
-
-		public void DetachFromCollider(Collider collider)
 		{
 		}
 	}
@@ -954,9 +581,6 @@ namespace UnityEngine
 		public const int IgnoreRaycastLayer = 1 << 2;
 		public const int DefaultRaycastLayers = ~IgnoreRaycastLayer;
 		public const int AllLayers = ~0;
-		public const int kIgnoreRaycastLayer = IgnoreRaycastLayer;
-		public const int kDefaultRaycastLayers = DefaultRaycastLayers;
-		public const int kAllLayers = AllLayers;
 
 		// Bounds closer than this count as touching (resting contacts keep their OnCollisionStay).
 		const float ContactTolerance = 1e-3f;
@@ -965,13 +589,6 @@ namespace UnityEngine
 
 		static Vector3 s_gravity = new Vector3(0f, -9.81f, 0f);
 		static bool s_raycastsHitTriggers = true;
-		static float s_bounceThreshold = 2f;
-		static float s_sleepVelocity = 0.15f;
-		static float s_sleepAngularVelocity = 0.14f;
-		static float s_maxAngularVelocity = 7f;
-		static float s_minPenetrationForPenalty = 0.01f;
-		static float s_penetrationPenaltyForce = 10f;
-		static int s_solverIterationCount = 6;
 
 		static readonly bool[,] s_ignoredLayers = new bool[32, 32];
 		static readonly HashSet<PairKey> s_ignoredPairs = new HashSet<PairKey>();
@@ -980,46 +597,6 @@ namespace UnityEngine
 		static int s_step;
 
 		public static Vector3 gravity { get { return s_gravity; } set { s_gravity = value; } }
-		/// <summary>Whether ray, sphere and capsule casts hit triggers (Unity 4 default true).</summary>
-		public static bool raycastsHitTriggers { get { return s_raycastsHitTriggers; } set { s_raycastsHitTriggers = value; } }
-		public static float bounceThreshold { get { return s_bounceThreshold; } set { s_bounceThreshold = value; } }
-		public static float sleepVelocity { get { return s_sleepVelocity; } set { s_sleepVelocity = value; } }
-		public static float sleepAngularVelocity { get { return s_sleepAngularVelocity; } set { s_sleepAngularVelocity = value; } }
-		public static float maxAngularVelocity { get { return s_maxAngularVelocity; } set { s_maxAngularVelocity = value; } }
-		public static float minPenetrationForPenalty { get { return s_minPenetrationForPenalty; } set { s_minPenetrationForPenalty = value; } }
-		public static float penetrationPenaltyForce { get { return s_penetrationPenaltyForce; } set { s_penetrationPenaltyForce = value; } }
-		public static int solverIterationCount { get { return s_solverIterationCount; } set { s_solverIterationCount = value; } }
-
-		// ----- ignore rules (they affect contacts and events, not queries) -----
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2)
-		{
-			IgnoreCollision(collider1, collider2, true);
-		}
-
-		public static void IgnoreCollision(Collider collider1, Collider collider2, bool ignore)
-		{
-			if (collider1 == null || collider2 == null)
-				return;
-			PairKey key = new PairKey(collider1, collider2);
-			if (ignore)
-				s_ignoredPairs.Add(key);
-			else
-				s_ignoredPairs.Remove(key);
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2)
-		{
-			IgnoreLayerCollision(layer1, layer2, true);
-		}
-
-		public static void IgnoreLayerCollision(int layer1, int layer2, bool ignore)
-		{
-			if (layer1 < 0 || layer1 > 31 || layer2 < 0 || layer2 > 31)
-				return;
-			s_ignoredLayers[layer1, layer2] = ignore;
-			s_ignoredLayers[layer2, layer1] = ignore;
-		}
 
 		public static bool GetIgnoreLayerCollision(int layer1, int layer2)
 		{
@@ -1052,28 +629,9 @@ namespace UnityEngine
 			return Cast(ray.origin, ray.origin, 0f, ray.direction, distance, layerMask, s_raycastsHitTriggers, out hitInfo);
 		}
 
-		// Unity 5 spellings (maxDistance, queryTriggerInteraction), so that "maxDistance: d, layerMask: m" binds too.
-
-		public static bool Raycast(Vector3 origin, Vector3 direction, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			RaycastHit hit;
-			return Cast(origin, origin, 0f, direction, maxDistance, layerMask, HitsTriggers(queryTriggerInteraction), out hit);
-		}
-
 		public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
 		{
 			return Cast(origin, origin, 0f, direction, maxDistance, layerMask, HitsTriggers(queryTriggerInteraction), out hitInfo);
-		}
-
-		public static bool Raycast(Ray ray, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			RaycastHit hit;
-			return Cast(ray.origin, ray.origin, 0f, ray.direction, maxDistance, layerMask, HitsTriggers(queryTriggerInteraction), out hit);
-		}
-
-		public static bool Raycast(Ray ray, out RaycastHit hitInfo, float maxDistance, int layerMask, QueryTriggerInteraction queryTriggerInteraction = QueryTriggerInteraction.UseGlobal)
-		{
-			return Cast(ray.origin, ray.origin, 0f, ray.direction, maxDistance, layerMask, HitsTriggers(queryTriggerInteraction), out hitInfo);
 		}
 
 		/// <summary>Every hit along the ray, nearest first.</summary>
@@ -1085,18 +643,6 @@ namespace UnityEngine
 		public static RaycastHit[] RaycastAll(Vector3 origin, Vector3 direction, float distance = Mathf.Infinity, int layermask = DefaultRaycastLayers)
 		{
 			return CastAll(origin, origin, 0f, direction, distance, layermask, s_raycastsHitTriggers);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, int layerMask = DefaultRaycastLayers)
-		{
-			RaycastHit hit;
-			return Linecast(start, end, out hit, layerMask);
-		}
-
-		public static bool Linecast(Vector3 start, Vector3 end, out RaycastHit hitInfo, int layerMask = DefaultRaycastLayers)
-		{
-			Vector3 d = end - start;
-			return Cast(start, start, 0f, d, d.magnitude, layerMask, s_raycastsHitTriggers, out hitInfo);
 		}
 
 		// ----- SphereCast: a ray against bounds grown by the radius -----
@@ -1115,16 +661,6 @@ namespace UnityEngine
 		public static bool SphereCast(Ray ray, float radius, out RaycastHit hitInfo, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
 		{
 			return Cast(ray.origin, ray.origin, radius, ray.direction, distance, layerMask, s_raycastsHitTriggers, out hitInfo);
-		}
-
-		public static RaycastHit[] SphereCastAll(Ray ray, float radius, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return CastAll(ray.origin, ray.origin, radius, ray.direction, distance, layerMask, s_raycastsHitTriggers);
-		}
-
-		public static RaycastHit[] SphereCastAll(Vector3 origin, float radius, Vector3 direction, float distance = Mathf.Infinity, int layerMask = DefaultRaycastLayers)
-		{
-			return CastAll(origin, origin, radius, direction, distance, layerMask, s_raycastsHitTriggers);
 		}
 
 		// ----- CapsuleCast: the segment's box grown by the radius, swept from the segment's middle -----

@@ -12,10 +12,6 @@ namespace UnityEngine
 	{
 		[SerializeField] bool m_enabled = true;
 		[SerializeField] Material[] m_materials = new Material[0];
-		[SerializeField] bool m_castShadows = true;
-		[SerializeField] bool m_receiveShadows = true;
-		[SerializeField] int m_lightmapIndex = -1;
-		[SerializeField] int m_sortingOrder;
 		// Which slots hold this renderer's own copy (made by reading material/materials); not copied by Instantiate.
 		bool[] m_owned = new bool[0];
 
@@ -30,11 +26,6 @@ namespace UnityEngine
 		{
 			get { return m_enabled && !m_destroyed && gameObject != null && gameObject.activeInHierarchy; }
 		}
-
-		public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
-		public bool receiveShadows { get { return m_receiveShadows; } set { m_receiveShadows = value; } }
-		public int lightmapIndex { get { return m_lightmapIndex; } set { m_lightmapIndex = value; } }
-		public int sortingOrder { get { return m_sortingOrder; } set { m_sortingOrder = value; } }
 
 		public Material sharedMaterial
 		{
@@ -152,18 +143,12 @@ namespace UnityEngine
 	{
 		[SerializeField] Transform[] m_bones = new Transform[0];
 		[SerializeField] Mesh m_sharedMesh;
-		[SerializeField] Transform m_rootBone;
-		[SerializeField] bool m_updateWhenOffscreen;
 
 		public Transform[] bones
 		{
 			get { return m_bones; }
 			set { m_bones = value ?? new Transform[0]; }
 		}
-
-		public Mesh sharedMesh { get { return m_sharedMesh; } set { m_sharedMesh = value; } }
-		public Transform rootBone { get { return m_rootBone; } set { m_rootBone = value; } }
-		public bool updateWhenOffscreen { get { return m_updateWhenOffscreen; } set { m_updateWhenOffscreen = value; } }
 
 		internal override Mesh BoundsMesh { get { return m_sharedMesh; } }
 	}
@@ -240,29 +225,7 @@ namespace UnityEngine
 
 		public bool isSupported { get { return true; } }
 
-		public int maximumLOD { get; set; }
-		public int renderQueue { get; set; }
-
-		public static int globalMaximumLOD { get; set; }
-
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!s_propertyIds.TryGetValue(name, out id))
-			{
-				id = s_propertyIds.Count + 1;
-				s_propertyIds[name] = id;
-			}
-			return id;
-		}
-
 		static readonly Dictionary<string, object> s_globals = new Dictionary<string, object>();
-
-		public static void SetGlobalColor(string propertyName, Color color) { s_globals[propertyName] = color; }
-		public static void SetGlobalVector(string propertyName, Vector4 vec) { s_globals[propertyName] = vec; }
-		public static void SetGlobalFloat(string propertyName, float value) { s_globals[propertyName] = value; }
-		public static void SetGlobalTexture(string propertyName, Texture tex) { s_globals[propertyName] = tex; }
-		public static void SetGlobalMatrix(string propertyName, Matrix4x4 mat) { s_globals[propertyName] = mat; }
 	}
 
 	public class Material : Object
@@ -305,31 +268,11 @@ namespace UnityEngine
 			CopyPropertiesFromMaterial(source);
 		}
 
-		/// <summary>Unity 4 also makes a material from shader source text; here the text only names it.</summary>
-		public Material(string contents)
-		{
-			m_shader = Shader.Find(contents ?? "");
-		}
-
 		public Shader shader
 		{
 			get { return m_shader; }
 			set { m_shader = value; }
 		}
-
-		public int renderQueue
-		{
-			get { return m_renderQueue >= 0 ? m_renderQueue : (m_shader != null && m_shader.renderQueue > 0 ? m_shader.renderQueue : 2000); }
-			set { m_renderQueue = value; }
-		}
-
-		public string[] shaderKeywords
-		{
-			get { return (string[])m_keywords.Clone(); }
-			set { m_keywords = value == null ? new string[0] : (string[])value.Clone(); }
-		}
-
-		public int passCount { get { return 1; } }
 
 		// ----- the usual properties -----
 
@@ -337,24 +280,6 @@ namespace UnityEngine
 		{
 			get { return GetColor("_Color"); }
 			set { SetColor("_Color", value); }
-		}
-
-		public Texture mainTexture
-		{
-			get { return GetTexture("_MainTex"); }
-			set { SetTexture("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureOffset
-		{
-			get { return GetTextureOffset("_MainTex"); }
-			set { SetTextureOffset("_MainTex", value); }
-		}
-
-		public Vector2 mainTextureScale
-		{
-			get { return GetTextureScale("_MainTex"); }
-			set { SetTextureScale("_MainTex", value); }
 		}
 
 		// ----- by name -----
@@ -412,9 +337,6 @@ namespace UnityEngine
 
 		public void SetFloat(string propertyName, float value) { Set(m_floats, propertyName, value); }
 
-		public int GetInt(string propertyName) { return (int)GetFloat(propertyName); }
-		public void SetInt(string propertyName, int value) { SetFloat(propertyName, value); }
-
 		public Vector4 GetVector(string propertyName)
 		{
 			Vector4 v;
@@ -437,13 +359,6 @@ namespace UnityEngine
 
 		public void SetTexture(string propertyName, Texture texture) { Set(m_textures, propertyName, texture); }
 
-		public Vector2 GetTextureOffset(string propertyName)
-		{
-			Vector2 v;
-			TryGet(m_offsets, propertyName, out v);
-			return v;
-		}
-
 		public void SetTextureOffset(string propertyName, Vector2 offset) { Set(m_offsets, propertyName, offset); }
 
 		/// <summary>(1, 1) until set.</summary>
@@ -454,18 +369,6 @@ namespace UnityEngine
 				return v;
 			return new Vector2(1f, 1f);
 		}
-
-		public void SetTextureScale(string propertyName, Vector2 scale) { Set(m_scales, propertyName, scale); }
-
-		public Matrix4x4 GetMatrix(string propertyName)
-		{
-			Matrix4x4 m;
-			if (TryGet(m_matrices, propertyName, out m))
-				return m;
-			return Matrix4x4.identity;
-		}
-
-		public void SetMatrix(string propertyName, Matrix4x4 matrix) { Set(m_matrices, propertyName, matrix); }
 
 		/// <summary>True once the property was set by any setter; "_Color" and "_MainTex" always.</summary>
 		public bool HasProperty(string propertyName)
@@ -492,32 +395,6 @@ namespace UnityEngine
 			m_renderQueue = mat.m_renderQueue;
 			m_keywords = (string[])mat.m_keywords.Clone();
 		}
-
-		public void Lerp(Material start, Material end, float t)
-		{
-			foreach (Entry<Color> e in start.m_colors)
-				SetColor(e.key, Color.Lerp(e.value, end.GetColor(e.key), t));
-			foreach (Entry<float> e in start.m_floats)
-				SetFloat(e.key, e.value + (end.GetFloat(e.key) - e.value) * Mathf.Clamp01(t));
-		}
-
-		public void EnableKeyword(string keyword)
-		{
-			if (Array.IndexOf(m_keywords, keyword) < 0)
-			{
-				Array.Resize(ref m_keywords, m_keywords.Length + 1);
-				m_keywords[m_keywords.Length - 1] = keyword;
-			}
-		}
-
-		public void DisableKeyword(string keyword)
-		{
-			List<string> list = new List<string>(m_keywords);
-			list.Remove(keyword);
-			m_keywords = list.ToArray();
-		}
-
-		public bool SetPass(int pass) { return true; }
 	}
 
 	// ----- textures -----
@@ -546,8 +423,6 @@ namespace UnityEngine
 	{
 		[SerializeField] int m_width;
 		[SerializeField] int m_height;
-		[SerializeField] int m_anisoLevel = 1;
-		[SerializeField] float m_mipMapBias;
 
 		public virtual int width
 		{
@@ -560,11 +435,6 @@ namespace UnityEngine
 			get { return m_height; }
 			set { m_height = value; }
 		}
-
-		public int anisoLevel { get { return m_anisoLevel; } set { m_anisoLevel = value; } }
-		public float mipMapBias { get { return m_mipMapBias; } set { m_mipMapBias = value; } }
-
-		public static int masterTextureLimit { get; set; }
 	}
 
 	public class Texture2D : Texture
@@ -605,8 +475,6 @@ namespace UnityEngine
 			set { Resize(width, value); }
 		}
 
-		public int mipmapCount { get { return m_mipmap ? 1 + (int)Math.Floor(Math.Log(Math.Max(1, Math.Max(width, height)), 2)) : 1; } }
-
 		/// <summary>Changes the size; the pixels become clear, as Unity leaves them undefined.</summary>
 		public bool Resize(int width, int height)
 		{
@@ -619,15 +487,6 @@ namespace UnityEngine
 			return (Color[])m_pixels.Clone();
 		}
 
-		public Color[] GetPixels(int x, int y, int blockWidth, int blockHeight)
-		{
-			Color[] result = new Color[blockWidth * blockHeight];
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					result[j * blockWidth + i] = GetPixel(x + i, y + j);
-			return result;
-		}
-
 		public void SetPixels(Color[] colors)
 		{
 			if (colors == null)
@@ -637,70 +496,13 @@ namespace UnityEngine
 			Array.Copy(colors, m_pixels, m_pixels.Length);
 		}
 
-		public void SetPixels(int x, int y, int blockWidth, int blockHeight, Color[] colors)
-		{
-			if (colors == null)
-				throw new ArgumentNullException("colors");
-			for (int j = 0; j < blockHeight; j++)
-				for (int i = 0; i < blockWidth; i++)
-					SetPixel(x + i, y + j, colors[j * blockWidth + i]);
-		}
-
-		/// <summary>Clamped to the edges, as a clamped texture reads.</summary>
-		public Color GetPixel(int x, int y)
-		{
-			if (m_pixels.Length == 0)
-				return new Color(0f, 0f, 0f, 0f);
-			x = Math.Min(Math.Max(x, 0), width - 1);
-			y = Math.Min(Math.Max(y, 0), height - 1);
-			return m_pixels[y * width + x];
-		}
-
-		public void SetPixel(int x, int y, Color color)
-		{
-			if (x < 0 || y < 0 || x >= width || y >= height)
-				return;
-			m_pixels[y * width + x] = color;
-		}
-
-		/// <summary>Bilinear read at u, v in 0..1.</summary>
-		public Color GetPixelBilinear(float u, float v)
-		{
-			if (m_pixels.Length == 0)
-				return new Color(0f, 0f, 0f, 0f);
-			float fx = u * width - 0.5f, fy = v * height - 0.5f;
-			int x0 = (int)Math.Floor(fx), y0 = (int)Math.Floor(fy);
-			float tx = fx - x0, ty = fy - y0;
-			Color bottom = Color.Lerp(GetPixel(x0, y0), GetPixel(x0 + 1, y0), tx);
-			Color top = Color.Lerp(GetPixel(x0, y0 + 1), GetPixel(x0 + 1, y0 + 1), tx);
-			return Color.Lerp(bottom, top, ty);
-		}
-
 		public void Apply()
-		{
-		}
-
-		public void Apply(bool updateMipmaps)
-		{
-		}
-
-		public void Apply(bool updateMipmaps, bool makeNoLongerReadable)
 		{
 		}
 
 		/// <summary>There is no frame buffer: the pixels are left as they are.</summary>
 		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
 		{
-		}
-
-		public void ReadPixels(Rect source, int destX, int destY)
-		{
-		}
-
-		/// <summary>No image decoder here: the texture keeps its size and pixels; true when there were bytes.</summary>
-		public bool LoadImage(byte[] data)
-		{
-			return data != null && data.Length > 0;
 		}
 
 		public static Texture2D whiteTexture
@@ -714,27 +516,12 @@ namespace UnityEngine
 				return t;
 			}
 		}
-
-		public static Texture2D blackTexture
-		{
-			get
-			{
-				Texture2D t = new Texture2D(4, 4, false);
-				Color[] px = t.m_pixels;
-				for (int i = 0; i < px.Length; i++)
-					px[i] = new Color(0f, 0f, 0f, 0f);
-				return t;
-			}
-		}
 	}
 
 	public class RenderTexture : Texture
 	{
 		[SerializeField] int m_depth;
 		[SerializeField] RenderTextureFormat m_format;
-		[SerializeField] bool m_useMipMap;
-		[SerializeField] bool m_isPowerOfTwo;
-		bool m_created;
 
 		RenderTexture()
 		{
@@ -748,46 +535,8 @@ namespace UnityEngine
 			m_format = format;
 		}
 
-		public RenderTexture(int width, int height, int depth) : this(width, height, depth, RenderTextureFormat.Default)
-		{
-		}
-
 		/// <summary>The render texture drawn into; null is the screen.</summary>
 		public static RenderTexture active { get; set; }
-
-		public int depth { get { return m_depth; } set { m_depth = value; } }
-		public RenderTextureFormat format { get { return m_format; } set { m_format = value; } }
-		public bool useMipMap { get { return m_useMipMap; } set { m_useMipMap = value; } }
-		public bool isPowerOfTwo { get { return m_isPowerOfTwo; } set { m_isPowerOfTwo = value; } }
-
-		public bool Create()
-		{
-			m_created = true;
-			return true;
-		}
-
-		public void Release()
-		{
-			m_created = false;
-		}
-
-		public bool IsCreated()
-		{
-			return m_created;
-		}
-
-		public void DiscardContents()
-		{
-		}
-
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0, RenderTextureFormat format = RenderTextureFormat.Default)
-		{
-			return new RenderTexture(width, height, depthBuffer, format);
-		}
-
-		public static void ReleaseTemporary(RenderTexture temp)
-		{
-		}
 	}
 
 	// ----- meshes -----
@@ -813,44 +562,7 @@ namespace UnityEngine
 			set { m_vertices = value == null ? new Vector3[0] : (Vector3[])value.Clone(); RecalculateBounds(); }
 		}
 
-		public Vector3[] normals
-		{
-			get { return (Vector3[])m_normals.Clone(); }
-			set { m_normals = value == null ? new Vector3[0] : (Vector3[])value.Clone(); }
-		}
-
-		public Vector4[] tangents
-		{
-			get { return (Vector4[])m_tangents.Clone(); }
-			set { m_tangents = value == null ? new Vector4[0] : (Vector4[])value.Clone(); }
-		}
-
-		public Vector2[] uv
-		{
-			get { return (Vector2[])m_uv.Clone(); }
-			set { m_uv = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-		}
-
-		public Vector2[] uv2
-		{
-			get { return (Vector2[])m_uv2.Clone(); }
-			set { m_uv2 = value == null ? new Vector2[0] : (Vector2[])value.Clone(); }
-		}
-
-		public Color[] colors
-		{
-			get { return (Color[])m_colors.Clone(); }
-			set { m_colors = value == null ? new Color[0] : (Color[])value.Clone(); }
-		}
-
-		public int[] triangles
-		{
-			get { return (int[])m_triangles.Clone(); }
-			set { m_triangles = value == null ? new int[0] : (int[])value.Clone(); }
-		}
-
 		public int vertexCount { get { return m_vertices.Length; } }
-		public int subMeshCount { get { return 1; } }
 
 		public Bounds bounds
 		{
@@ -870,42 +582,6 @@ namespace UnityEngine
 				b.Encapsulate(m_vertices[i]);
 			m_bounds = b;
 		}
-
-		/// <summary>Area-weighted face normals summed per vertex.</summary>
-		public void RecalculateNormals()
-		{
-			Vector3[] n = new Vector3[m_vertices.Length];
-			for (int i = 0; i + 2 < m_triangles.Length; i += 3)
-			{
-				int a = m_triangles[i], b = m_triangles[i + 1], c = m_triangles[i + 2];
-				if (a >= n.Length || b >= n.Length || c >= n.Length)
-					continue;
-				Vector3 face = Vector3.Cross(m_vertices[b] - m_vertices[a], m_vertices[c] - m_vertices[a]);
-				n[a] += face;
-				n[b] += face;
-				n[c] += face;
-			}
-			for (int i = 0; i < n.Length; i++)
-				n[i] = n[i].normalized;
-			m_normals = n;
-		}
-
-		public void Clear()
-		{
-			m_vertices = new Vector3[0];
-			m_normals = new Vector3[0];
-			m_tangents = new Vector4[0];
-			m_uv = new Vector2[0];
-			m_uv2 = new Vector2[0];
-			m_colors = new Color[0];
-			m_triangles = new int[0];
-			m_bounds = new Bounds(Vector3.zero, Vector3.zero);
-		}
-
-		public int[] GetTriangles(int submesh) { return triangles; }
-		public void SetTriangles(int[] triangles, int submesh) { this.triangles = triangles; }
-		public void Optimize() { }
-		public void MarkDynamic() { }
 
 		internal Mesh Copy()
 		{
@@ -970,56 +646,12 @@ namespace UnityEngine
 		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass = -1)
 		{
 		}
-
-		public static void DrawTexture(Rect screenRect, Texture texture)
-		{
-		}
-
-		public static void DrawTexture(Rect screenRect, Texture texture, Material mat)
-		{
-		}
-
-		public static void DrawMesh(Mesh mesh, Vector3 position, Quaternion rotation, Material material, int layer)
-		{
-		}
-
-		public static void DrawMesh(Mesh mesh, Matrix4x4 matrix, Material material, int layer)
-		{
-		}
-
-		public static void DrawMeshNow(Mesh mesh, Vector3 position, Quaternion rotation)
-		{
-		}
-
-		public static void DrawMeshNow(Mesh mesh, Matrix4x4 matrix)
-		{
-		}
 	}
 
 	public static class GL
 	{
-		public const int TRIANGLES = 4;
-		public const int TRIANGLE_STRIP = 5;
-		public const int QUADS = 7;
-		public const int LINES = 1;
 
 		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor) { }
-		public static void Clear(bool clearDepth, bool clearColor, Color backgroundColor, float depth) { }
-		public static void PushMatrix() { }
-		public static void PopMatrix() { }
-		public static void LoadOrtho() { }
-		public static void LoadIdentity() { }
-		public static void LoadPixelMatrix() { }
-		public static void MultMatrix(Matrix4x4 mat) { }
-		public static void Begin(int mode) { }
-		public static void End() { }
-		public static void Vertex3(float x, float y, float z) { }
-		public static void Vertex(Vector3 v) { }
-		public static void TexCoord2(float x, float y) { }
-		public static void Color(Color c) { }
-		public static void Viewport(Rect pixelRect) { }
-		public static void Flush() { }
-		public static bool wireframe { get; set; }
 	}
 
 	// ----- scene lighting and fog -----
@@ -1040,9 +672,6 @@ namespace UnityEngine
 		public static float fogStartDistance { get; set; } = 0f;
 		public static float fogEndDistance { get; set; } = 300f;
 		public static Color ambientLight { get; set; } = new Color(0.2f, 0.2f, 0.2f, 1f);
-		public static float haloStrength { get; set; } = 0.5f;
-		public static float flareStrength { get; set; } = 1f;
-		public static Material skybox { get; set; }
 	}
 
 	public enum LightType
@@ -1057,21 +686,9 @@ namespace UnityEngine
 	{
 		[SerializeField] Color m_color = Color.white;
 		[SerializeField] float m_intensity = 1f;
-		[SerializeField] float m_range = 10f;
-		[SerializeField] LightType m_type = LightType.Point;
-		[SerializeField] float m_spotAngle = 30f;
-		[SerializeField] int m_cullingMask = -1;
-		[SerializeField] float m_shadowStrength = 1f;
-		[SerializeField] Texture m_cookie;
 
 		public Color color { get { return m_color; } set { m_color = value; } }
 		public float intensity { get { return m_intensity; } set { m_intensity = value; } }
-		public float range { get { return m_range; } set { m_range = value; } }
-		public LightType type { get { return m_type; } set { m_type = value; } }
-		public float spotAngle { get { return m_spotAngle; } set { m_spotAngle = value; } }
-		public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
-		public float shadowStrength { get { return m_shadowStrength; } set { m_shadowStrength = value; } }
-		public Texture cookie { get { return m_cookie; } set { m_cookie = value; } }
 	}
 
 	// ----- cameras -----
@@ -1089,16 +706,11 @@ namespace UnityEngine
 	{
 		[SerializeField] float m_fieldOfView = 60f;
 		[SerializeField] float m_nearClipPlane = 0.3f;
-		[SerializeField] float m_farClipPlane = 1000f;
 		[SerializeField] bool m_orthographic;
 		[SerializeField] float m_orthographicSize = 5f;
-		[SerializeField] float m_depth;
-		[SerializeField] int m_cullingMask = -1;
 		[SerializeField] Color m_backgroundColor = new Color(0.192156866f, 0.3019608f, 0.4745098f, 0f);
-		[SerializeField] CameraClearFlags m_clearFlags = CameraClearFlags.Skybox;
 		[SerializeField] Rect m_rect = new Rect(0f, 0f, 1f, 1f);
 		[SerializeField] RenderTexture m_targetTexture;
-		[SerializeField] bool m_hdr;
 		[SerializeField] float m_aspect;
 		[SerializeField] bool m_aspectSet;
 
@@ -1120,37 +732,11 @@ namespace UnityEngine
 		/// <summary>The camera being rendered; there is no rendering, so this is Camera.main.</summary>
 		public static Camera current { get { return main; } }
 
-		/// <summary>The enabled cameras on active objects.</summary>
-		public static Camera[] allCameras
-		{
-			get
-			{
-				List<Camera> list = new List<Camera>();
-				foreach (Object o in Object.FindObjectsOfType(typeof(Camera)))
-					if (((Camera)o).enabled)
-						list.Add((Camera)o);
-				return list.ToArray();
-			}
-		}
-
-		public static int allCamerasCount { get { return allCameras.Length; } }
-
 		public float fieldOfView { get { return m_fieldOfView; } set { m_fieldOfView = value; } }
-		public float nearClipPlane { get { return m_nearClipPlane; } set { m_nearClipPlane = value; } }
-		public float farClipPlane { get { return m_farClipPlane; } set { m_farClipPlane = value; } }
 		public bool orthographic { get { return m_orthographic; } set { m_orthographic = value; } }
 		/// <summary>Unity 4's older name of orthographic.</summary>
 		public bool isOrthoGraphic { get { return m_orthographic; } set { m_orthographic = value; } }
 		public float orthographicSize { get { return m_orthographicSize; } set { m_orthographicSize = value; } }
-		public float depth { get { return m_depth; } set { m_depth = value; } }
-		public int cullingMask { get { return m_cullingMask; } set { m_cullingMask = value; } }
-		public Color backgroundColor { get { return m_backgroundColor; } set { m_backgroundColor = value; } }
-		public CameraClearFlags clearFlags { get { return m_clearFlags; } set { m_clearFlags = value; } }
-		public RenderTexture targetTexture { get { return m_targetTexture; } set { m_targetTexture = value; } }
-		public bool hdr { get { return m_hdr; } set { m_hdr = value; } }
-
-		/// <summary>The viewport rect, in 0..1 of the screen.</summary>
-		public Rect rect { get { return m_rect; } set { m_rect = value; } }
 
 		int TargetWidth { get { return m_targetTexture != null ? m_targetTexture.width : Screen.width; } }
 		int TargetHeight { get { return m_targetTexture != null ? m_targetTexture.height : Screen.height; } }
@@ -1188,37 +774,6 @@ namespace UnityEngine
 				m_aspect = value;
 				m_aspectSet = true;
 			}
-		}
-
-		public void ResetAspect()
-		{
-			m_aspectSet = false;
-		}
-
-		public void Render()
-		{
-		}
-
-		public void CopyFrom(Camera other)
-		{
-			if (other == null)
-				return;
-			m_fieldOfView = other.m_fieldOfView;
-			m_nearClipPlane = other.m_nearClipPlane;
-			m_farClipPlane = other.m_farClipPlane;
-			m_orthographic = other.m_orthographic;
-			m_orthographicSize = other.m_orthographicSize;
-			m_depth = other.m_depth;
-			m_cullingMask = other.m_cullingMask;
-			m_backgroundColor = other.m_backgroundColor;
-			m_clearFlags = other.m_clearFlags;
-			m_rect = other.m_rect;
-			m_targetTexture = other.m_targetTexture;
-			m_hdr = other.m_hdr;
-			m_aspect = other.m_aspect;
-			m_aspectSet = other.m_aspectSet;
-			transform.position = other.transform.position;
-			transform.rotation = other.transform.rotation;
 		}
 
 		// ----- projection -----
@@ -1304,48 +859,6 @@ namespace UnityEngine
 		{
 			return ViewportPointToRay(ScreenToViewportPoint(position));
 		}
-
-		/// <summary>Unity's projection matrix (OpenGL convention) for the current settings.</summary>
-		public Matrix4x4 projectionMatrix
-		{
-			get
-			{
-				Matrix4x4 m = new Matrix4x4();
-				float n = m_nearClipPlane, f = m_farClipPlane;
-				if (m_orthographic)
-				{
-					float hh = m_orthographicSize, hw = hh * aspect;
-					m.m00 = 1f / hw;
-					m.m11 = 1f / hh;
-					m.m22 = -2f / (f - n);
-					m.m23 = -(f + n) / (f - n);
-					m.m33 = 1f;
-				}
-				else
-				{
-					float t = 1f / (float)Math.Tan(m_fieldOfView * 0.5 * Math.PI / 180.0);
-					m.m00 = t / aspect;
-					m.m11 = t;
-					m.m22 = -(f + n) / (f - n);
-					m.m23 = -2f * f * n / (f - n);
-					m.m32 = -1f;
-				}
-				return m;
-			}
-		}
-
-		/// <summary>World to camera space in Unity's convention (camera looks down -z of this space).</summary>
-		public Matrix4x4 worldToCameraMatrix
-		{
-			get
-			{
-				Matrix4x4 flip = Matrix4x4.identity;
-				flip.m22 = -1f;
-				return flip * Matrix4x4.TRS(transform.position, transform.rotation, Vector3.one).inverse;
-			}
-		}
-
-		public Matrix4x4 cameraToWorldMatrix { get { return worldToCameraMatrix.inverse; } }
 	}
 
 	// ----- terrain -----
@@ -1353,40 +866,11 @@ namespace UnityEngine
 	public class Terrain : Behaviour
 	{
 		[SerializeField] Material m_materialTemplate;
-		[SerializeField] float m_heightmapPixelError = 5f;
-		[SerializeField] float m_basemapDistance = 1000f;
-		[SerializeField] float m_treeDistance = 5000f;
-		[SerializeField] float m_detailObjectDistance = 80f;
-		[SerializeField] bool m_castShadows = true;
-
-		public static Terrain activeTerrain { get { return (Terrain)Object.FindObjectOfType(typeof(Terrain)); } }
-
-		public static Terrain[] activeTerrains
-		{
-			get
-			{
-				Object[] found = Object.FindObjectsOfType(typeof(Terrain));
-				Terrain[] result = new Terrain[found.Length];
-				Array.Copy(found, result, found.Length);
-				return result;
-			}
-		}
 
 		public Material materialTemplate { get { return m_materialTemplate; } set { m_materialTemplate = value; } }
-		public float heightmapPixelError { get { return m_heightmapPixelError; } set { m_heightmapPixelError = value; } }
-		public float basemapDistance { get { return m_basemapDistance; } set { m_basemapDistance = value; } }
-		public float treeDistance { get { return m_treeDistance; } set { m_treeDistance = value; } }
-		public float detailObjectDistance { get { return m_detailObjectDistance; } set { m_detailObjectDistance = value; } }
-		public bool castShadows { get { return m_castShadows; } set { m_castShadows = value; } }
 
 		public void Flush()
 		{
-		}
-
-		/// <summary>No height data: the terrain is flat, so the height above the terrain's own origin is 0.</summary>
-		public float SampleHeight(Vector3 worldPosition)
-		{
-			return 0f;
 		}
 	}
 
@@ -1430,7 +914,6 @@ namespace UnityEngine
 		[SerializeField] Color m_startColor = Color.white;
 		[SerializeField] float m_gravityModifier;
 		[SerializeField] int m_maxParticles = 1000;
-		[SerializeField] bool m_playOnAwake = true;
 		[SerializeField] float m_playbackSpeed = 1f;
 
 		readonly List<Particle> m_particles = new List<Particle>();
@@ -1441,27 +924,14 @@ namespace UnityEngine
 		uint m_seed = 1;
 
 		public bool isPlaying { get { return m_playing && !m_paused; } }
-		public bool isPaused { get { return m_paused; } }
-		public bool isStopped { get { return !m_playing && !m_paused; } }
 
 		public bool loop { get { return m_loop; } set { m_loop = value; } }
 		/// <summary>Seconds in one cycle of the system (5 by default).</summary>
 		public float duration { get { return m_duration; } }
 		public float emissionRate { get { return m_emissionRate; } set { m_emissionRate = value; } }
-		public bool enableEmission { get { return m_enableEmission; } set { m_enableEmission = value; } }
 		public float startLifetime { get { return m_startLifetime; } set { m_startLifetime = value; } }
 		public float startSpeed { get { return m_startSpeed; } set { m_startSpeed = value; } }
-		public float startSize { get { return m_startSize; } set { m_startSize = value; } }
-		public float startRotation { get { return m_startRotation; } set { m_startRotation = value; } }
-		public float startDelay { get { return m_startDelay; } set { m_startDelay = value; } }
-		public Color startColor { get { return m_startColor; } set { m_startColor = value; } }
-		public float gravityModifier { get { return m_gravityModifier; } set { m_gravityModifier = value; } }
 		public int maxParticles { get { return m_maxParticles; } set { m_maxParticles = Math.Max(0, value); } }
-		public bool playOnAwake { get { return m_playOnAwake; } set { m_playOnAwake = value; } }
-		public float playbackSpeed { get { return m_playbackSpeed; } set { m_playbackSpeed = value; } }
-		/// <summary>Seconds into the current cycle.</summary>
-		public float time { get { return m_time; } set { m_time = value; } }
-		public int particleCount { get { return m_particles.Count; } }
 
 		public void Play() { Play(true); }
 
@@ -1496,16 +966,12 @@ namespace UnityEngine
 				ForChildren(delegate(ParticleSystem p) { p.Stop(false); });
 		}
 
-		public void Clear() { Clear(true); }
-
 		public void Clear(bool withChildren)
 		{
 			m_particles.Clear();
 			if (withChildren)
 				ForChildren(delegate(ParticleSystem p) { p.Clear(false); });
 		}
-
-		public bool IsAlive() { return IsAlive(true); }
 
 		public bool IsAlive(bool withChildren)
 		{
@@ -1546,27 +1012,6 @@ namespace UnityEngine
 			}
 		}
 
-		public void Emit(Vector3 position, Vector3 velocity, float size, float lifetime, Color color)
-		{
-			if (m_particles.Count >= m_maxParticles)
-				return;
-			Particle p = new Particle();
-			p.position = position;
-			p.velocity = velocity;
-			p.size = size;
-			p.lifetime = lifetime;
-			p.startLifetime = lifetime;
-			p.color = color;
-			p.randomSeed = m_seed++;
-			m_particles.Add(p);
-		}
-
-		public void Emit(Particle particle)
-		{
-			if (m_particles.Count < m_maxParticles)
-				m_particles.Add(particle);
-		}
-
 		/// <summary>Copies the living particles into the array (as many as fit); returns how many were copied.</summary>
 		public int GetParticles(Particle[] particles)
 		{
@@ -1587,12 +1032,6 @@ namespace UnityEngine
 			for (int i = 0; i < n; i++)
 				if (particles[i].lifetime > 0f)
 					m_particles.Add(particles[i]);
-		}
-
-		/// <summary>Runs the system for t seconds (moves and ages particles, emits while playing).</summary>
-		public void Simulate(float t)
-		{
-			Advance(t, true);
 		}
 
 		internal void Advance(float deltaTime, bool force)

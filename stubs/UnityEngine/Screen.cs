@@ -35,15 +35,12 @@ namespace UnityEngine
 		static int s_width = 1280;
 		static int s_height = 720;
 		static bool s_fullScreen;
-		static bool s_showCursor = true;
 
 		/// <summary>Pixels across the game view (1280 until SetResolution).</summary>
 		public static int width { get { return s_width; } }
 
 		/// <summary>Pixels up the game view (720 until SetResolution).</summary>
 		public static int height { get { return s_height; } }
-
-		public static float dpi { get { return 96f; } }
 
 		public static bool fullScreen
 		{
@@ -107,12 +104,6 @@ namespace UnityEngine
 
 		public static bool lockCursor { get; set; }
 
-		public static bool showCursor
-		{
-			get { return s_showCursor; }
-			set { s_showCursor = value; }
-		}
-
 		/// <summary>SleepTimeout.SystemSetting until set.</summary>
 		public static int sleepTimeout { get; set; } = SleepTimeout.SystemSetting;
 
@@ -127,7 +118,6 @@ namespace UnityEngine
 			s_width = 1280;
 			s_height = 720;
 			s_fullScreen = false;
-			s_showCursor = true;
 			lockCursor = false;
 			sleepTimeout = SleepTimeout.SystemSetting;
 		}
@@ -137,9 +127,6 @@ namespace UnityEngine
 	{
 		static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
 		static int s_level = 3;
-
-		/// <summary>The six quality levels, lowest first.</summary>
-		public static string[] names { get { return (string[])s_names.Clone(); } }
 
 		/// <summary>3 ("Good") until set.</summary>
 		public static int GetQualityLevel()
@@ -157,36 +144,9 @@ namespace UnityEngine
 			s_level = Math.Min(Math.Max(index, 0), s_names.Length - 1);
 		}
 
-		public static void IncreaseLevel()
-		{
-			IncreaseLevel(false);
-		}
-
-		public static void IncreaseLevel(bool applyExpensiveChanges)
-		{
-			SetQualityLevel(s_level + 1, applyExpensiveChanges);
-		}
-
-		public static void DecreaseLevel()
-		{
-			DecreaseLevel(false);
-		}
-
-		public static void DecreaseLevel(bool applyExpensiveChanges)
-		{
-			SetQualityLevel(s_level - 1, applyExpensiveChanges);
-		}
-
 		public static int vSyncCount { get; set; } = 1;
-		public static int antiAliasing { get; set; }
 		public static int pixelLightCount { get; set; } = 2;
-		public static float shadowDistance { get; set; } = 150f;
-		public static int shadowCascades { get; set; } = 1;
 		public static int masterTextureLimit { get; set; }
-		public static float lodBias { get; set; } = 1f;
-		public static int maximumLODLevel { get; set; }
-		public static int maxQueuedFrames { get; set; } = -1;
-		public static bool softVegetation { get; set; } = true;
 	}
 
 	public static class SystemInfo
@@ -194,7 +154,6 @@ namespace UnityEngine
 		static string s_uniqueId;
 
 		public static string deviceModel { get { return "PC"; } }
-		public static string deviceName { get { return Environment.MachineName; } }
 
 		/// <summary>A stable 40-hex-digit string derived from the machine name.</summary>
 		public static string deviceUniqueIdentifier
@@ -212,70 +171,16 @@ namespace UnityEngine
 				return s_uniqueId;
 			}
 		}
-
-		public static string operatingSystem { get { return RuntimeInformation.OSDescription; } }
-		public static string processorType { get { return RuntimeInformation.ProcessArchitecture.ToString(); } }
-		public static int processorCount { get { return Environment.ProcessorCount; } }
-
-		/// <summary>Megabytes of memory the runtime can use.</summary>
-		public static int systemMemorySize
-		{
-			get { return (int)Math.Min(int.MaxValue, GC.GetGCMemoryInfo().TotalAvailableMemoryBytes / (1024L * 1024L)); }
-		}
-
-		public static string graphicsDeviceName { get { return "Stand-in graphics device"; } }
-		public static string graphicsDeviceVendor { get { return "None"; } }
-		public static string graphicsDeviceVersion { get { return "Stand-in 1.0"; } }
-		public static int graphicsDeviceID { get { return 0; } }
-		public static int graphicsDeviceVendorID { get { return 0; } }
-		public static int graphicsMemorySize { get { return 1024; } }
 		public static int graphicsShaderLevel { get { return 30; } }
-		public static bool graphicsMultiThreaded { get { return false; } }
-		public static bool supportsShadows { get { return true; } }
-		public static bool supportsRenderTextures { get { return true; } }
-		public static bool supportsImageEffects { get { return true; } }
-		public static bool supports3DTextures { get { return true; } }
-		public static bool supportsComputeShaders { get { return false; } }
-		public static bool supportsInstancing { get { return false; } }
-		public static bool supportsVertexPrograms { get { return true; } }
-		public static int supportedRenderTargetCount { get { return 4; } }
-		public static int maxTextureSize { get { return 8192; } }
-
-		public static bool SupportsRenderTextureFormat(RenderTextureFormat format)
-		{
-			return true;
-		}
 	}
 
 	public static class Profiler
 	{
-		public static bool enabled { get; set; }
-		public static string logFile { get; set; }
 
 		/// <summary>Bytes the garbage collector currently holds (GC.GetTotalMemory), capped to uint.</summary>
 		public static uint GetTotalAllocatedMemory()
 		{
 			return (uint)Math.Min(uint.MaxValue, GC.GetTotalMemory(false));
 		}
-
-		public static uint GetTotalReservedMemory()
-		{
-			return (uint)Math.Min(uint.MaxValue, GC.GetGCMemoryInfo().HeapSizeBytes);
-		}
-
-		public static uint GetTotalUnusedReservedMemory()
-		{
-			return GetTotalReservedMemory() - Math.Min(GetTotalReservedMemory(), GetTotalAllocatedMemory());
-		}
-
-		public static uint GetMonoHeapSize() { return GetTotalReservedMemory(); }
-		public static uint GetMonoUsedSize() { return GetTotalAllocatedMemory(); }
-
-		public static int GetRuntimeMemorySize(Object o) { return 0; }
-
-		public static void BeginSample(string name) { }
-		public static void BeginSample(string name, Object targetObject) { }
-		public static void EndSample() { }
-		public static void AddFramesFromFile(string file) { }
 	}
 }
