@@ -565,11 +565,6 @@ public class AudioObject : MonoBehaviour
 		return m_paused || (returnTrueIfStillFadingOut && m_afterFade == AfterFade.Pause);
 	}
 
-	public void Pause()
-	{
-		Pause(0f);
-	}
-
 	/// <summary>Pauses, after fading out over fadeOut seconds.</summary>
 	public void Pause(float fadeOut)
 	{
@@ -588,11 +583,6 @@ public class AudioObject : MonoBehaviour
 		{
 			m_source.Pause();
 		}
-	}
-
-	public void Unpause()
-	{
-		Unpause(0f);
 	}
 
 	/// <summary>Plays on from where it was paused, fading in over fadeIn seconds.</summary>

@@ -128,15 +128,6 @@ public class MediaPlayerCtrl : MonoBehaviour
 		}
 	}
 
-	public void Stop()
-	{
-		if (m_state == MEDIAPLAYER_STATE.PLAYING || m_state == MEDIAPLAYER_STATE.PAUSED || m_state == MEDIAPLAYER_STATE.END)
-		{
-			m_seekMs = 0f;
-			m_state = MEDIAPLAYER_STATE.STOPPED;
-		}
-	}
-
 	public MEDIAPLAYER_STATE GetCurrentState()
 	{
 		return m_state;

@@ -162,21 +162,7 @@ public class JSONObject
 	public void AddField(string name, string value) { AddField(name, CreateStringObject(value)); }
 	public void AddField(string name, bool value) { AddField(name, new JSONObject(value)); }
 	public void AddField(string name, int value) { AddField(name, new JSONObject(value)); }
-	public void AddField(string name, long value) { AddField(name, new JSONObject(value)); }
 	public void AddField(string name, float value) { AddField(name, new JSONObject(value)); }
-
-	public void AddField(string name, double value)
-	{
-		JSONObject o = new JSONObject((float)value);
-		AddField(name, o);
-	}
-
-	/// <summary>Adds a field of any value: null, a JSONObject, a string, a bool, a number or an enum (as its number);
-	/// anything else as its text.</summary>
-	public void AddField(string name, object value)
-	{
-		AddField(name, FromObject(value));
-	}
 
 	static JSONObject FromObject(object value)
 	{
@@ -222,11 +208,6 @@ public class JSONObject
 			return;
 		}
 		AddField(name, value);
-	}
-
-	public bool HasField(string name)
-	{
-		return type == Type.OBJECT && keys.IndexOf(name) >= 0;
 	}
 
 	/// <summary>The first value under that key, or null.</summary>
@@ -303,17 +284,6 @@ public class JSONObject
 		return true;
 	}
 
-	public bool GetField(ref long field, string name)
-	{
-		double d = 0.0;
-		if (!GetField(ref d, name))
-		{
-			return false;
-		}
-		field = (long)d;
-		return true;
-	}
-
 	public bool GetField(ref int field, string name)
 	{
 		double d = 0.0;
@@ -354,20 +324,6 @@ public class JSONObject
 			return double.TryParse(str, NumberStyles.Float, CultureInfo.InvariantCulture, out d);
 		}
 		return false;
-	}
-
-	// ----- indexers -----
-
-	public JSONObject this[int index]
-	{
-		get { return index >= 0 && index < list.Count ? list[index] : null; }
-		set
-		{
-			if (index >= 0 && index < list.Count)
-			{
-				list[index] = value;
-			}
-		}
 	}
 
 	/// <summary>get: the first value under the key (or null); set: replaces the first one, or adds the field.</summary>

@@ -512,8 +512,6 @@ public class UIButtonColor : UIWidgetContainer
 	/// <summary>The object whose widget is coloured (this one when none).</summary>
 	public GameObject tweenTarget;
 	public Color hover = new Color(225f / 255f, 200f / 255f, 150f / 255f, 1f);
-	public Color pressed = new Color(183f / 255f, 163f / 255f, 123f / 255f, 1f);
-	public Color disabledColor = Color.grey;
 
 	[NonSerialized] bool m_initDone;
 	[NonSerialized] Color m_defaultColor = Color.white;
@@ -1030,17 +1028,6 @@ public abstract class UITweener : MonoBehaviour
 		get { return (duration > 0f ? 1f / duration : 1000f) * m_direction; }
 	}
 
-	/// <summary>How far the tween is, 0..1; setting it samples the tween there.</summary>
-	public float tweenFactor
-	{
-		get { return m_factor; }
-		set
-		{
-			m_factor = Mathf.Clamp01(value);
-			Sample(m_factor, false);
-		}
-	}
-
 	protected virtual void Update()
 	{
 		float delta = ignoreTimeScale ? Time.unscaledDeltaTime : Time.deltaTime;
@@ -1131,12 +1118,6 @@ public abstract class UITweener : MonoBehaviour
 		enabled = true;
 	}
 
-	/// <summary>Plays in the other direction.</summary>
-	public void Toggle()
-	{
-		Play(m_direction < 0f);
-	}
-
 	/// <summary>Goes back to where the current direction starts (0 forward, 1 reverse), with the delay to wait again.</summary>
 	public void ResetToBeginning()
 	{
@@ -1146,11 +1127,6 @@ public abstract class UITweener : MonoBehaviour
 	}
 
 	public void AddOnFinished(EventDelegate.Callback del)
-	{
-		EventDelegate.Add(onFinished, del);
-	}
-
-	public void AddOnFinished(EventDelegate del)
 	{
 		EventDelegate.Add(onFinished, del);
 	}
@@ -1323,13 +1299,6 @@ public class TweenScale : UITweener
 /// <summary>NGUI's helpers for making and removing UI objects.</summary>
 public static class NGUITools
 {
-	/// <summary>An empty child of the parent at its origin, on its layer.</summary>
-	public static GameObject AddChild(GameObject parent)
-	{
-		GameObject go = new GameObject();
-		Attach(go, parent);
-		return go;
-	}
 
 	/// <summary>A copy of the prefab under the parent: local position zero, rotation identity, scale one, the parent's layer.</summary>
 	public static GameObject AddChild(GameObject parent, GameObject prefab)
@@ -1368,14 +1337,6 @@ public static class NGUITools
 		}
 		Object.Destroy(obj);
 	}
-
-	public static void SetActive(GameObject go, bool state)
-	{
-		if (go != null)
-		{
-			go.SetActive(state);
-		}
-	}
 }
 
 /// <summary>A callback kept in NGUI's event lists (onClick, onChange, onFinished). A callback on a MonoBehaviour is
@@ -1399,14 +1360,6 @@ public class EventDelegate
 	public EventDelegate(Callback call)
 	{
 		Set(call);
-	}
-
-	public MonoBehaviour target { get { return mTarget; } }
-	public string methodName { get { return mMethodName; } }
-
-	public bool isValid
-	{
-		get { return mCachedCallback != null || (mTarget != null && !string.IsNullOrEmpty(mMethodName)); }
 	}
 
 	void Set(Callback call)
@@ -1527,19 +1480,6 @@ public class EventDelegate
 		}
 	}
 
-	/// <summary>Replaces the list's callbacks with this one.</summary>
-	public static EventDelegate Set(List<EventDelegate> list, Callback callback)
-	{
-		if (list == null)
-		{
-			return null;
-		}
-		EventDelegate del = new EventDelegate(callback);
-		list.Clear();
-		list.Add(del);
-		return del;
-	}
-
 	/// <summary>Adds the callback unless the list has it already.</summary>
 	public static EventDelegate Add(List<EventDelegate> list, Callback callback)
 	{
@@ -1565,28 +1505,6 @@ public class EventDelegate
 		return del;
 	}
 
-	public static void Add(List<EventDelegate> list, EventDelegate ev)
-	{
-		Add(list, ev, ev != null && ev.oneShot);
-	}
-
-	public static void Add(List<EventDelegate> list, EventDelegate ev, bool oneShot)
-	{
-		if (list == null || ev == null)
-		{
-			return;
-		}
-		foreach (EventDelegate existing in list)
-		{
-			if (existing != null && existing.Equals(ev))
-			{
-				return;
-			}
-		}
-		ev.oneShot = oneShot;
-		list.Add(ev);
-	}
-
 	/// <summary>Removes the callback; false when the list did not have it.</summary>
 	public static bool Remove(List<EventDelegate> list, Callback callback)
 	{
@@ -1605,11 +1523,6 @@ public class EventDelegate
 		}
 		return false;
 	}
-
-	public static bool Remove(List<EventDelegate> list, EventDelegate ev)
-	{
-		return list != null && ev != null && list.Remove(ev);
-	}
 }
 
 /// <summary>NGUI's localization table (global namespace): the dictionaries handed over per language, the selected
@@ -1622,20 +1535,6 @@ public static class Localization
 
 	/// <summary>Runs when the language changes (UILocalize listens to refresh its label).</summary>
 	public static event Action onLocalize;
-
-	/// <summary>The selected language; setting one handed over before selects it again.</summary>
-	public static string language
-	{
-		get { return s_language; }
-		set
-		{
-			Dictionary<string, string> dict;
-			if (value != null && s_languages.TryGetValue(value, out dict))
-			{
-				Select(value, dict);
-			}
-		}
-	}
 
 	/// <summary>Keeps the dictionary for the language and selects that language.</summary>
 	public static void Set(string languageName, Dictionary<string, string> dictionary)
@@ -1668,10 +1567,5 @@ public static class Localization
 			return value;
 		}
 		return key;
-	}
-
-	public static bool Exists(string key)
-	{
-		return key != null && s_current != null && s_current.ContainsKey(key);
 	}
 }

@@ -12,10 +12,6 @@ public class InvalidToken : Exception
 	public InvalidToken(string message) : base(message)
 	{
 	}
-
-	public InvalidToken(string message, Exception inner) : base(message, inner)
-	{
-	}
 }
 
 public static class TokenCheck

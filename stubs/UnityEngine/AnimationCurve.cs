@@ -134,48 +134,6 @@ namespace UnityEngine
 			return (b.value - a.value) / dt;
 		}
 
-		// If another key already sits at key.time, the moved key keeps its old time (as Unity).
-		public int MoveKey(int index, Keyframe key)
-		{
-			Keyframe old = m_Keys[index];
-			m_Keys.RemoveAt(index);
-			int result = AddKey(key);
-			if (result < 0)
-			{
-				key.time = old.time;
-				result = 0;
-				while (result < m_Keys.Count && m_Keys[result].time <= key.time)
-					result++;
-				m_Keys.Insert(result, key);
-			}
-			return result;
-		}
-
-		public void RemoveKey(int index)
-		{
-			m_Keys.RemoveAt(index);
-		}
-
-		public void SmoothTangents(int index, float weight)
-		{
-			if (index < 0 || index >= m_Keys.Count)
-				return;
-			int count = m_Keys.Count;
-			if (count < 2)
-				return;
-			Keyframe key = m_Keys[index];
-			float slope;
-			if (index == 0)
-				slope = Slope(m_Keys[0], m_Keys[1]);
-			else if (index == count - 1)
-				slope = Slope(m_Keys[count - 2], m_Keys[count - 1]);
-			else
-				slope = (1f + weight) * 0.5f * Slope(m_Keys[index - 1], key) + (1f - weight) * 0.5f * Slope(key, m_Keys[index + 1]);
-			key.inTangent = slope;
-			key.outTangent = slope;
-			m_Keys[index] = key;
-		}
-
 		public float Evaluate(float time)
 		{
 			int count = m_Keys.Count;
@@ -225,13 +183,6 @@ namespace UnityEngine
 			return new AnimationCurve(
 				new Keyframe(timeStart, valueStart, 0f, tangent),
 				new Keyframe(timeEnd, valueEnd, tangent, 0f));
-		}
-
-		public static AnimationCurve EaseInOut(float timeStart, float valueStart, float timeEnd, float valueEnd)
-		{
-			return new AnimationCurve(
-				new Keyframe(timeStart, valueStart, 0f, 0f),
-				new Keyframe(timeEnd, valueEnd, 0f, 0f));
 		}
 	}
 }

@@ -64,12 +64,9 @@ namespace UnityEngine
 		public static SystemLanguage systemLanguage { get; set; }
 		public static bool isEditor { get { return false; } }
 		public static bool isPlaying { get { return true; } }
-		public static bool runInBackground { get; set; }
 		public static int targetFrameRate { get; set; }
-		public static string unityVersion { get { return "4.6.0f3"; } }
 		public static int loadedLevel { get { return s_loadedLevel; } }
 		public static string loadedLevelName { get { return s_loadedLevelName; } }
-		public static int levelCount { get { return EngineHost.LevelNames.Count; } }
 
 		internal static void SetLoadedLevel(int index, string name)
 		{
@@ -104,15 +101,6 @@ namespace UnityEngine
 			EngineHost.QueueLevel(EngineHost.LevelIndex(name));
 		}
 
-		public static AsyncOperation LoadLevelAsync(int index)
-		{
-			LoadLevel(index);
-			AsyncOperation op = new AsyncOperation();
-			op.m_progress = 1f;
-			op.m_isDone = true;
-			return op;
-		}
-
 		public static AsyncOperation LoadLevelAdditiveAsync(int index)
 		{
 			EngineHost.LevelName(index);
@@ -127,11 +115,6 @@ namespace UnityEngine
 		public static void Quit()
 		{
 			EngineHost.RequestQuit();
-		}
-
-		public static void OpenURL(string url)
-		{
-			Debug.Log("OpenURL: " + url);
 		}
 	}
 
@@ -153,7 +136,6 @@ namespace UnityEngine
 		public static float maximumDeltaTime { get; set; }
 
 		public static float deltaTime { get { return s_inFixedStep ? fixedDeltaTime : s_deltaTime; } }
-		public static float smoothDeltaTime { get { return deltaTime; } }
 
 		public static float timeScale
 		{
@@ -216,20 +198,11 @@ namespace UnityEngine
 		}
 
 		public static void Log(object message) { Write("", message); }
-		public static void Log(object message, Object context) { Write("", message); }
 		public static void LogWarning(object message) { Write("Warning: ", message); }
-		public static void LogWarning(object message, Object context) { Write("Warning: ", message); }
 		public static void LogError(object message) { Write("Error: ", message); }
-		public static void LogError(object message, Object context) { Write("Error: ", message); }
 		public static void LogException(Exception exception) { Write("Exception: ", exception); }
-		public static void LogException(Exception exception, Object context) { Write("Exception: ", exception); }
-
-		public static void DrawLine(Vector3 start, Vector3 end) { }
 		public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-		public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-		public static void DrawRay(Vector3 start, Vector3 dir) { }
 		public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-		public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
 
 		public static void Break() { }
 	}
@@ -291,34 +264,6 @@ namespace UnityEngine
 				sb.Append(Escape(pair.Key)).Append('\t').Append(pair.Value.Key).Append('\t').Append(Escape(pair.Value.Value)).Append('\n');
 			File.WriteAllText(FilePath, sb.ToString());
 		}
-
-		public static bool HasKey(string key) { return Values.ContainsKey(key); }
-		public static void DeleteKey(string key) { Values.Remove(key); }
-		public static void DeleteAll() { Values.Clear(); }
-
-		public static void SetInt(string key, int value) { Values[key] = new KeyValuePair<char, string>('i', value.ToString(CultureInfo.InvariantCulture)); }
-		public static void SetFloat(string key, float value) { Values[key] = new KeyValuePair<char, string>('f', value.ToString("R", CultureInfo.InvariantCulture)); }
-		public static void SetString(string key, string value) { Values[key] = new KeyValuePair<char, string>('s', value ?? ""); }
-
-		public static int GetInt(string key, int defaultValue = 0)
-		{
-			KeyValuePair<char, string> v;
-			int result;
-			return Values.TryGetValue(key, out v) && v.Key == 'i' && int.TryParse(v.Value, NumberStyles.Integer, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-		}
-
-		public static float GetFloat(string key, float defaultValue = 0f)
-		{
-			KeyValuePair<char, string> v;
-			float result;
-			return Values.TryGetValue(key, out v) && v.Key == 'f' && float.TryParse(v.Value, NumberStyles.Float, CultureInfo.InvariantCulture, out result) ? result : defaultValue;
-		}
-
-		public static string GetString(string key, string defaultValue = "")
-		{
-			KeyValuePair<char, string> v;
-			return Values.TryGetValue(key, out v) && v.Key == 's' ? v.Value : defaultValue;
-		}
 	}
 
 	public class TextAsset : Object
@@ -335,7 +280,6 @@ namespace UnityEngine
 		}
 
 		public string text { get { return Encoding.UTF8.GetString(m_bytes).TrimStart('\uFEFF'); } }
-		public byte[] bytes { get { return m_bytes; } }
 
 		public override string ToString()
 		{
@@ -449,13 +393,6 @@ namespace UnityEngine
 			op.m_progress = 1f;
 			op.m_isDone = true;
 			return op;
-		}
-
-		public static void UnloadAsset(Object assetToUnload)
-		{
-			foreach (KeyValuePair<string, Object> pair in new List<KeyValuePair<string, Object>>(s_loaded))
-				if (pair.Value == assetToUnload)
-					s_loaded.Remove(pair.Key);
 		}
 	}
 }

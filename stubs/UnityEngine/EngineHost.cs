@@ -109,7 +109,6 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
 		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
-		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
 		public static void SetJoystickNames(params string[] names) { Input.SetJoystickNames(names); }
 
 		/// <summary>Clicks the immediate-mode GUI control that shows this text, in the next frame's OnGUI.</summary>

@@ -358,10 +358,6 @@ namespace UnityEngine
 		public static bool GetKey(string name) { return GetKey(KeyFromName(name)); }
 		public static bool GetKeyDown(string name) { return GetKeyDown(KeyFromName(name)); }
 		public static bool GetKeyUp(string name) { return GetKeyUp(KeyFromName(name)); }
-
-		public static bool anyKey { get { return s_keys.Count > 0 || s_buttons.Count > 0; } }
-
-		public static bool GetButton(string buttonName) { return ButtonHeld(s_buttons, s_keys, buttonName); }
 		public static bool GetButtonDown(string buttonName) { return ButtonHeld(s_buttons, s_keys, buttonName) && !ButtonHeld(s_previousButtons, s_previousKeys, buttonName); }
 		public static bool GetButtonUp(string buttonName) { return !ButtonHeld(s_buttons, s_keys, buttonName) && ButtonHeld(s_previousButtons, s_previousKeys, buttonName); }
 

@@ -81,8 +81,6 @@ namespace UnityEngine
 			}
 		}
 
-		public static Matrix4x4 zero { get { return new Matrix4x4(); } }
-
 		public static Matrix4x4 identity
 		{
 			get
@@ -95,8 +93,6 @@ namespace UnityEngine
 				return m;
 			}
 		}
-
-		public bool isIdentity { get { return this == identity; } }
 
 		public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
 		{
@@ -142,41 +138,6 @@ namespace UnityEngine
 			return new Vector4(this[0, i], this[1, i], this[2, i], this[3, i]);
 		}
 
-		public Vector4 GetRow(int i)
-		{
-			return new Vector4(this[i, 0], this[i, 1], this[i, 2], this[i, 3]);
-		}
-
-		public void SetColumn(int i, Vector4 v)
-		{
-			this[0, i] = v.x;
-			this[1, i] = v.y;
-			this[2, i] = v.z;
-			this[3, i] = v.w;
-		}
-
-		public void SetRow(int i, Vector4 v)
-		{
-			this[i, 0] = v.x;
-			this[i, 1] = v.y;
-			this[i, 2] = v.z;
-			this[i, 3] = v.w;
-		}
-
-		public Vector3 MultiplyPoint(Vector3 v)
-		{
-			Vector3 r;
-			r.x = m00 * v.x + m01 * v.y + m02 * v.z + m03;
-			r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
-			r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
-			float w = m30 * v.x + m31 * v.y + m32 * v.z + m33;
-			w = 1f / w;
-			r.x *= w;
-			r.y *= w;
-			r.z *= w;
-			return r;
-		}
-
 		public Vector3 MultiplyPoint3x4(Vector3 v)
 		{
 			Vector3 r;
@@ -184,34 +145,6 @@ namespace UnityEngine
 			r.y = m10 * v.x + m11 * v.y + m12 * v.z + m13;
 			r.z = m20 * v.x + m21 * v.y + m22 * v.z + m23;
 			return r;
-		}
-
-		public Vector3 MultiplyVector(Vector3 v)
-		{
-			Vector3 r;
-			r.x = m00 * v.x + m01 * v.y + m02 * v.z;
-			r.y = m10 * v.x + m11 * v.y + m12 * v.z;
-			r.z = m20 * v.x + m21 * v.y + m22 * v.z;
-			return r;
-		}
-
-		public static Matrix4x4 Scale(Vector3 v)
-		{
-			Matrix4x4 m = new Matrix4x4();
-			m.m00 = v.x;
-			m.m11 = v.y;
-			m.m22 = v.z;
-			m.m33 = 1f;
-			return m;
-		}
-
-		public static Matrix4x4 Translate(Vector3 v)
-		{
-			Matrix4x4 m = identity;
-			m.m03 = v.x;
-			m.m13 = v.y;
-			m.m23 = v.z;
-			return m;
 		}
 
 		// Translation * Rotation * Scale.
@@ -247,98 +180,6 @@ namespace UnityEngine
 			m.m23 = pos.z;
 			m.m33 = 1f;
 			return m;
-		}
-
-		public void SetTRS(Vector3 pos, Quaternion q, Vector3 s)
-		{
-			this = TRS(pos, q, s);
-		}
-
-		public Matrix4x4 transpose { get { return Transpose(this); } }
-
-		public static Matrix4x4 Transpose(Matrix4x4 m)
-		{
-			Matrix4x4 r = new Matrix4x4();
-			for (int row = 0; row < 4; row++)
-				for (int col = 0; col < 4; col++)
-					r[row, col] = m[col, row];
-			return r;
-		}
-
-		public Matrix4x4 inverse { get { return Inverse(this); } }
-
-		// General inverse by cofactors; a singular matrix gives Matrix4x4.zero.
-		public static Matrix4x4 Inverse(Matrix4x4 m)
-		{
-			double[] a = new double[16];
-			for (int i = 0; i < 16; i++)
-				a[i] = m[i];
-			// a is column-major: a[row + col * 4]
-			double a00 = a[0], a10 = a[1], a20 = a[2], a30 = a[3];
-			double a01 = a[4], a11 = a[5], a21 = a[6], a31 = a[7];
-			double a02 = a[8], a12 = a[9], a22 = a[10], a32 = a[11];
-			double a03 = a[12], a13 = a[13], a23 = a[14], a33 = a[15];
-
-			double b00 = a00 * a11 - a01 * a10;
-			double b01 = a00 * a12 - a02 * a10;
-			double b02 = a00 * a13 - a03 * a10;
-			double b03 = a01 * a12 - a02 * a11;
-			double b04 = a01 * a13 - a03 * a11;
-			double b05 = a02 * a13 - a03 * a12;
-			double b06 = a20 * a31 - a21 * a30;
-			double b07 = a20 * a32 - a22 * a30;
-			double b08 = a20 * a33 - a23 * a30;
-			double b09 = a21 * a32 - a22 * a31;
-			double b10 = a21 * a33 - a23 * a31;
-			double b11 = a22 * a33 - a23 * a32;
-
-			double det = b00 * b11 - b01 * b10 + b02 * b09 + b03 * b08 - b04 * b07 + b05 * b06;
-			if (det == 0.0 || double.IsNaN(det) || double.IsInfinity(det))
-				return zero;
-			double inv = 1.0 / det;
-
-			Matrix4x4 r;
-			r.m00 = (float)((a11 * b11 - a12 * b10 + a13 * b09) * inv);
-			r.m01 = (float)((-a01 * b11 + a02 * b10 - a03 * b09) * inv);
-			r.m02 = (float)((a31 * b05 - a32 * b04 + a33 * b03) * inv);
-			r.m03 = (float)((-a21 * b05 + a22 * b04 - a23 * b03) * inv);
-			r.m10 = (float)((-a10 * b11 + a12 * b08 - a13 * b07) * inv);
-			r.m11 = (float)((a00 * b11 - a02 * b08 + a03 * b07) * inv);
-			r.m12 = (float)((-a30 * b05 + a32 * b02 - a33 * b01) * inv);
-			r.m13 = (float)((a20 * b05 - a22 * b02 + a23 * b01) * inv);
-			r.m20 = (float)((a10 * b10 - a11 * b08 + a13 * b06) * inv);
-			r.m21 = (float)((-a00 * b10 + a01 * b08 - a03 * b06) * inv);
-			r.m22 = (float)((a30 * b04 - a31 * b02 + a33 * b00) * inv);
-			r.m23 = (float)((-a20 * b04 + a21 * b02 - a23 * b00) * inv);
-			r.m30 = (float)((-a10 * b09 + a11 * b07 - a12 * b06) * inv);
-			r.m31 = (float)((a00 * b09 - a01 * b07 + a02 * b06) * inv);
-			r.m32 = (float)((-a30 * b03 + a31 * b01 - a32 * b00) * inv);
-			r.m33 = (float)((a20 * b03 - a21 * b01 + a22 * b00) * inv);
-			return r;
-		}
-
-		public float determinant
-		{
-			get
-			{
-				double a00 = m00, a10 = m10, a20 = m20, a30 = m30;
-				double a01 = m01, a11 = m11, a21 = m21, a31 = m31;
-				double a02 = m02, a12 = m12, a22 = m22, a32 = m32;
-				double a03 = m03, a13 = m13, a23 = m23, a33 = m33;
-				double b00 = a00 * a11 - a01 * a10;
-				double b01 = a00 * a12 - a02 * a10;
-				double b02 = a00 * a13 - a03 * a10;
-				double b03 = a01 * a12 - a02 * a11;
-				double b04 = a01 * a13 - a03 * a11;
-				double b05 = a02 * a13 - a03 * a12;
-				double b06 = a20 * a31 - a21 * a30;
-				double b07 = a20 * a32 - a22 * a30;
-				double b08 = a20 * a33 - a23 * a30;
-				double b09 = a21 * a32 - a22 * a31;
-				double b10 = a21 * a33 - a23 * a31;
-				double b11 = a22 * a33 - a23 * a32;
-				return (float)(b00 * b11 - b01 * b10 + b02 * b09 + b03 * b08 - b04 * b07 + b05 * b06);
-			}
 		}
 
 		public override bool Equals(object other)

@@ -7,7 +7,6 @@ namespace UnityEngine
 	[Serializable]
 	public struct Quaternion
 	{
-		public const float kEpsilon = 1E-06f;
 
 		public float x;
 		public float y;
@@ -22,41 +21,7 @@ namespace UnityEngine
 			this.w = w;
 		}
 
-		public float this[int index]
-		{
-			get
-			{
-				switch (index)
-				{
-					case 0: return x;
-					case 1: return y;
-					case 2: return z;
-					case 3: return w;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-			set
-			{
-				switch (index)
-				{
-					case 0: x = value; break;
-					case 1: y = value; break;
-					case 2: z = value; break;
-					case 3: w = value; break;
-					default: throw new IndexOutOfRangeException("Invalid Quaternion index!");
-				}
-			}
-		}
-
 		public static Quaternion identity { get { return new Quaternion(0f, 0f, 0f, 1f); } }
-
-		public void Set(float newX, float newY, float newZ, float newW)
-		{
-			x = newX;
-			y = newY;
-			z = newZ;
-			w = newW;
-		}
 
 		public static float Dot(Quaternion a, Quaternion b)
 		{
@@ -191,20 +156,6 @@ namespace UnityEngine
 			return new Quaternion((float)(axis.x * s), (float)(axis.y * s), (float)(axis.z * s), (float)Math.Cos(half));
 		}
 
-		public void ToAngleAxis(out float angle, out Vector3 axis)
-		{
-			Quaternion q = Normalize(this);
-			if (q.w < 0f)
-				q = new Quaternion(-q.x, -q.y, -q.z, -q.w);
-			double w = Math.Min(1.0, (double)q.w);
-			angle = (float)(2.0 * Math.Acos(w) * (180.0 / Math.PI));
-			double s = Math.Sqrt(1.0 - w * w);
-			if (s < 1e-6)
-				axis = new Vector3(1f, 0f, 0f);
-			else
-				axis = new Vector3((float)(q.x / s), (float)(q.y / s), (float)(q.z / s));
-		}
-
 		public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection)
 		{
 			Vector3 from = Vector3.Normalize(fromDirection);
@@ -223,11 +174,6 @@ namespace UnityEngine
 			}
 			Vector3 c = Vector3.Cross(from, to);
 			return Normalize(new Quaternion(c.x, c.y, c.z, 1f + d));
-		}
-
-		public void SetFromToRotation(Vector3 fromDirection, Vector3 toDirection)
-		{
-			this = FromToRotation(fromDirection, toDirection);
 		}
 
 		public static Quaternion Inverse(Quaternion rotation)
@@ -338,16 +284,6 @@ namespace UnityEngine
 			return FromBasis(xAxis, yAxis, zAxis);
 		}
 
-		public void SetLookRotation(Vector3 view)
-		{
-			this = LookRotation(view);
-		}
-
-		public void SetLookRotation(Vector3 view, Vector3 up)
-		{
-			this = LookRotation(view, up);
-		}
-
 		// Quaternion from an orthonormal basis given as the matrix columns.
 		static Quaternion FromBasis(Vector3 c0, Vector3 c1, Vector3 c2)
 		{
@@ -407,12 +343,6 @@ namespace UnityEngine
 		public override string ToString()
 		{
 			return string.Format(CultureInfo.InvariantCulture, "({0:F1}, {1:F1}, {2:F1}, {3:F1})", x, y, z, w);
-		}
-
-		public string ToString(string format)
-		{
-			return "(" + x.ToString(format, CultureInfo.InvariantCulture) + ", " + y.ToString(format, CultureInfo.InvariantCulture)
-				+ ", " + z.ToString(format, CultureInfo.InvariantCulture) + ", " + w.ToString(format, CultureInfo.InvariantCulture) + ")";
 		}
 	}
 }

@@ -63,55 +63,5 @@ namespace UnityEngine
 				}
 			}
 		}
-
-		public static Vector2 insideUnitCircle
-		{
-			get
-			{
-				while (true)
-				{
-					Vector2 v = new Vector2(Range(-1f, 1f), Range(-1f, 1f));
-					if (v.sqrMagnitude <= 1f)
-						return v;
-				}
-			}
-		}
-
-		public static Vector3 onUnitSphere
-		{
-			get
-			{
-				while (true)
-				{
-					Vector3 v = new Vector3(Range(-1f, 1f), Range(-1f, 1f), Range(-1f, 1f));
-					float sqr = v.sqrMagnitude;
-					if (sqr <= 1f && sqr > 1e-4f)
-						return v / (float)Math.Sqrt(sqr);
-				}
-			}
-		}
-
-		// Uniformly distributed rotation (Shoemake's method).
-		public static Quaternion rotation
-		{
-			get
-			{
-				double u1 = value;
-				double u2 = value * 2.0 * Math.PI;
-				double u3 = value * 2.0 * Math.PI;
-				double a = Math.Sqrt(1.0 - u1);
-				double b = Math.Sqrt(u1);
-				return new Quaternion(
-					(float)(a * Math.Sin(u2)),
-					(float)(a * Math.Cos(u2)),
-					(float)(b * Math.Sin(u3)),
-					(float)(b * Math.Cos(u3)));
-			}
-		}
-
-		public static Quaternion rotationUniform
-		{
-			get { return rotation; }
-		}
 	}
 }

@@ -122,12 +122,6 @@ namespace UnityEngine
 			return false;
 		}
 
-		public void DetachChildren()
-		{
-			foreach (Transform child in m_children.ToArray())
-				child.parent = null;
-		}
-
 		public IEnumerator GetEnumerator()
 		{
 			return new List<Transform>(m_children).GetEnumerator();
@@ -211,11 +205,6 @@ namespace UnityEngine
 			}
 		}
 
-		public Matrix4x4 worldToLocalMatrix
-		{
-			get { return localToWorldMatrix.inverse; }
-		}
-
 		public Vector3 TransformPoint(Vector3 position)
 		{
 			Vector3 p = m_localPosition + m_localRotation * Vector3.Scale(m_localScale, position);
@@ -242,18 +231,6 @@ namespace UnityEngine
 		static float Divide(float a, float b)
 		{
 			return b == 0f ? 0f : a / b;
-		}
-
-		// ----- movement -----
-
-		public void Translate(Vector3 translation)
-		{
-			Translate(translation, Space.Self);
-		}
-
-		public void Translate(Vector3 translation, Space relativeTo)
-		{
-			position += relativeTo == Space.World ? translation : TransformDirection(translation);
 		}
 
 		public void Rotate(Vector3 eulerAngles)
@@ -288,11 +265,6 @@ namespace UnityEngine
 			Quaternion q = Quaternion.AngleAxis(angle, axis);
 			position = point + q * (position - point);
 			rotation = q * rotation;
-		}
-
-		public void LookAt(Transform target)
-		{
-			LookAt(target.position, Vector3.up);
 		}
 
 		public void LookAt(Vector3 worldPosition)
