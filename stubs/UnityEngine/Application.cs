@@ -56,7 +56,7 @@ namespace UnityEngine
 				Directory.CreateDirectory(s_persistentDataPath);
 				return s_persistentDataPath;
 			}
-			set { s_persistentDataPath = value; PlayerPrefs.Reload(); }
+			set { s_persistentDataPath = value; }
 		}
 
 		public static string streamingAssetsPath { get { return Path.Combine(s_dataPath, "StreamingAssets"); } }
@@ -207,62 +207,15 @@ namespace UnityEngine
 		public static void Break() { }
 	}
 
-	// Kept as "key<TAB>type<TAB>value" lines in a file under persistentDataPath.
+	// The player's prefs file under persistentDataPath. The game only calls Save: its settings go through
+	// its own serializer, so the file holds nothing the game set.
 	public static class PlayerPrefs
 	{
-		static Dictionary<string, KeyValuePair<char, string>> s_values;
-
-		static string FilePath { get { return Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt"); } }
-
-		internal static void Reload()
-		{
-			s_values = null;
-		}
-
-		static Dictionary<string, KeyValuePair<char, string>> Values
-		{
-			get
-			{
-				if (s_values != null)
-					return s_values;
-				s_values = new Dictionary<string, KeyValuePair<char, string>>();
-				if (File.Exists(FilePath))
-				{
-					foreach (string line in File.ReadAllLines(FilePath))
-					{
-						string[] parts = line.Split(new char[] { '\t' }, 3);
-						if (parts.Length == 3 && parts[1].Length == 1)
-							s_values[Unescape(parts[0])] = new KeyValuePair<char, string>(parts[1][0], Unescape(parts[2]));
-					}
-				}
-				return s_values;
-			}
-		}
-
-		static string Escape(string s) { return s.Replace("\\", "\\\\").Replace("\t", "\\t").Replace("\n", "\\n"); }
-
-		static string Unescape(string s)
-		{
-			StringBuilder sb = new StringBuilder();
-			for (int i = 0; i < s.Length; i++)
-			{
-				if (s[i] == '\\' && i + 1 < s.Length)
-				{
-					char c = s[++i];
-					sb.Append(c == 't' ? '\t' : c == 'n' ? '\n' : c);
-				}
-				else
-					sb.Append(s[i]);
-			}
-			return sb.ToString();
-		}
-
 		public static void Save()
 		{
-			StringBuilder sb = new StringBuilder();
-			foreach (KeyValuePair<string, KeyValuePair<char, string>> pair in Values)
-				sb.Append(Escape(pair.Key)).Append('\t').Append(pair.Value.Key).Append('\t').Append(Escape(pair.Value.Value)).Append('\n');
-			File.WriteAllText(FilePath, sb.ToString());
+			string path = Path.Combine(Application.persistentDataPath, "PlayerPrefs.txt");
+			if (!File.Exists(path))
+				File.WriteAllText(path, "");
 		}
 	}
 
