@@ -534,11 +534,6 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 		{
 			FlipFacingDirection();
 		}
-
-		if (m_anim != null)
-		{
-			m_anim.SetFloat(PARAM_CUR_DIRECTION, GetDirectionSign());
-		}
 	}
 	#endregion
 }

@@ -123,7 +123,8 @@ public class BasicAnimation : MonoBehaviour, IPositionReporter, IDebugInfoPublis
 	}
 
 	/// <summary>
-	/// Writes to the animator and keeps this frame's position for the next one.
+	/// Writes to the animator (the playback speed, overridden for this frame if an override was given) and keeps this
+	/// frame's position for the next one.
 	/// </summary>
 	protected virtual void PostUpdate()
 	{
@@ -131,6 +132,7 @@ public class BasicAnimation : MonoBehaviour, IPositionReporter, IDebugInfoPublis
 		{
 			m_anim.speed = OverrideAnimSpeed >= 0f ? OverrideAnimSpeed : m_animSpeed;
 		}
+		OverrideAnimSpeed = -1f;
 
 		PreviousPosition = transform.position;
 	}
@@ -234,7 +236,8 @@ public class BasicAnimation : MonoBehaviour, IPositionReporter, IDebugInfoPublis
 	}
 
 	/// <summary>
-	/// A playback speed that wins over SetAnimSpeed; negative for none.
+	/// A playback speed that wins over SetAnimSpeed for the next update (set it every frame it should hold); negative
+	/// for none.
 	/// </summary>
 	public float OverrideAnimSpeed { get; set; }
 
