@@ -23,7 +23,6 @@ namespace UnityEngine
 		int m_layer;
 		float m_normalizedTime;
 		float m_length;
-		int m_tagHash;
 		bool m_loop;
 
 		internal AnimatorStateInfo(int nameHash, string name, int layer, float normalizedTime, float length)
@@ -33,7 +32,6 @@ namespace UnityEngine
 			m_layer = layer;
 			m_normalizedTime = normalizedTime;
 			m_length = length;
-			m_tagHash = 0;
 			m_loop = true;
 		}
 
@@ -45,27 +43,7 @@ namespace UnityEngine
 
 		/// <summary>Seconds of one play of the state (1 here).</summary>
 		public float length { get { return m_length; } }
-
-		public int tagHash { get { return m_tagHash; } }
 		public bool loop { get { return m_loop; } }
-
-		/// <summary>True for the state's full name ("Base Layer.Idle") or its short name ("Idle").</summary>
-		public bool IsName(string name)
-		{
-			if (name == null || m_nameHash == 0 && m_name == null)
-				return false;
-			int hash = Animator.StringToHash(name);
-			if (hash == m_nameHash)
-				return true;
-			if (Animator.StringToHash(Animator.LayerName(m_layer) + "." + name) == m_nameHash)
-				return true;
-			return m_name != null && (m_name == name || m_name.EndsWith("." + name, StringComparison.Ordinal));
-		}
-
-		public bool IsTag(string tag)
-		{
-			return tag != null && Animator.StringToHash(tag) == m_tagHash && m_tagHash != 0;
-		}
 	}
 
 	public class Animator : Behaviour
@@ -90,9 +68,6 @@ namespace UnityEngine
 
 		[SerializeField] bool m_applyRootMotion;
 		[SerializeField] float m_speed = 1f;
-		[SerializeField] bool m_stabilizeFeet;
-		[SerializeField] float m_feetPivotActive;
-		[SerializeField] bool m_layersAffectMassCenter;
 
 		readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
 		readonly Dictionary<int, int> m_ints = new Dictionary<int, int>();
@@ -145,24 +120,10 @@ namespace UnityEngine
 
 		public bool applyRootMotion { get { return m_applyRootMotion; } set { m_applyRootMotion = value; } }
 		public float speed { get { return m_speed; } set { m_speed = value; } }
-		public bool stabilizeFeet { get { return m_stabilizeFeet; } set { m_stabilizeFeet = value; } }
-		public float feetPivotActive { get { return m_feetPivotActive; } set { m_feetPivotActive = value; } }
-		public bool layersAffectMassCenter { get { return m_layersAffectMassCenter; } set { m_layersAffectMassCenter = value; } }
-
-		public bool isHuman { get { return false; } }
-		public float humanScale { get { return 1f; } }
-		public bool hasRootMotion { get { return false; } }
-		public float pivotWeight { get { return 0.5f; } }
-		public Vector3 pivotPosition { get { return transform.position; } }
 
 		/// <summary>No animation is evaluated, so the root does not move by itself.</summary>
 		public Vector3 deltaPosition { get { return Vector3.zero; } }
 		public Quaternion deltaRotation { get { return Quaternion.identity; } }
-
-		public Vector3 rootPosition { get { return transform.position; } set { transform.position = value; } }
-		public Quaternion rootRotation { get { return transform.rotation; } set { transform.rotation = value; } }
-		public Vector3 bodyPosition { get { return transform.position; } set { } }
-		public Quaternion bodyRotation { get { return transform.rotation; } set { } }
 
 		// ----- parameters -----
 
@@ -177,21 +138,6 @@ namespace UnityEngine
 
 		public void SetFloat(string name, float value) { SetFloat(StringToHash(name), value); }
 		public void SetFloat(int id, float value) { m_floats[id] = value; }
-
-		/// <summary>Moves the parameter toward value, easing over dampTime seconds (deltaTime of them pass now).</summary>
-		public void SetFloat(string name, float value, float dampTime, float deltaTime) { SetFloat(StringToHash(name), value, dampTime, deltaTime); }
-
-		public void SetFloat(int id, float value, float dampTime, float deltaTime)
-		{
-			if (dampTime <= 0f || deltaTime <= 0f)
-			{
-				m_floats[id] = value;
-				return;
-			}
-			float current = GetFloat(id);
-			float k = 1f - (float)Math.Exp(-deltaTime / dampTime);
-			m_floats[id] = current + (value - current) * k;
-		}
 
 		public int GetInteger(string name) { return GetInteger(StringToHash(name)); }
 
@@ -223,11 +169,6 @@ namespace UnityEngine
 		/// <summary>Sets the trigger; there is no state machine to consume it, so it stays set until ResetTrigger.</summary>
 		public void SetTrigger(string name) { SetTrigger(StringToHash(name)); }
 		public void SetTrigger(int id) { m_triggers[id] = true; }
-		public void ResetTrigger(string name) { ResetTrigger(StringToHash(name)); }
-		public void ResetTrigger(int id) { m_triggers[id] = false; }
-
-		public bool IsParameterControlledByCurve(string name) { return false; }
-		public bool IsParameterControlledByCurve(int id) { return false; }
 
 		// ----- IK -----
 
@@ -243,17 +184,12 @@ namespace UnityEngine
 		public void SetIKPosition(AvatarIKGoal goal, Vector3 goalPosition) { m_ikPositions[Goal(goal)] = goalPosition; }
 		public Quaternion GetIKRotation(AvatarIKGoal goal) { return m_ikRotations[Goal(goal)]; }
 		public void SetIKRotation(AvatarIKGoal goal, Quaternion goalRotation) { m_ikRotations[Goal(goal)] = goalRotation; }
-		public float GetIKPositionWeight(AvatarIKGoal goal) { return m_ikPositionWeights[Goal(goal)]; }
 		public void SetIKPositionWeight(AvatarIKGoal goal, float value) { m_ikPositionWeights[Goal(goal)] = Mathf.Clamp01(value); }
-		public float GetIKRotationWeight(AvatarIKGoal goal) { return m_ikRotationWeights[Goal(goal)]; }
 		public void SetIKRotationWeight(AvatarIKGoal goal, float value) { m_ikRotationWeights[Goal(goal)] = Mathf.Clamp01(value); }
 
 		public void SetLookAtPosition(Vector3 lookAtPosition) { m_lookAtPosition = lookAtPosition; }
 
 		public void SetLookAtWeight(float weight) { SetLookAtWeight(weight, 0f, 1f, 0f, 0.5f); }
-		public void SetLookAtWeight(float weight, float bodyWeight) { SetLookAtWeight(weight, bodyWeight, 1f, 0f, 0.5f); }
-		public void SetLookAtWeight(float weight, float bodyWeight, float headWeight) { SetLookAtWeight(weight, bodyWeight, headWeight, 0f, 0.5f); }
-		public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight) { SetLookAtWeight(weight, bodyWeight, headWeight, eyesWeight, 0.5f); }
 
 		public void SetLookAtWeight(float weight, float bodyWeight, float headWeight, float eyesWeight, float clampWeight)
 		{
@@ -294,13 +230,6 @@ namespace UnityEngine
 			return m_layers[index];
 		}
 
-		/// <summary>Layer 0 weighs 1; the others 0 until set.</summary>
-		public float GetLayerWeight(int layerIndex)
-		{
-			Layer l = LayerAt(layerIndex, false);
-			return l != null ? l.weight : 0f;
-		}
-
 		public void SetLayerWeight(int layerIndex, float weight)
 		{
 			LayerAt(layerIndex, true).weight = weight;
@@ -325,14 +254,6 @@ namespace UnityEngine
 			StartCurrent(l, normalizedTime);
 		}
 
-		public void Play(int stateNameHash, int layer = -1, float normalizedTime = 0f)
-		{
-			Layer l = LayerAt(layer, true);
-			l.current.hash = stateNameHash;
-			l.current.name = null;
-			StartCurrent(l, normalizedTime);
-		}
-
 		static void StartCurrent(Layer l, float normalizedTime)
 		{
 			l.current.normalizedTime = float.IsInfinity(normalizedTime) || float.IsNaN(normalizedTime) ? 0f : normalizedTime;
@@ -349,13 +270,6 @@ namespace UnityEngine
 			StateSlot slot = new StateSlot();
 			Assign(slot, index, stateName ?? "");
 			BeginTransition(LayerAt(index, true), slot, transitionDuration, normalizedTime);
-		}
-
-		public void CrossFade(int stateNameHash, float transitionDuration, int layer = -1, float normalizedTime = 0f)
-		{
-			StateSlot slot = new StateSlot();
-			slot.hash = stateNameHash;
-			BeginTransition(LayerAt(layer, true), slot, transitionDuration, normalizedTime);
 		}
 
 		static void BeginTransition(Layer l, StateSlot slot, float duration, float normalizedTime)
@@ -404,10 +318,6 @@ namespace UnityEngine
 		{
 			foreach (Layer l in m_layers)
 				l.current.normalizedTime = normalizedTime;
-		}
-
-		public void Rebind()
-		{
 		}
 
 		/// <summary>Advances the states by deltaTime, as Unity's manual Animator.Update does.</summary>
@@ -467,22 +377,13 @@ namespace UnityEngine
 
 		public string functionName { get; set; }
 		public string stringParameter { get; set; }
-		public float floatParameter { get; set; }
-		public int intParameter { get; set; }
-		public Object objectReferenceParameter { get; set; }
-		public float time { get; set; }
 		public SendMessageOptions messageOptions { get; set; }
-
-		/// <summary>The state that fired the event (null until it fires).</summary>
-		public AnimationState animationState { get; internal set; }
 	}
 
 	public class AnimationClip : Object
 	{
 		[SerializeField] float m_length;
-		[SerializeField] float m_frameRate = 30f;
 		[SerializeField] List<AnimationEvent> m_events = new List<AnimationEvent>();
-		[SerializeField] Bounds m_localBounds;
 
 		public AnimationClip()
 		{
@@ -490,33 +391,6 @@ namespace UnityEngine
 
 		/// <summary>Seconds of the clip (0 for a blank clip; settable here as there is no curve data).</summary>
 		public float length { get { return m_length; } set { m_length = Math.Max(0f, value); } }
-		public float frameRate { get { return m_frameRate; } set { m_frameRate = value; } }
-		public Bounds localBounds { get { return m_localBounds; } set { m_localBounds = value; } }
-
-		public AnimationEvent[] events
-		{
-			get { return m_events.ToArray(); }
-			set { m_events = value == null ? new List<AnimationEvent>() : new List<AnimationEvent>(value); }
-		}
-
-		public void AddEvent(AnimationEvent evt)
-		{
-			if (evt == null)
-				throw new ArgumentNullException("evt");
-			m_events.Add(evt);
-			m_events.Sort(delegate(AnimationEvent a, AnimationEvent b) { return a.time.CompareTo(b.time); });
-		}
-
-		/// <summary>A curve sets the clip's length to the curve's last key (the curve itself is not evaluated).</summary>
-		public void SetCurve(string relativePath, Type type, string propertyName, AnimationCurve curve)
-		{
-			if (curve != null && curve.length > 0)
-				m_length = Math.Max(m_length, curve[curve.length - 1].time);
-		}
-
-		public void ClearCurves()
-		{
-		}
 	}
 
 	public class AnimationState
@@ -536,7 +410,6 @@ namespace UnityEngine
 
 		public AnimationClip clip { get; private set; }
 		public string name { get; set; }
-		public int layer { get; set; }
 		public bool enabled { get { return m_enabled; } set { m_enabled = value; } }
 		public float speed { get { return m_speed; } set { m_speed = value; } }
 		public float weight { get { return m_weight; } set { m_weight = value; } }
@@ -554,12 +427,6 @@ namespace UnityEngine
 			set { m_time = value * length; }
 		}
 
-		public float normalizedSpeed
-		{
-			get { float l = length; return l > 0f ? m_speed / l : 0f; }
-			set { m_speed = value * length; }
-		}
-
 		/// <summary>Playing: enabled and not yet at its end.</summary>
 		internal bool Playing { get { return m_enabled && length > 0f && m_time < length; } }
 	}
@@ -567,16 +434,9 @@ namespace UnityEngine
 	public class Animation : Behaviour, IEnumerable
 	{
 		[SerializeField] AnimationClip m_clip;
-		[SerializeField] bool m_playAutomatically = true;
-		[SerializeField] bool m_animatePhysics;
 		[SerializeField] List<AnimationClip> m_clips = new List<AnimationClip>();
 		[SerializeField] List<string> m_clipNames = new List<string>();
 		List<AnimationState> m_states;
-
-		/// <summary>The default clip (played by Play()).</summary>
-		public AnimationClip clip { get { return m_clip; } set { m_clip = value; } }
-		public bool playAutomatically { get { return m_playAutomatically; } set { m_playAutomatically = value; } }
-		public bool animatePhysics { get { return m_animatePhysics; } set { m_animatePhysics = value; } }
 
 		List<AnimationState> States
 		{
@@ -616,58 +476,6 @@ namespace UnityEngine
 				}
 				return s;
 			}
-		}
-
-		public void AddClip(AnimationClip clip, string newName)
-		{
-			if (clip == null)
-				throw new ArgumentNullException("clip");
-			List<AnimationState> states = States;
-			m_clips.Add(clip);
-			m_clipNames.Add(newName);
-			AnimationState old = FindState(newName);
-			if (old != null)
-				states.Remove(old);
-			states.Add(new AnimationState(this, clip, newName));
-		}
-
-		public void RemoveClip(string clipName)
-		{
-			List<AnimationState> states = States;
-			AnimationState s = FindState(clipName);
-			if (s != null)
-				states.Remove(s);
-			int i = m_clipNames.IndexOf(clipName);
-			if (i >= 0)
-			{
-				m_clips.RemoveAt(i);
-				m_clipNames.RemoveAt(i);
-			}
-		}
-
-		public void RemoveClip(AnimationClip clip)
-		{
-			States.RemoveAll(delegate(AnimationState s) { return s.clip == clip; });
-			for (int i = m_clips.Count - 1; i >= 0; i--)
-			{
-				if (m_clips[i] == clip)
-				{
-					m_clips.RemoveAt(i);
-					m_clipNames.RemoveAt(i);
-				}
-			}
-		}
-
-		public AnimationClip GetClip(string name)
-		{
-			List<AnimationState> states = States;
-			AnimationState s = FindState(name);
-			return s != null ? s.clip : null;
-		}
-
-		public int GetClipCount()
-		{
-			return m_clips.Count;
 		}
 
 		/// <summary>True while any state plays (enabled and short of its clip's end).</summary>
@@ -718,28 +526,9 @@ namespace UnityEngine
 			return true;
 		}
 
-		/// <summary>As Play (no blending is evaluated).</summary>
-		public void CrossFade(string animation)
-		{
-			Play(animation);
-		}
-
 		public void CrossFade(string animation, float fadeLength)
 		{
 			Play(animation);
-		}
-
-		/// <summary>Enables the state at that weight without stopping others.</summary>
-		public void Blend(string animation, float targetWeight = 1f, float fadeLength = 0.3f)
-		{
-			List<AnimationState> states = States;
-			AnimationState s = FindState(animation);
-			if (s == null)
-				return;
-			if (!s.Playing)
-				s.time = 0f;
-			s.enabled = true;
-			s.weight = targetWeight;
 		}
 
 		public void Stop()
@@ -760,20 +549,6 @@ namespace UnityEngine
 				s.enabled = false;
 				s.time = 0f;
 			}
-		}
-
-		public void Rewind()
-		{
-			foreach (AnimationState s in States)
-				s.time = 0f;
-		}
-
-		public void Rewind(string name)
-		{
-			List<AnimationState> states = States;
-			AnimationState s = FindState(name);
-			if (s != null)
-				s.time = 0f;
 		}
 
 		/// <summary>Nothing is evaluated.</summary>

@@ -66,6 +66,11 @@ namespace UnityEngine
 			DispatchAll("Update");
 			ResumeCoroutines(false);
 			Animator.AdvanceAll(Time.deltaTime);
+			foreach (Animator animator in Object.FindObjectsOfType<Animator>())
+				if (animator.enabled)
+					foreach (Component c in animator.gameObject.m_components.ToArray())
+						if (c is MonoBehaviour && ((MonoBehaviour)c).enabled && !c.m_destroyed)
+							SendMessageTo((MonoBehaviour)c, "OnAnimatorMove", null);
 			RunPendingStarts();
 			DispatchAll("LateUpdate");
 			GUI.BeginFrame();
