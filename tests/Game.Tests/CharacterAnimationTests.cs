@@ -51,19 +51,6 @@ public class CharacterAnimationTests
 		return go.AddComponent<T>();
 	}
 
-	static T MakeTrigger<T>(string name, Vector3 center, Vector3 size) where T : TriggerBase
-	{
-		GameObject go = new GameObject(name);
-		go.layer = LayerMask.NameToLayer("Triggers");
-		go.transform.position = center;
-		BoxCollider box = go.AddComponent<BoxCollider>();
-		box.size = size;
-		box.isTrigger = true;
-		T trigger = go.AddComponent<T>();
-		trigger.m_exclusiveToActorType = (ActorType)(1 << (int)ActorType.Anything);
-		return trigger;
-	}
-
 	[Fact]
 	public void TheFoxAndTheGirlRunTheStatesOfTheStatesTheAnimatorPlays()
 	{
@@ -200,7 +187,7 @@ public class CharacterAnimationTests
 	{
 		BootAndPlay();
 		MakeGround();
-		LedgeTrigger ledge = MakeTrigger<LedgeTrigger>("Ledge", new Vector3(0.5f, 1.2f, 0f), new Vector3(1f, 1f, 2f));
+		LedgeTrigger ledge = TestHost.MakeTrigger<LedgeTrigger>(new Vector3(0.5f, 1.2f, 0f), new Vector3(1f, 1f, 2f));
 		ledge.m_requiredDirection = GameDirection.LeftToRight;
 		ledge.m_hangPosition = new GameObject("HangPos").transform;
 		ledge.m_hangPosition.position = new Vector3(0.6f, 1.2f, 0f);
@@ -238,7 +225,7 @@ public class CharacterAnimationTests
 	public void EnteringWaterStartsSwimmingAndTheStickMovesTheSwimmer()
 	{
 		BootAndPlay();
-		SwimTrigger water = MakeTrigger<SwimTrigger>("Water", new Vector3(0f, -1f, 0f), new Vector3(20f, 4f, 4f));
+		SwimTrigger water = TestHost.MakeTrigger<SwimTrigger>(new Vector3(0f, -1f, 0f), new Vector3(20f, 4f, 4f));
 		water.m_waterSurface = new GameObject("WaterLevel").transform;
 		water.m_waterSurface.position = new Vector3(0f, 1f, 0f);
 

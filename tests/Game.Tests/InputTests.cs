@@ -14,8 +14,7 @@ public class InputTests
 		TestHost.Reset();
 	}
 
-	// The boot scene: the Game object and the prefabs the input flow goes through (as the example builds them).
-	// devices join from the start screen on
+	// The boot scene, as the example builds it; devices join from the start screen on
 	static void Boot()
 	{
 		TestHost.Boot();
