@@ -91,19 +91,12 @@ namespace UnityEngine
 
 		public static Object Instantiate(Object original)
 		{
-			if (IsNull(original))
-				throw new ArgumentException("The Object you want to instantiate is null.");
 			GameObject go = original as GameObject;
-			Component comp = original as Component;
-			if (go == null && comp != null)
-				go = comp.gameObject;
+			if (go == null && original is Component && !IsNull(original))
+				go = ((Component)original).gameObject;
 			if (go == null)
-				return CloneAsset(original);
-
-			GameObject clone = InstanceCloner.Clone(go, null, go.transform.position, go.transform.rotation);
-			if (comp != null)
-				return clone.m_components[go.m_components.IndexOf(comp)];
-			return clone;
+				return Instantiate(original, Vector3.zero, Quaternion.identity);
+			return Instantiate(original, go.transform.position, go.transform.rotation);
 		}
 
 		public static Object Instantiate(Object original, Vector3 position, Quaternion rotation)
