@@ -182,7 +182,7 @@ namespace UnityEngine
 				foreach (ScriptableObject so in EngineHost.ScriptableObjects)
 					if (type.IsInstanceOfType(so) && !so.m_destroyed)
 						result.Add(so);
-				return result.ToArray();
+				return TypedArray(type, result);
 			}
 			foreach (GameObject go in EngineHost.SceneObjects)
 			{
@@ -194,7 +194,15 @@ namespace UnityEngine
 					if (type.IsInstanceOfType(c) && !c.m_destroyed)
 						result.Add(c);
 			}
-			return result.ToArray();
+			return TypedArray(type, result);
+		}
+
+		// Unity's array has the asked element type, so `FindObjectsOfType(typeof(X)) as X[]` works.
+		static Object[] TypedArray(Type type, List<Object> found)
+		{
+			Object[] result = (Object[])Array.CreateInstance(type, found.Count);
+			found.CopyTo(result);
+			return result;
 		}
 
 		public static T FindObjectOfType<T>() where T : Object
