@@ -5,8 +5,11 @@ using UnityEngine;
 
 /// <summary>
 /// The scenes of the texturing asset's demo (002_Assets), as Unity's player would load them: "Title" holds the
-/// ChoiceGUI; each terrain scene holds a QualityManager with the quality settings XML and the QualityDemo, and a
-/// Terrain with TerrainTextureBlending. Art is left blank.
+/// ChoiceGUI; each terrain scene holds a First Person Controller (MouseLook around y) with its Main Camera (MouseLook
+/// around x), a QualityManager with the quality settings XML, a Terrain with TerrainTextureBlending, and the
+/// AdvancedTexturingDemo pointing at them. The converted terrain's manager has the QualityDemo; the others have the
+/// DemoPopup (Q), the externally generated terrain a flickering torch and the tiled terrain a control splatmap that
+/// grows moss. Art is left blank.
 /// </summary>
 public static class TexturingDemo
 {
@@ -29,16 +32,62 @@ public static class TexturingDemo
 			new GameObject("ChoiceGUI").AddComponent<ChoiceGUI>();
 			return;
 		}
+		GameObject controller = new GameObject("First Person Controller");
+		controller.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseX;
+		GameObject camera = new GameObject("Main Camera");
+		camera.transform.parent = controller.transform;
+		camera.AddComponent<Camera>();
+		camera.AddComponent<MouseLook>().axes = MouseLook.RotationAxes.MouseY;
+
 		GameObject manager = new GameObject("QualityManager");
 		manager.SetActive(false);
 		manager.AddComponent<QualityManager>().m_qualitySettingsXML = Resources.Load<TextAsset>("AdvancedTexturing/QualitySettings");
-		manager.AddComponent<QualityDemo>();
+		if (name == "SimpleTerrain")
+			manager.AddComponent<QualityDemo>();
+		else
+		{
+			DemoPopup popup = manager.AddComponent<DemoPopup>();
+			popup.m_mouseLookX = controller.GetComponent<MouseLook>();
+			popup.m_mouseLookY = camera.GetComponent<MouseLook>();
+		}
 		manager.SetActive(true);
 
 		GameObject terrain = new GameObject("Terrain");
 		terrain.SetActive(false);
 		terrain.AddComponent<Terrain>().materialTemplate = new Material(Shader.Find("AdvTex4/Terrain/AT4Bumped"));
 		terrain.AddComponent<TerrainTextureBlending>();
+		if (name == "TiledTerrain")
+		{
+			// the splatmap starts as rock (red) with moss (green) along its bottom row, and the moss grows up it
+			Texture2D prototype = new Texture2D(16, 16);
+			Color[] pixels = prototype.GetPixels();
+			for (int i = 0; i < pixels.Length; i++)
+				pixels[i] = i < prototype.width ? Color.green : Color.red;
+			prototype.SetPixels(pixels);
+			GrowMoss moss = terrain.AddComponent<GrowMoss>();
+			moss.m_splatTexturePrototype = prototype;
+			moss.m_splatTexture = new Texture2D(16, 16);
+			terrain.GetComponent<Terrain>().materialTemplate.SetTexture("_Control", moss.m_splatTexture);
+		}
 		terrain.SetActive(true);
+
+		if (name == "ExternallyGeneratedTerrain")
+		{
+			GameObject torch = new GameObject("Torch");
+			torch.SetActive(false);
+			LightFlicker flicker = torch.AddComponent<LightFlicker>();
+			flicker.m_lights = new Light[] { torch.AddComponent<Light>() };
+			flicker.m_darkColour = new Color(0.6f, 0.3f, 0f);
+			flicker.m_brightColour = new Color(1f, 0.8f, 0.4f);
+			torch.SetActive(true);
+		}
+
+		GameObject demo = new GameObject("AdvancedTexturingDemo");
+		demo.SetActive(false);
+		AdvancedTexturingDemo advanced = demo.AddComponent<AdvancedTexturingDemo>();
+		advanced.m_texturedObject = terrain;
+		advanced.m_fpControl = controller;
+		advanced.m_camera = camera;
+		demo.SetActive(true);
 	}
 }

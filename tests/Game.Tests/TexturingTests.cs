@@ -57,4 +57,50 @@ public class TexturingTests
 		Assert.Equal(0.2f, material.GetFloat("_DisplacementDist"));
 		Assert.Contains("Relief", material.shader.name);
 	}
+	[Fact]
+	public void TheDemosGuiFreezesTheLooksWithFAndReturnsToTheTitleForASecondDemo()
+	{
+		Click("Run Converted Unity Terrain Demo");
+		Assert.Contains("Return to title", EngineHost.GuiTexts);
+
+		TestHost.TapKey(KeyCode.F);
+
+		Assert.Equal(new[] { false, false }, System.Array.ConvertAll(Object.FindObjectsOfType<MouseLook>(), look => look.enabled));
+		Click("Return to title");
+		Assert.Equal("Title", Application.loadedLevelName);
+		Click("Run Terrain Seam Demo");
+		Assert.Equal("TiledTerrain", Application.loadedLevelName);
+		Assert.Contains("Return to title", EngineHost.GuiTexts);
+	}
+
+	[Fact]
+	public void QShowsThePopupsQualityWindowWhoseButtonsSetTheQuality()
+	{
+		Click("Run Externally Generated Terrain Demo");
+		QualityManager manager = Object.FindObjectOfType<QualityManager>();
+		Assert.Equal(QualityTypes.Quality._Medium, manager.qualityLevel);
+
+		TestHost.TapKey(KeyCode.Q);
+		Click("High");
+
+		Assert.Contains("Quality Settings", EngineHost.GuiTexts);
+		Assert.Equal(QualityTypes.Quality._High, manager.qualityLevel);
+		Assert.Equal(new[] { false, false }, System.Array.ConvertAll(Object.FindObjectsOfType<MouseLook>(), look => look.enabled));
+	}
+
+	[Fact]
+	public void TheTorchFlickersAndTheMossGrowsUpTheSplatmap()
+	{
+		Click("Run Externally Generated Terrain Demo");
+		Light torch = Object.FindObjectOfType<LightFlicker>().GetComponent<Light>();
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.NotEqual(1f, torch.intensity);
+		Assert.InRange(torch.intensity, 0.5f, 1.5f);
+
+		Application.LoadLevel("TiledTerrain");
+		EngineHost.Run(3f, TestHost.Frame);
+
+		Color[] splatmap = Object.FindObjectOfType<GrowMoss>().m_splatTexture.GetPixels();
+		Assert.True(System.Array.FindLastIndex(splatmap, pixel => pixel.g > 0f) >= 16);
+	}
 }
