@@ -13,6 +13,7 @@ public static class BootScene
 {
 	// The menu prefabs, for whoever needs to find their instances.
 	public static MenuPanel TitleMenu, PauseMenu, OptionsMenu, AudioMenu, VideoMenu, LanguageMenu, ChapterMenu, InsightMenu, CreditsMenu, ConfirmMenu;
+	public static MenuPanel ControlsMenu, BindingsMenu, RumbleMenu;
 
 	/// <summary>The game's Assets folder: the 001_Assets/src/Assets above the program or the working folder.</summary>
 	public static string FindAssets()
@@ -94,6 +95,12 @@ public static class BootScene
 			if (level.m_index == buildIndex)
 				return BuildZone(level.m_id);
 		return null;
+	}
+
+	/// <summary>The title at boot: the boot scene holds the title's default zone 0, as the title scene does when the game returns to it.</summary>
+	public static Zone BuildTitle()
+	{
+		return BuildZone(0);
 	}
 
 	/// <summary>A level's zone with its camera rig, enabled once built (as a level scene holds it); the next frame readies it.</summary>
@@ -282,6 +289,20 @@ public static class BootScene
 			def.m_confirm = "UI.Continue";
 			def.m_cancelAction = MenuPanel.MenuOptionAction.Nothing;
 			def.m_cancel = string.Empty;
+			// the actions the game's ErrorHandler takes from these dialogs
+			if (type == ErrorHandler.ErrorDialogType.PromptForKeyBinding)
+			{
+				def.m_confirmAction = MenuPanel.MenuOptionAction.Nothing;
+				def.m_cancelAction = MenuPanel.MenuOptionAction.CancelRebind;
+				def.m_cancel = "UI.Cancel";
+			}
+			else if (type == ErrorHandler.ErrorDialogType.CorruptSave)
+			{
+				def.m_confirmAction = MenuPanel.MenuOptionAction.DeleteCorruptedData;
+				def.m_confirm = "UI.Error.CorruptSave.Delete";
+			}
+			else if (type == ErrorHandler.ErrorDialogType.SignInforHelp)
+				def.m_confirmAction = MenuPanel.MenuOptionAction.ProfileSignIn;
 			defs.Add(def);
 		}
 		errors.m_errors = defs.ToArray();
@@ -342,6 +363,14 @@ public static class BootScene
 		o.m_confirmPrefab = ConfirmMenu.gameObject;
 		o.m_confirmText = text;
 		o.m_confirmText2 = text2;
+		return o;
+	}
+
+	// an option with no text of its own: its label shows its action's name
+	static MenuPanel.MenuOption Named(MenuPanel.MenuOptionAction type)
+	{
+		MenuPanel.MenuOption o = Option(type, string.Empty);
+		o.m_name = type.ToString();
 		return o;
 	}
 
@@ -446,13 +475,66 @@ public static class BootScene
 
 		LanguageMenu = Panel("LanguageMenu", "UI.Language.Title",
 			Styled(Option(MenuPanel.MenuOptionAction.Nothing, "UI.Options.Language"), MenuPanel.MenuOptionStyle.List, MenuList.MenuListAction.Languages),
+			Option(MenuPanel.MenuOptionAction.ConfirmLanguage, "UI.Confirm"),
 			back);
 		LanguageMenu.gameObject.AddComponent<LanguageSettings>();
 
+		// the keyboard's bindings, a row for each action KeyBindingsMenu rebinds (in its order), named by the action
+		List<MenuPanel.MenuOption> bindings = new List<MenuPanel.MenuOption>();
+		foreach (InputAction.Action action in new InputAction.Action[] { InputAction.Action.Up, InputAction.Action.Down, InputAction.Action.Left, InputAction.Action.Right,
+			InputAction.Action.Jump, InputAction.Action.Special, InputAction.Action.Interact, InputAction.Action.Toggle, InputAction.Action.Insight })
+		{
+			MenuPanel.MenuOption row = Styled(Option(MenuPanel.MenuOptionAction.RebindKey, string.Empty), MenuPanel.MenuOptionStyle.List, MenuList.MenuListAction.KeyBinding);
+			row.m_name = action.ToString();
+			bindings.Add(row);
+		}
+		bindings.Add(Option(MenuPanel.MenuOptionAction.ResetToDefault, "UI.ResetToDefault"));
+		bindings.Add(backApplying);
+		BindingsMenu = Panel("KeyBindingsMenu", "UI.Controls.KeyBindings", bindings.ToArray());
+		BindingsMenu.gameObject.AddComponent<KeyBindingsMenu>().m_keyBindingsMenu = BindingsMenu;
+
+		// the controls: each player's device, the key bindings and the rumble
+		MenuPanel.MenuOption player2Controls = Option(MenuPanel.MenuOptionAction.ReinitializeControl, "UI.Error.PromptForPlayer2Control.Title");
+		player2Controls.m_disabledIfNoPlayer2 = true;
+		ControlsMenu = Panel("ControlsMenu", "UI.Controls.Title",
+			Option(MenuPanel.MenuOptionAction.ReinitializeControl, "UI.Error.PromptForPlayer1Control.Title"),
+			player2Controls,
+			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Controls.KeyBindings", BindingsMenu),
+			Styled(Option(MenuPanel.MenuOptionAction.Nothing, "UI.Controls.Rumble"), MenuPanel.MenuOptionStyle.List, MenuList.MenuListAction.OnOff),
+			backApplying);
+		InputSettings input = ControlsMenu.gameObject.AddComponent<InputSettings>();
+		input.m_inputSettingsMenu = ControlsMenu;
+		input.m_player1ControlsIndex = 0;
+		input.m_player2ControlsIndex = 1;
+		input.m_player2AdvancedIndex = 1;
+		input.m_bindingsIndex = 2;
+		input.m_rumbleIndex = 3;
+
+		RumbleMenu = Panel("RumbleMenu", "UI.Controls.Rumble",
+			Styled(Option(MenuPanel.MenuOptionAction.Nothing, "UI.Controls.Rumble"), MenuPanel.MenuOptionStyle.List, MenuList.MenuListAction.OnOff),
+			back);
+		RumbleMenu.gameObject.AddComponent<RumbleSettings>().m_settingsMenu = RumbleMenu;
+
+		// the progress: the counters label themselves; the other options have no text but their action's name
+		MenuPanel.MenuOption loadSave = Named(MenuPanel.MenuOptionAction.LoadSavedGame);
+		loadSave.m_levelIndex = 1;
 		OptionsMenu = Panel("OptionsMenu", "UI.Options.Title",
 			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Options.Audio", AudioMenu),
 			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Options.Video", VideoMenu),
+			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Options.Controls", ControlsMenu),
+			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Controls.Rumble", RumbleMenu),
 			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.Options.Language", LanguageMenu),
+			Option(MenuPanel.MenuOptionAction.AchievementChapters, string.Empty),
+			Option(MenuPanel.MenuOptionAction.AchievementInsights, string.Empty),
+			Option(MenuPanel.MenuOptionAction.TotalPlaytime, string.Empty),
+			Named(MenuPanel.MenuOptionAction.ShowAchievements),
+			Named(MenuPanel.MenuOptionAction.ShowHelp),
+			loadSave,
+			Named(MenuPanel.MenuOptionAction.ClearSaves),
+			Named(MenuPanel.MenuOptionAction.ResetInsights),
+			Named(MenuPanel.MenuOptionAction.UnlockInsights),
+			Named(MenuPanel.MenuOptionAction.ResetChapters),
+			Named(MenuPanel.MenuOptionAction.UnlockChapters),
 			back);
 
 		MenuPanel.MenuOption chapters = Styled(Option(MenuPanel.MenuOptionAction.LoadChapters, "UI.ChapterSelect"), MenuPanel.MenuOptionStyle.ScrollList);
@@ -486,8 +568,16 @@ public static class BootScene
 
 		PauseMenu = Panel("PauseMenu", "UI.PauseMenu.Title",
 			Option(MenuPanel.MenuOptionAction.Resume, "UI.PauseMenu.Resume"),
+			Option(MenuPanel.MenuOptionAction.ResetFromCheckpoint, "UI.PauseMenu.RestartCheckpoint"),
+			Styled(Option(MenuPanel.MenuOptionAction.Nothing, "UI.Options.GameMode"), MenuPanel.MenuOptionStyle.List, MenuList.MenuListAction.PlayerMode),
 			Option(MenuPanel.MenuOptionAction.PushMenu, "UI.PauseMenu.Options", OptionsMenu),
 			Confirmed(Option(MenuPanel.MenuOptionAction.QuitToMenu, "UI.PauseMenu.QuitToMenu"), "UI.Confirm.QuitToMenu", "UI.Confirm.Progress"));
+		// the co-op list: a second player joins or is dropped, each after its confirm
+		global::PauseMenu pause = PauseMenu.gameObject.AddComponent<global::PauseMenu>();
+		pause.m_pauseMenu = PauseMenu;
+		pause.m_coopIndex = 2;
+		pause.m_confirmPlayer2 = ConfirmMenu;
+		pause.m_confirmDropPlayer2 = ConfirmMenu;
 		MenuPanel player2 = Panel("Player2Menu", "UI.Player2Menu.Title",
 			Option(MenuPanel.MenuOptionAction.Resume, "UI.PauseMenu.Resume"));
 

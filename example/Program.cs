@@ -10,6 +10,7 @@ using UnityEngine;
 ///   wait N                                            runs N seconds of frames
 ///   screen                                            prints what the screen shows (visible labels, GUI texts)
 ///   click TEXT                                        clicks the immediate-GUI control showing TEXT (the mouse)
+///   joystick N                                        N game controllers are plugged in (0 unplugs them all)
 ///   quit                                              closes the player (as does the end of the input)
 /// A # starts a comment. With --texturing the player runs the texturing asset's demo (002_Assets) instead of the game. The persistent data folder is ~/.local/share/GirlAndFox (the user's
 /// local application data), or the folder given by --data PATH or the GIRLANDFOX_DATA environment variable.
@@ -35,12 +36,14 @@ public static class Program
 			// the boot scene (build index 0); each level scene brings its zone
 			EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
 			BootScene.BuildGame();
+			BootScene.BuildTitle();
 			BootScene.BuildLogoScreens();
 		}
 		EngineHost.Step(FrameTime);
 
 		string line;
 		float seconds;
+		int count;
 		KeyCode key;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -59,6 +62,8 @@ public static class Program
 				EngineHost.Click(line.Substring(6).Trim());
 				EngineHost.Step(FrameTime);
 			}
+			else if (line.StartsWith("joystick ") && int.TryParse(line.Substring(9), out count) && count >= 0)
+				PlugControllers(count);
 			else if (line.StartsWith("wait ") && float.TryParse(line.Substring(5), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))
 				EngineHost.Run(seconds, FrameTime);
 			else if (Enum.TryParse(line, true, out key) && !char.IsDigit(line[0]))
@@ -77,6 +82,16 @@ public static class Program
 				UnityEngine.Object.DestroyImmediate(objects[i].gameObject);
 		EngineHost.Reset();
 		return 0;
+	}
+
+	/// <summary>Plugs in the first N game controllers (an Xbox 360 pad each) and unplugs the others; a controller joins when a button of it is pressed (JoystickNButton0).</summary>
+	static void PlugControllers(int count)
+	{
+		string[] names = new string[count];
+		for (int i = 0; i < count; i++)
+			names[i] = "Controller " + (i + 1) + " (XBOX 360 For Windows)";
+		EngineHost.SetJoystickNames(names);
+		EngineHost.Step(FrameTime);
 	}
 
 	/// <summary>A key down for one frame, then up for one frame.</summary>

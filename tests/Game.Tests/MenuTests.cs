@@ -26,7 +26,7 @@ public class MenuTests
 		TestHost.BootToTitle();
 
 		TestHost.Choose("Options");
-		Assert.Equal(new[] { "Audio", "Video", "Language", "Back" }, TestHost.Texts(TestHost.Showing()));
+		Assert.Equal(new[] { "Audio", "Video", "Controls", "Vibration", "Language" }, TestHost.Texts(TestHost.Showing()).GetRange(0, 5));
 		Assert.False(TestHost.Current(BootScene.TitleMenu).gameObject.activeInHierarchy);
 
 		TestHost.Tap("CANCEL");
@@ -63,7 +63,7 @@ public class MenuTests
 		TestHost.RunUntil(() => TestHost.Current(BootScene.PauseMenu) != null && TestHost.Showing() == TestHost.Current(BootScene.PauseMenu), 2f);
 		Assert.True(gm.IsGamePaused());
 		Assert.True(Time.timeScale < 0.001f);
-		Assert.Equal(new[] { "Resume", "Options", "Quit to Main Menu" }, TestHost.Texts(TestHost.Showing()));
+		Assert.Equal(new[] { "Resume", "Restart Checkpoint", "Game Mode", "Options", "Quit to Main Menu" }, TestHost.Texts(TestHost.Showing()));
 
 		TestHost.Choose("Resume");
 		Assert.Equal(GamestateManager.Gamestate.Playing, gm.GetGamestate());

@@ -76,7 +76,7 @@ public class SettingsTests
 
 		Assert.Equal("frFR", Game.Acquire<MIVIRO.Localization>().CurrentLanguage);
 		Assert.Equal("frFR", Serializer().LoadString(LanguageSettings.LANGUAGE_LONGCODE));
-		Assert.Equal(new[] { "Audio", "Vidéo", "Langue", "Retour" }, TestHost.Texts(TestHost.Showing()));
+		Assert.Equal(new[] { "Audio", "Vidéo", "Commandes", "Vibrations", "Langue" }, TestHost.Texts(TestHost.Showing()).GetRange(0, 5));
 		TestHost.Tap("CANCEL");
 		Assert.Equal("Nouvelle partie", TestHost.Texts(TestHost.Showing())[0]);
 	}

@@ -100,7 +100,7 @@ public class StartTests
 		WaitFor(BootScene.PauseMenu);
 		Assert.True(gm.IsGamePaused());
 		Assert.True(Time.timeScale < 0.001f);
-		Assert.Equal(new[] { "Resume", "Options", "Quit to Main Menu" }, TestHost.Texts(TestHost.Current(BootScene.PauseMenu)));
+		Assert.Equal(new[] { "Resume", "Restart Checkpoint", "Game Mode", "Options", "Quit to Main Menu" }, TestHost.Texts(TestHost.Current(BootScene.PauseMenu)));
 
 		TestHost.TapKey(KeyCode.Escape);
 		Assert.True(gm.IsGamePlaying());
@@ -115,8 +115,8 @@ public class StartTests
 		Game game = Game.Instance;
 		TestHost.TapKey(KeyCode.Escape);
 		WaitFor(BootScene.PauseMenu);
-		TestHost.TapKey(KeyCode.DownArrow);
-		TestHost.TapKey(KeyCode.DownArrow);
+		for (int i = 0; i < 4; i++)
+			TestHost.TapKey(KeyCode.DownArrow);
 		TestHost.TapKey(KeyCode.Return);
 		WaitFor(BootScene.ConfirmMenu);
 		TestHost.TapKey(KeyCode.Return);

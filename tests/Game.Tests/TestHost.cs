@@ -59,16 +59,29 @@ public static class TestHost
 	{
 		BootAndLoadProfile();
 		GamestateManager gm = Game.AcquireComponent<GamestateManager>();
-		// the title scene's zone, the default one
-		Zone title = new GameObject("Title").AddComponent<Zone>();
-		title.ZoneID = 0;
-		ZoneManager.Instance.RegisterZone(title);
+		BootScene.BuildTitle();
 		if (gm.GetGamestate() != GamestateManager.Gamestate.Starting && gm.GetGamestate() != GamestateManager.Gamestate.Paused)
 			gm.SetGamestate(GamestateManager.Gamestate.Starting);
 		Tap("UI_ENTER");
 		Game.AcquireComponent<UIManager>().ShowInputInitalization(false);
 		RunUntil(() => Current(BootScene.TitleMenu) != null && Current(BootScene.TitleMenu).GetComponent<UIWidget>().alpha > 0.99f, 5f);
 		EngineHost.Run(0.2f, Frame);
+	}
+
+	/// <summary>The example's start: the boot scene with the title zone and the logos, each level built as it loads; a key skips
+	/// the logos, the next makes the keyboard player 1's device and the title menu shows.</summary>
+	public static void StartToTitle()
+	{
+		Reset();
+		EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
+		BootScene.BuildGame();
+		BootScene.BuildTitle();
+		BootScene.BuildLogoScreens();
+		RunUntil(() => GamestateManager.Instance.GetGamestate() == GamestateManager.Gamestate.Loading, 2f);
+		TapKey(KeyCode.Return);
+		TapKey(KeyCode.Return);
+		RunUntil(() => Current(BootScene.TitleMenu) != null && Showing() == Current(BootScene.TitleMenu), 2f);
+		EngineHost.Run(0.5f, Frame);
 	}
 
 	/// <summary>Taps a key for one frame, then runs one more.</summary>

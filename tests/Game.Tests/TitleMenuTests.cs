@@ -1,0 +1,31 @@
+using System;
+using System.IO;
+using Xunit;
+
+// The title at boot holds the default zone 0, so a resolution change on the first title resets the zone's view.
+public class TitleMenuTests
+{
+	[Fact]
+	public void AResolutionChangeOnTheBootTitleFindsTheTitleZone()
+	{
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			TestHost.StartToTitle();
+			Assert.Equal(0, ZoneManager.Instance.ActiveZone);
+			TestHost.Choose("Options");
+			TestHost.Choose("Video");
+			TestHost.Select("Resolution");
+			TestHost.Tap("UI_RIGHT");
+			TestHost.Choose("Back");
+			TestHost.Choose("Yes");
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		Assert.DoesNotContain("VideoSettings.Update", log.ToString());
+	}
+}
