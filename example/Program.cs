@@ -10,6 +10,8 @@ using UnityEngine;
 ///   wait N                                            runs N seconds of frames
 ///   screen                                            prints what the screen shows (visible labels, GUI texts)
 ///   click TEXT                                        clicks the immediate-GUI control showing TEXT (the mouse)
+///   axis NAME VALUE                                   holds an axis ("Horizontal", "Mouse Y", ...) at VALUE (-1 to 1)
+///   type TEXT                                         types TEXT in one frame (into the text field on screen)
 ///   quit                                              closes the player (as does the end of the input)
 /// A # starts a comment. With --texturing the player runs the texturing asset's demo (002_Assets) instead of the game. The persistent data folder is ~/.local/share/GirlAndFox (the user's
 /// local application data), or the folder given by --data PATH or the GIRLANDFOX_DATA environment variable.
@@ -40,7 +42,7 @@ public static class Program
 		EngineHost.Step(FrameTime);
 
 		string line;
-		float seconds;
+		float seconds, value;
 		KeyCode key;
 		while (!EngineHost.QuitRequested && (line = Console.ReadLine()) != null)
 		{
@@ -57,6 +59,13 @@ public static class Program
 			else if (line.StartsWith("click "))
 			{
 				EngineHost.Click(line.Substring(6).Trim());
+				EngineHost.Step(FrameTime);
+			}
+			else if (line.StartsWith("axis ") && line.LastIndexOf(' ') > 4 && float.TryParse(line.Substring(line.LastIndexOf(' ') + 1), NumberStyles.Float, CultureInfo.InvariantCulture, out value))
+				EngineHost.SetAxis(line.Substring(5, line.LastIndexOf(' ') - 5).Trim().Trim('"'), value);
+			else if (line.StartsWith("type "))
+			{
+				EngineHost.TypeText(line.Substring(5));
 				EngineHost.Step(FrameTime);
 			}
 			else if (line.StartsWith("wait ") && float.TryParse(line.Substring(5), NumberStyles.Float, CultureInfo.InvariantCulture, out seconds))

@@ -114,6 +114,10 @@ namespace UnityEngine
 
 		public static void SetKey(KeyCode key, bool down) { Input.SetKey(key, down); }
 		public static void SetButton(string name, bool down) { Input.SetButton(name, down); }
+		/// <summary>Holds an axis ("Horizontal", "Mouse Y", ...) at a value from -1 to 1 until it is set again.</summary>
+		public static void SetAxis(string name, float value) { Input.SetAxis(name, value); }
+		/// <summary>Types text in the next frame: the text field being drawn takes it.</summary>
+		public static void TypeText(string text) { Input.TypeText(text); }
 		public static void SetJoystickNames(params string[] names) { Input.SetJoystickNames(names); }
 
 		/// <summary>Clicks the immediate-mode GUI control that shows this text, in the next frame's OnGUI.</summary>

@@ -1,6 +1,7 @@
 // Stand-in for the Unity engine (UnityEngine): the immediate-mode GUI, GUILayout, styles, skins, fonts and
 // gizmos. Nothing is drawn: the texts of labels, boxes and controls are recorded for the host, and the host
-// clicks a control by its text (EngineHost.Click); other controls hand back the value they were given.
+// clicks a control by its text (EngineHost.Click); a text field takes the characters typed in the frame (EngineHost.TypeText,
+// Backspace); other controls hand back the value they were given.
 using System;
 using System.Collections.Generic;
 
@@ -252,8 +253,19 @@ namespace UnityEngine
 
 		public static bool Toggle(Rect position, bool value, string text) { return Clicked(text) ? !value : value; }
 
-		public static string TextField(Rect position, string text) { return Cut(text, -1); }
-		public static string TextField(Rect position, string text, int maxLength) { return Cut(text, maxLength); }
+		public static string TextField(Rect position, string text) { return TextField(position, text, -1); }
+
+		/// <summary>The text with the characters typed this frame ('\b' takes the last one off), cut to maxLength.</summary>
+		public static string TextField(Rect position, string text, int maxLength)
+		{
+			System.Text.StringBuilder edited = new System.Text.StringBuilder(text ?? "");
+			foreach (char c in Input.inputString)
+				if (c == '\b')
+					edited.Length = Math.Max(0, edited.Length - 1);
+				else if (c != '\n' && c != '\r')
+					edited.Append(c);
+			return Cut(edited.ToString(), maxLength);
+		}
 
 		internal static string Cut(string text, int maxLength)
 		{

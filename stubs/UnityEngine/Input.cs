@@ -261,6 +261,8 @@ namespace UnityEngine
 		static HashSet<string> s_buttons = new HashSet<string>();
 		static HashSet<string> s_previousButtons = new HashSet<string>();
 		static readonly Dictionary<string, float> s_axes = new Dictionary<string, float>();
+		static string s_hostText = "";
+		static string s_text = "";
 		static string[] s_joystickNames = new string[0];
 		static Dictionary<string, KeyCode[]> s_virtualButtons;
 
@@ -327,6 +329,11 @@ namespace UnityEngine
 			s_axes[name] = Mathf.Clamp(value, -1f, 1f);
 		}
 
+		internal static void TypeText(string text)
+		{
+			s_hostText += text;
+		}
+
 		internal static void SetJoystickNames(string[] names)
 		{
 			s_joystickNames = (string[])names.Clone();
@@ -338,7 +345,12 @@ namespace UnityEngine
 			s_keys = new HashSet<KeyCode>(s_hostKeys);
 			s_previousButtons = s_buttons;
 			s_buttons = new HashSet<string>(s_hostButtons);
+			// the characters typed this frame, as Unity's inputString ('\b' for a Backspace)
+			s_text = s_hostText + (GetKeyDown(KeyCode.Backspace) ? "\b" : "");
+			s_hostText = "";
 		}
+
+		internal static string inputString { get { return s_text; } }
 
 		internal static void ResetState()
 		{
@@ -349,6 +361,8 @@ namespace UnityEngine
 			s_buttons = new HashSet<string>();
 			s_previousButtons = new HashSet<string>();
 			s_axes.Clear();
+			s_hostText = "";
+			s_text = "";
 			s_joystickNames = new string[0];
 		}
 
