@@ -797,25 +797,12 @@ public class UICenterOnChild : MonoBehaviour
 	}
 }
 
-/// <summary>Sets the UILabel on its object to the current language's text for its key: on Start, when the key
-/// changes and when the language changes (while enabled).</summary>
+/// <summary>Sets the UILabel on its object to the current language's text for its key: on Start, when enabled again
+/// and when the language changes (while enabled). Setting the key alone does not change the label.</summary>
 public class UILocalize : MonoBehaviour
 {
-	[SerializeField] string m_key;
+	public string key;
 	[NonSerialized] bool m_localized;
-
-	public string key
-	{
-		get { return m_key; }
-		set
-		{
-			m_key = value;
-			if (m_localized && enabled && gameObject.activeInHierarchy)
-			{
-				OnLocalize();
-			}
-		}
-	}
 
 	void OnEnable()
 	{
@@ -845,14 +832,14 @@ public class UILocalize : MonoBehaviour
 
 	void OnLocalize()
 	{
-		if (this == null || string.IsNullOrEmpty(m_key))
+		if (this == null || string.IsNullOrEmpty(key))
 		{
 			return;
 		}
 		UILabel label = GetComponent<UILabel>();
 		if (label != null)
 		{
-			label.text = Localization.Get(m_key);
+			label.text = Localization.Get(key);
 		}
 	}
 }
