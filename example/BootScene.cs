@@ -45,14 +45,29 @@ public static class BootScene
 		GameObject health = EngineHost.CreatePrefab("PlayerHealthManager");
 		health.AddComponent<PlayerHealthManager>();
 		GameObject ui = BuildUIManager();
+		GameObject audio = BuildAudioController();
 
 		GameObject gamePrefab = EngineHost.CreatePrefab("Game");
 		Game game = gamePrefab.AddComponent<Game>();
 		typeof(Game).GetField("m_prefabs", BindingFlags.Instance | BindingFlags.NonPublic)
-			.SetValue(game, new GameObject[] { gamestate, ui, saveLoad, health });
+			.SetValue(game, new GameObject[] { audio, gamestate, ui, saveLoad, health });
 		GameObject instance = (GameObject)UnityEngine.Object.Instantiate(gamePrefab);
 		instance.name = "Game";
 		return instance.GetComponent<Game>();
+	}
+
+	/// <summary>The AudioController prefab: the items the game's code plays by name, each in the category whose volume it
+	/// follows (the menu sounds in Master/Menu/Sound, the insight unlocked in Master/Game/Sound).</summary>
+	static GameObject BuildAudioController()
+	{
+		GameObject prefab = EngineHost.CreatePrefab("AudioController");
+		AudioCategory menu = new AudioCategory("Master/Menu/Sound");
+		AudioCategory game = new AudioCategory("Master/Game/Sound");
+		menu.AudioItems = new AudioItem[] { new AudioItem("SFX_Menu_Slider"), new AudioItem("SFX_Menu_Flip"), new AudioItem("SFX_Menu_Highlight"),
+			new AudioItem("SFX_Menu_Accept"), new AudioItem("SFX_Menu_Cancel") };
+		game.AudioItems = new AudioItem[] { new AudioItem("Sfx_Insight_Unlocked") };
+		prefab.AddComponent<AudioController>().AudioCategories = new AudioCategory[] { menu, game };
+		return prefab;
 	}
 
 	/// <summary>The boot scene's logo screens: two logos fading in and out over a faded background (blank textures).</summary>

@@ -1,6 +1,7 @@
 // Stands in for ClockStone's Audio Toolkit (AudioController, AudioObject, AudioItem, AudioSubItem, AudioCategory,
 // ObjectPoolController): categories with volumes and ducking kept per name ("Master/Game/Sound" sits under
-// "Master/Game", under "Master"), audio items made on demand, and audio objects that play them on an AudioSource.
+// "Master/Game", under "Master"), audio items held in their categories by the AudioController (as its prefab holds
+// them; an item none holds is made on demand in "Master"), and audio objects that play them on an AudioSource.
 // No sound assets exist here: each sub-item's clip is a blank placeholder of length 0 (set a sub-item's Clip to give
 // it a length), so an audio object has completely played on the next frame after its delay.
 using System;
@@ -14,6 +15,8 @@ public class AudioCategory
 	public string Name;
 	/// <summary>The category above this one ("Master/Game" for "Master/Game/Sound"); null at the top.</summary>
 	public AudioCategory parentCategory;
+	/// <summary>The items of this category, as the AudioController's prefab holds them.</summary>
+	public AudioItem[] AudioItems;
 
 	float m_volume = 1f;
 	float m_ducking;
@@ -125,8 +128,11 @@ public class AudioSubItem
 /// one AudioController object (the scene's, or one made on first use) and goes with it.</summary>
 public class AudioController : MonoBehaviour
 {
-	/// <summary>The category of items made on demand (there is no item table here).</summary>
+	/// <summary>The category of items made on demand (those no category holds).</summary>
 	public const string DefaultCategoryName = "Master";
+
+	/// <summary>The categories with their items, as the prefab holds them.</summary>
+	public AudioCategory[] AudioCategories;
 
 	static AudioController s_instance;
 	static readonly List<AudioObject> s_playing = new List<AudioObject>();
@@ -140,6 +146,20 @@ public class AudioController : MonoBehaviour
 		if (s_instance == null)
 		{
 			s_instance = this;
+			foreach (AudioCategory category in AudioCategories ?? new AudioCategory[0])
+			{
+				m_categories[category.Name] = category;
+				int slash = category.Name.LastIndexOf('/');
+				if (slash > 0)
+				{
+					category.parentCategory = GetCategory(category.Name.Substring(0, slash));
+				}
+				foreach (AudioItem item in category.AudioItems ?? new AudioItem[0])
+				{
+					item.category = category;
+					m_items[item.Name] = item;
+				}
+			}
 		}
 	}
 
@@ -233,7 +253,7 @@ public class AudioController : MonoBehaviour
 
 	// ----- items -----
 
-	/// <summary>The item of that name, made on first use in the default category.</summary>
+	/// <summary>The item of that name: the one a category holds, else one made on first use in the default category.</summary>
 	public static AudioItem GetAudioItem(string name)
 	{
 		if (name == null)
