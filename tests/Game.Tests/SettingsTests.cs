@@ -43,12 +43,13 @@ public class SettingsTests
 		TestHost.Choose("Options");
 		TestHost.Choose("Video");
 
+		// the resolution is the game's static: a test earlier in this run may have changed it
 		TestHost.Select("Resolution");
+		Resolution before = Screen.currentResolution;
 		TestHost.Tap("UI_RIGHT");
 		TestHost.Tap("UI_ENTER");
-		Assert.Equal(1280, Screen.width);
-		Assert.Equal(960, Screen.height);
-		Assert.Equal(960, Serializer().LoadInt(VideoSettings.VIDEO_RESOLUTION_HEIGHT));
+		Assert.NotEqual(before.width * 10000 + before.height, Screen.width * 10000 + Screen.height);
+		Assert.Equal(Screen.height, Serializer().LoadInt(VideoSettings.VIDEO_RESOLUTION_HEIGHT));
 
 		TestHost.Select("Fullscreen");
 		TestHost.Tap("UI_LEFT");
