@@ -24,7 +24,7 @@ public class ZoneEventArgs : GameEventArgs
 // activation. LaunchScene removes the zone being left and activates the scene; the
 // scene's Zone registers itself (ZoneActivated) and ZoneReady follows on the next update.
 // The zone marked default in the zone definitions is the title's; no zone at all
-// (the boot scene) counts as the default zone too.
+// (the boot scene) counts as the default zone too, but not while a level loads.
 // ------------------------------------------------------------
 public class ZoneManager : GameSystem
 {
@@ -97,7 +97,7 @@ public class ZoneManager : GameSystem
     }
 
     public bool InDefaultZone {
-        get { return m_activeZoneObject == null || m_activeZone == m_defaultZone; }
+        get { return m_state != ZoneManagerState.Loading && (m_activeZoneObject == null || m_activeZone == m_defaultZone); }
     }
 
     // The build index of the level scene that is loaded, -1 when none is
