@@ -493,7 +493,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver {
         m_gamestateSerializer.Save("VariableDatabase_" + newIndex, vdb.ToJSON());
 
         // save our playtime
-        m_gamestateSerializer.Save(TIME_PLAYED, m_playTimer.GetElapsed());
+        SavePlayTime();
 
         m_gamestateSerializer.Save(SAVESLOT_INDEX + saveSlot, newIndex);
         m_gamestateSerializer.Save(MAX_SAVESLOT_ID, newIndex);
@@ -1112,7 +1112,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver {
         // save our playtime
         if (m_gamestateSerializer != null)
         {
-            m_gamestateSerializer.Save(TIME_PLAYED, m_playTimer.GetElapsed());
+            SavePlayTime();
             m_gamestateSerializer.Commit();
         }
     }
