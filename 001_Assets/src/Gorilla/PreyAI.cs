@@ -31,6 +31,7 @@ public abstract class PreyAI : NonPlayerAI
 		m_fleeUpdateTimer = new Timer();
 
 		IsTrapped = false;
+		GameEventManager.Instance.Subscribe(OnGameEvent);
 	}
 	
 	//--------------------------------------------------

@@ -23,6 +23,7 @@ public class BlizzardManAI : NonPlayerAI
 	protected override void Start()
 	{
 		base.Start();
+		m_aiEnabled = true;
 
 		m_blizManCtrl = m_animCtrl as BlizzardManAnimController;
         m_toolTimer = new Timer();

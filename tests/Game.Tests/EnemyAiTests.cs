@@ -1,0 +1,80 @@
+using UnityEngine;
+using Xunit;
+
+// The level's other creatures: the blizzard man at his tools, the fox hunting a rabbit.
+public class EnemyAiTests
+{
+	const float Frame = 1f / 60f;
+
+	public EnemyAiTests()
+	{
+		TestHost.Reset();
+		TestHost.Boot();
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 10f);
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+	}
+
+	static GameObject MakeCreature(string name, Vector3 position, string layer = "Enemies")
+	{
+		GameObject go = new GameObject(name);
+		go.layer = LayerMask.NameToLayer(layer);
+		go.transform.position = position;
+		go.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		go.AddComponent<Animator>();
+		CapsuleCollider capsule = go.AddComponent<CapsuleCollider>();
+		capsule.height = 1f;
+		capsule.radius = 0.3f;
+		capsule.center = new Vector3(0f, 0.5f, 0f);
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<ActorController>();
+		return go;
+	}
+
+	[Fact]
+	public void TheBlizzardManWorksWithHisAdzeThenWalksToHisShovel()
+	{
+		GameObject man = MakeCreature("BlizzardMan", Vector3.zero);
+		man.AddComponent<BlizzardManAnimController>();
+		BlizzardManAI ai = man.AddComponent<BlizzardManAI>();
+		ai.m_adzeDuration = 1f;
+		ai.m_adzeDestination = new GameObject("Adze").transform;
+		ai.m_shovelDestination = new GameObject("Shovel").transform;
+		ai.m_shovelDestination.position = new Vector3(6f, 0f, 0f);
+
+		EngineHost.Run(0.5f, Frame);
+		Assert.True(ai.AIEnabled);
+		Assert.True(ai.IsInState((int)BlizzardManAIStateID.ADZE));
+		EngineHost.Run(1f, Frame);
+		Assert.True(ai.IsInState((int)BlizzardManAIStateID.TRAVERSE));
+		Assert.True(ai.GetDesiredSpeed() > 0f);
+	}
+
+	[Fact]
+	public void TheFoxsAttackKillsTheRabbitInItsMouth()
+	{
+		GameObject fox = MakeCreature("Fox", Vector3.zero, "Player");
+		FoxAnimController foxAnim = fox.AddComponent<FoxAnimController>();
+		Hunting hunting = fox.AddComponent<Hunting>();
+		hunting.m_attackBone = new GameObject("Mouth").transform;
+		hunting.m_attackBone.parent = fox.transform;
+		hunting.m_attackBone.localPosition = new Vector3(0f, 0.2f, 0.65f);
+
+		GameObject rabbit = MakeCreature("Rabbit", new Vector3(0.7f, 0f, 0f));
+		rabbit.AddComponent<RabbitAnimController>();
+		RabbitAI rabbitAI = rabbit.AddComponent<RabbitAI>();
+		rabbit.AddComponent<Targetable>();
+		GameObject meat = new GameObject("Consumable");   // what the girl picks up once it is dead
+		meat.transform.parent = rabbit.transform;
+		meat.AddComponent<InteractionTrigger>();
+		EngineHost.Run(0.2f, Frame);
+		Assert.False(rabbitAI.IsDead);
+
+		// the fox's dash attack: its jaws close on the rabbit in front of its mouth
+		fox.GetComponent<Animator>().Play("Main.DashAttack");
+		EngineHost.Run(0.2f, Frame);
+		Assert.Equal(hunting.m_attackBone, rabbit.transform.parent);
+		Assert.True(rabbitAI.IsDead);
+		Assert.True(rabbitAI.IsInState((int)PreyAIStateID.DEAD));
+	}
+}
