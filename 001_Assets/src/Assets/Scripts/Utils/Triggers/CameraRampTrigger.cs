@@ -180,9 +180,8 @@ public class CameraRampTrigger : RampTrigger
             }
 
             m_prevCameraRamp = this;
+            m_activeTriggeringObject = null;
         }
-
-        m_activeTriggeringObject = null;
     }
 
     private void TestTriggerMatchup(Collider other)
