@@ -208,6 +208,16 @@ public class DebugConsole : GameSystem
 
 	#region GameSystem
 
+	/// <summary>
+	/// Runs the user's autoexec script (beside the key bindings) before the systems read their variables.
+	/// </summary>
+	public override void OnStart()
+	{
+		string path = FilePaths.PersistentDataPath + (Application.platform == RuntimePlatform.Android ? BELVONIADeviceCapabilities.GetAndroidAutoexecSuffix() : "/autoexec.txt");
+		if (System.IO.File.Exists(path))
+			ExecScript(path);
+	}
+
 	public override void OnUpdate()
 	{
 		DebugTools.BeginProfile("DebugConsole");

@@ -2,7 +2,7 @@ using System.Collections.Generic;
 using UnityEngine;
 
 /// <summary>
-/// Records gameplay events (input, animation, cause and effect, AI...) while enabled.
+/// Records gameplay events (input, animation, cause and effect, AI...) while enabled (console variable logevents).
 /// </summary>
 public class EventLogger : GameSystem
 {
@@ -18,7 +18,7 @@ public class EventLogger : GameSystem
 
 	private const int MAX_ENTRIES = 512;
 
-	private bool m_enabled;
+	private ConsoleVariable m_logEvents = new ConsoleVariable("logevents", 0);
 	private List<string> m_entries = new List<string>();
 
 	public EventLogger()
@@ -32,8 +32,8 @@ public class EventLogger : GameSystem
 
 	public bool Enabled
 	{
-		get { return m_enabled; }
-		set { m_enabled = value; }
+		get { return m_logEvents.Integer > 0; }
+		set { m_logEvents.Set(value ? 1 : 0); }
 	}
 
 	/// <summary>
@@ -46,7 +46,7 @@ public class EventLogger : GameSystem
 
 	public void Log(EventType type, GameObject obj, string message)
 	{
-		if (!m_enabled)
+		if (!Enabled)
 			return;
 
 		string entry = Time.frameCount + " [" + type + "] " + (obj != null ? obj.name : "-") + ": " + message;
