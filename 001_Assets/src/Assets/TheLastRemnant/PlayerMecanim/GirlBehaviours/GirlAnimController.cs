@@ -133,6 +133,7 @@ public class GirlAnimController : HumanoidAnimController
 		AddCurveEventListener(EVENT_SWIM_TREAD);
 		AddCurveEventListener(EVENT_SWIM_STROKE);
 		AddCurveEventListener(EVENT_SWIM_BURST);
+		AddCurveEventListener("ShouldCarry");   // the pick-up and put-down clips: GirlPickUpState, GirlPutDownState
 	}
 	#endregion
 
