@@ -108,8 +108,50 @@ public static class BootScene
 			return BuildZone(0);
 		foreach (ZoneManager.SceneEntry level in ZoneManager.Instance.Levels)
 			if (level.m_index == buildIndex)
-				return BuildZone(level.m_id);
+			{
+				Zone zone = BuildZone(level.m_id);
+				GameObject ground = new GameObject("Ground");
+				ground.transform.parent = zone.transform;
+				ground.transform.position = new Vector3(0f, -0.5f, 0f);
+				ground.AddComponent<BoxCollider>().size = new Vector3(100f, 1f, 10f);
+				Spawner(zone, ActorType.Girl, PlayerPrefab<GirlAnimController>("Girl"), new Vector3(2f, 0f, 0f));
+				Spawner(zone, ActorType.Companion, PlayerPrefab<FoxAnimController>("Fox"), new Vector3(1f, 0f, 0f));
+				return zone;
+			}
 		return null;
+	}
+
+	/// <summary>A player prefab: the character on its motor, its animation controller, its path, the player with its health (the girl with her attachment nodes and inventory).</summary>
+	public static GameObject PlayerPrefab<T>(string name) where T : CharacterAnimBase
+	{
+		GameObject prefab = EngineHost.CreatePrefab(name);
+		prefab.tag = "CanTrigger";
+		prefab.layer = LayerMask.NameToLayer("Player");
+		prefab.AddComponent<Animator>();
+		prefab.AddComponent<CapsuleCollider>().center = new Vector3(0f, 1f, 0f);
+		prefab.AddComponent<Rigidbody>();
+		prefab.AddComponent<ActorController>();
+		prefab.AddComponent<T>();
+		prefab.AddComponent<PathController>();
+		prefab.AddComponent<Player>();
+		if (typeof(T) == typeof(GirlAnimController))
+		{
+			prefab.AddComponent<AttachmentNodes>();
+			prefab.AddComponent<Inventory>();
+		}
+		return prefab;
+	}
+
+	/// <summary>A player's spawner in a level's zone, with the prefab it spawns.</summary>
+	public static PlayerSpawner Spawner(Zone zone, ActorType type, GameObject prefab, Vector3 position)
+	{
+		GameObject go = new GameObject(type + "Spawner");
+		go.transform.parent = zone.transform;
+		go.transform.position = position;
+		PlayerSpawner spawner = go.AddComponent<PlayerSpawner>();
+		spawner.m_actorType = type;
+		spawner.m_playerPrefab = prefab;
+		return spawner;
 	}
 
 	/// <summary>The title at boot: the boot scene holds the title's default zone 0, as the title scene does when the game returns to it.</summary>
@@ -128,6 +170,10 @@ public static class BootScene
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<DynamicCamera>();
 		cameraObject.AddComponent<CameraTransitionController>();
+		cameraObject.AddComponent<LockedCamera>();
+		DeathCamera deathCamera = cameraObject.AddComponent<DeathCamera>();
+		deathCamera.m_panCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
+		deathCamera.m_zoomCurve = new AnimationCurve(new Keyframe(0f, 0f), new Keyframe(1f, 1f));
 		GameObject aspectObject = new GameObject("AspectRatio");
 		aspectObject.transform.parent = cameraObject.transform;
 		AspectRatio aspect = aspectObject.AddComponent<AspectRatio>();

@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// The pause menu's PauseMenu: its co-op list lets a second controller join as player 2, and drops player 2 after its confirm.
+// The pause menu: Restart Checkpoint; its PauseMenu's co-op list lets a second controller join as player 2, and drops player 2 after its confirm.
 public class PauseMenuTests
 {
 	static void Pause()
@@ -9,21 +9,40 @@ public class PauseMenuTests
 		TestHost.TapKey(KeyCode.Escape);
 		TestHost.RunUntil(() => TestHost.Current(BootScene.PauseMenu) != null && TestHost.Showing() == TestHost.Current(BootScene.PauseMenu), 2f);
 		EngineHost.Run(0.5f, TestHost.Frame);
-		TestHost.Select("Game Mode");
+	}
+
+	static void NewGame()
+	{
+		TestHost.StartToTitle();
+		TestHost.TapKey(KeyCode.Return);
+		TestHost.RunUntil(() => ZoneManager.Instance.IsLoadingScene && Time.timeScale < 0.001f, 5f);
+		TestHost.TapKey(KeyCode.Return);
+		TestHost.RunUntil(() => GamestateManager.Instance.IsGamePlaying() && Time.timeScale == 1f, 5f);
+	}
+
+	[Fact]
+	public void RestartCheckpointSpawnsThePlayersAgainAtTheLevelsSpawners()
+	{
+		NewGame();
+		GameObject girl = PlayerManager.GetPlayer(ActorType.Girl);
+		Vector3 spawned = girl.transform.position;
+		girl.transform.position = spawned + new Vector3(5f, 0f, 0f);
+
+		Pause();
+		TestHost.Choose("Restart Checkpoint");
+		TestHost.RunUntil(() => GamestateManager.Instance.IsGamePlaying() && PlayerManager.GetPlayer(ActorType.Girl) != girl, 5f);
+		Assert.True(Vector3.Distance(spawned, PlayerManager.GetPlayer(ActorType.Girl).transform.position) < 0.2f);
 	}
 
 	[Fact]
 	public void ASecondControllerJoinsFromTheCoopListAndIsDroppedAfterItsConfirm()
 	{
-		TestHost.StartToTitle();
+		NewGame();
 		GamestateManager gm = GamestateManager.Instance;
-		TestHost.TapKey(KeyCode.Return);
-		TestHost.RunUntil(() => ZoneManager.Instance.IsLoadingScene && Time.timeScale < 0.001f, 5f);
-		TestHost.TapKey(KeyCode.Return);
-		TestHost.RunUntil(() => gm.IsGamePlaying() && Time.timeScale == 1f, 5f);
 
 		EngineHost.SetJoystickNames("Controller 1 (XBOX 360 For Windows)");
 		Pause();
+		TestHost.Select("Game Mode");
 		TestHost.Tap("UI_RIGHT");
 		TestHost.Tap("UI_ENTER");
 		Assert.Same(TestHost.Current(BootScene.ConfirmMenu), TestHost.Showing());
@@ -33,6 +52,7 @@ public class PauseMenuTests
 		Assert.True(PlayerManager.IsTwoPlayer);
 
 		Pause();
+		TestHost.Select("Game Mode");
 		TestHost.Tap("UI_LEFT");
 		TestHost.Tap("UI_ENTER");
 		TestHost.Choose("Yes");

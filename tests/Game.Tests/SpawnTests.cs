@@ -9,45 +9,13 @@ public class SpawnTests
 		TestHost.Reset();
 	}
 
-	// A player prefab: the character on its motor, its animation controller, its path, the player with its health (the girl with her attachment nodes and inventory)
-	static GameObject PlayerPrefab<T>(string name) where T : CharacterAnimBase
-	{
-		GameObject prefab = EngineHost.CreatePrefab(name);
-		prefab.tag = "CanTrigger";
-		prefab.layer = LayerMask.NameToLayer("Player");
-		prefab.AddComponent<Animator>();
-		prefab.AddComponent<CapsuleCollider>();
-		prefab.AddComponent<Rigidbody>();
-		prefab.AddComponent<ActorController>();
-		prefab.AddComponent<T>();
-		prefab.AddComponent<PathController>();
-		prefab.AddComponent<Player>();
-		if (typeof(T) == typeof(GirlAnimController))
-		{
-			prefab.AddComponent<AttachmentNodes>();
-			prefab.AddComponent<Inventory>();
-		}
-		return prefab;
-	}
-
-	static PlayerSpawner Spawner(Zone zone, ActorType type, GameObject prefab, Vector3 position)
-	{
-		GameObject go = new GameObject(type + "Spawner");
-		go.transform.parent = zone.transform;
-		go.transform.position = position;
-		PlayerSpawner spawner = go.AddComponent<PlayerSpawner>();
-		spawner.m_actorType = type;
-		spawner.m_playerPrefab = prefab;
-		return spawner;
-	}
-
 	[Fact]
 	public void TheLevelSpawnsTheGirlAndTheFoxAndSpawnsThemAgainAfterADeath()
 	{
 		TestHost.Boot();
 		Zone zone = BootScene.BuildZone(2);
-		PlayerSpawner girlSpawner = Spawner(zone, ActorType.Girl, PlayerPrefab<GirlAnimController>("Girl"), new Vector3(2f, 0f, 0f));
-		PlayerSpawner foxSpawner = Spawner(zone, ActorType.Companion, PlayerPrefab<FoxAnimController>("Fox"), new Vector3(1f, 0f, 0f));
+		PlayerSpawner girlSpawner = BootScene.Spawner(zone, ActorType.Girl, BootScene.PlayerPrefab<GirlAnimController>("Girl"), new Vector3(2f, 0f, 0f));
+		PlayerSpawner foxSpawner = BootScene.Spawner(zone, ActorType.Companion, BootScene.PlayerPrefab<FoxAnimController>("Fox"), new Vector3(1f, 0f, 0f));
 		int spawned = 0;
 		GameEventManager.Instance.Subscribe(delegate(GameEvent evt, GameObject instigator, GameEventArgs args) { spawned++; }, GameEvent.PlayersSpawned);
 		EngineHost.Run(0.5f, TestHost.Frame);
