@@ -28,4 +28,19 @@ public class TitleMenuTests
 		}
 		Assert.DoesNotContain("VideoSettings.Update", log.ToString());
 	}
+
+	// Options offers the game's progress actions: UnlockChapters unlocks every chapter of the chapter select
+	[Fact]
+	public void UnlockChaptersOnTheOptionsMenuUnlocksEveryChapter()
+	{
+		TestHost.Reset();
+		TestHost.BootToTitle();
+		TestHost.Choose("Chapters");
+		int locked = TestHost.Texts(TestHost.Showing()).Count;
+		TestHost.Tap("CANCEL");
+		TestHost.Choose("Options");
+		TestHost.Choose("UnlockChapters");
+		TestHost.Choose("Chapters");
+		Assert.True(TestHost.Texts(TestHost.Showing()).Count > locked);
+	}
 }
