@@ -36,6 +36,16 @@ public static class BootScene
 		Directory.CreateDirectory(persistentDataPath);
 	}
 
+	/// <summary>The boot scene (build index 0) as the player loads it: the Game, the title's zone and the logos; each
+	/// level scene brings its zone as it loads.</summary>
+	public static void BuildBoot()
+	{
+		EngineHost.LevelLoading += (index, name) => BuildLevel(index);
+		BuildGame();
+		BuildTitle();
+		BuildLogoScreens();
+	}
+
 	/// <summary>Creates the Game object with its prefabs: its Awake boots the agents and instantiates the prefabs.</summary>
 	public static Game BuildGame()
 	{
@@ -105,7 +115,7 @@ public static class BootScene
 	public static Zone BuildLevel(int buildIndex)
 	{
 		if (buildIndex == 1)
-			return BuildZone(0);
+			return BuildTitle();
 		foreach (ZoneManager.SceneEntry level in ZoneManager.Instance.Levels)
 			if (level.m_index == buildIndex)
 			{

@@ -34,13 +34,7 @@ public static class Program
 		if (Array.IndexOf(args, "--texturing") >= 0)
 			TexturingDemo.Build();
 		else
-		{
-			// the boot scene (build index 0); each level scene brings its zone
-			EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
-			BootScene.BuildGame();
-			BootScene.BuildTitle();
-			BootScene.BuildLogoScreens();
-		}
+			BootScene.BuildBoot();
 		EngineHost.Step(FrameTime);
 
 		string line;

@@ -4,8 +4,6 @@ using Xunit;
 
 public class AiTests
 {
-	const float Frame = 1f / 60f;
-
 	public AiTests()
 	{
 		TestHost.Reset();
@@ -27,10 +25,10 @@ public class AiTests
 		spawner.m_objectsToSpawn.Add(new ObjectSpawner.SpawnedObject { TheObject = mousePrefab });
 		spawner.transform.position = new Vector3(4f, 1f, 0f);
 
-		EngineHost.Run(0.3f, Frame);
+		EngineHost.Run(0.3f, TestHost.Frame);
 		Assert.False(spawner.HasLivingChildren);
 
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.Single(spawner.LivingChildren);
 		GameObject mouse = spawner.LivingChildren[0];
 		Assert.Equal(spawner.transform, mouse.transform.parent);
@@ -39,7 +37,7 @@ public class AiTests
 		Assert.Contains(spawner, EnemySpawnerManager.Instance.SpawnerList);
 
 		// never more than m_maxActiveChildren at once
-		EngineHost.Run(2f, Frame);
+		EngineHost.Run(2f, TestHost.Frame);
 		Assert.Single(spawner.LivingChildren);
 	}
 
@@ -62,13 +60,13 @@ public class AiTests
 		wolf.m_detectionDistance = 5f;
 		wolf.m_blindDetectionDistance = 1f;
 
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(wolf.IsInState((int)PredatorAIStateID.ALERTED_OBSERVE));
 		Assert.Same(fox, wolf.GetCurrentTarget());
 
 		// the fox walks right up to it: the wolf runs at it
 		fox.transform.position = new Vector3(0.6f, 0f, 0f);
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 		Assert.True(wolf.IsInState((int)PredatorAIStateID.PURSUING_CHASE));
 		Assert.True(wolf.GetDesiredSpeed() > 0f);
 	}
@@ -95,7 +93,7 @@ public class AiTests
 		GamestateManager.Instance.SetPlayer(ActorType.Girl, girl);
 		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox);
 		PlayerManager.SetupPlayerControlProxies(ActorType.Girl);	// the girl is played, the fox follows
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(foxAI.AIEnabled);
 		Assert.True(foxAI.IsInFollowState());
 		Assert.Same(girl, foxAI.Partner);
@@ -103,7 +101,7 @@ public class AiTests
 		// the player walks the girl off to the right: the fox sets off after her
 		Assert.False(foxAI.ShouldFollowPartner);
 		girl.transform.position = new Vector3(6f, girl.transform.position.y, 0f);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(foxAI.ShouldFollowPartner);
 		Assert.True(foxAI.GetDesiredSpeed() > 0f);
 	}

@@ -8,8 +8,6 @@ using Xunit;
 
 public class BootTests
 {
-	const float Frame = 1f / 60f;
-
 	public BootTests()
 	{
 		TestHost.Reset();
@@ -79,8 +77,8 @@ public class BootTests
 		TestHost.Boot();
 		SaveLoadManager saveLoad = Game.AcquireComponent<SaveLoadManager>();
 		BootScene.BuildZone(2);
-		EngineHost.Step(Frame); // ZoneReady: entering the chapter unlocks and saves it
-		EngineHost.Run(2f, Frame);
+		EngineHost.Step(TestHost.Frame); // ZoneReady: entering the chapter unlocks and saves it
+		EngineHost.Run(2f, TestHost.Frame);
 		Checkpoint checkpoint = new GameObject("Checkpoint").AddComponent<Checkpoint>();
 		checkpoint.m_index = 3;
 		saveLoad.HardSave(checkpoint);
@@ -150,12 +148,12 @@ public class BootTests
 		zones.LoadZoneByMenuIndex(1);
 		Assert.True(zones.IsLoadingScene);
 		Assert.Equal(level.m_index, zones.UpcomingScene);
-		EngineHost.Run(0.1f, Frame);
+		EngineHost.Run(0.1f, TestHost.Frame);
 		Assert.Equal(new string[] { "SceneLoadCommence " + level.m_index, "SceneLoadComplete " + level.m_index }, events.ToArray());
 		Assert.Null(zones.ActiveZoneObject); // the scene waits for the player
 
 		zones.LaunchScene();
-		EngineHost.Run(0.1f, Frame);
+		EngineHost.Run(0.1f, TestHost.Frame);
 		Assert.Equal(new string[] { "ZoneActivated " + level.m_id, "ZoneReady " + level.m_id }, events.GetRange(2, events.Count - 2).ToArray());
 		Assert.Equal(level.m_id, zones.ActiveZone);
 		Assert.Equal(level.m_index, zones.CurrentScene);

@@ -4,8 +4,6 @@ using Xunit;
 // A camera ramp of a level: the girl walks through it with the fox beside her.
 public class CameraRampTests
 {
-	const float Frame = 1f / 60f;
-
 	[Fact]
 	public void TheRampKeepsFollowingTheGirlWhenTheFoxLeavesItFirst()
 	{
@@ -21,17 +19,17 @@ public class CameraRampTests
 		ramp.m_cameraOffsetPositionZ = AnimationCurve.Linear(0f, -1f, 1f, -4f);
 		GameObject girl, fox;
 		TestHost.MakePlayers(out girl, out fox, new Vector3(1f, 0f, 0f));
-		EngineHost.Run(1f, Frame);
+		EngineHost.Run(1f, TestHost.Frame);
 
 		// the fox goes back out, then the girl walks out past the ramp's end
 		fox.transform.position = new Vector3(-3f, 0f, 0f);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		for (float x = 1f; x < 10f; x += 0.1f)
 		{
 			girl.transform.position = new Vector3(x, 0f, 0f);
-			EngineHost.Step(Frame);
+			EngineHost.Step(TestHost.Frame);
 		}
-		EngineHost.Run(6f, Frame);
+		EngineHost.Run(6f, TestHost.Frame);
 
 		Assert.InRange(dynamicCamera.m_offset.m_offsetPosition.z, -4.01f, -3.99f);
 	}

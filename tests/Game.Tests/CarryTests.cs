@@ -5,8 +5,6 @@ using Xunit;
 // the pick-up clip's curve where the animator would.
 public class CarryTests
 {
-	const float Frame = 1f / 60f;
-
 	[Fact]
 	public void ThePickUpClipsShouldCarryCurveHasTheGirlHoldTheRock()
 	{
@@ -49,18 +47,18 @@ public class CarryTests
 		InteractionTrigger trigger = handle.AddComponent<InteractionTrigger>();
 		trigger.m_interactionType = InteractionType.LiftCarry;
 		trigger.m_playerAnimParameter = trigger.m_objectAnimParameter = "";   // as the scene serializes them
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("Main.Idle");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 
 		interaction.ForceInteraction(rock);
 		Assert.True(anim.GetBool("PickUp"));
 		anim.Play("Carry.PickUp");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.SetFloat("ShouldCarry", 1f);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		anim.Play("Carry.CarryIdle");
-		EngineHost.Run(1f, Frame);
+		EngineHost.Run(1f, TestHost.Frame);
 
 		Assert.True(girlAnim.IsCarrying);
 		Assert.True(Vector3.Distance(rock.transform.position, carry.m_carryNode.position + girl.transform.forward * carry.m_carryOffset) < 0.05f);

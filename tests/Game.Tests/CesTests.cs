@@ -4,8 +4,6 @@ using Xunit;
 
 public class CesTests
 {
-	const float Frame = 1f / 60f;
-
 	public CesTests()
 	{
 		TestHost.Reset();
@@ -73,7 +71,7 @@ public class CesTests
 
 	static void Start(CauseAndEffectSystem ces)
 	{
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		ces.IsActive = true;
 	}
 
@@ -115,12 +113,12 @@ public class CesTests
 
 		db.SetInt("LeverPulled", 1, false);
 		Start(ces);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.False(entered.IsComplete);
 		Assert.False(bridge.activeSelf);
 
 		girl.transform.position = Vector3.zero;
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 
 		Assert.True(entered.IsComplete);
 		Assert.True(lever.IsComplete);
@@ -143,12 +141,12 @@ public class CesTests
 		open.PrerequisiteList.Add(keyFound.m_cesID);
 
 		Start(ces);
-		EngineHost.Run(1f, Frame);
+		EngineHost.Run(1f, TestHost.Frame);
 		Assert.False(open.IsActivated);
 		Assert.False(gate.activeSelf);
 
 		db.SetInt("Keys", 1, false);
-		EngineHost.Run(0.1f, Frame);
+		EngineHost.Run(0.1f, TestHost.Frame);
 		Assert.True(open.IsComplete);
 		Assert.True(gate.activeSelf);
 	}
@@ -166,13 +164,13 @@ public class CesTests
 		second.PrerequisiteList.Add(first.m_cesID);
 
 		Start(ces);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.Equal(1, db.GetIntValue("Step"));		// the work is done at once
 		Assert.True(first.IsActivated);
 		Assert.False(first.IsComplete);				// its completion waits out the delay
 		Assert.False(second.IsActivated);
 
-		EngineHost.Run(0.7f, Frame);
+		EngineHost.Run(0.7f, TestHost.Frame);
 		Assert.True(first.IsComplete);
 		Assert.True(second.IsComplete);
 		Assert.Equal(2, db.GetIntValue("Step"));
@@ -211,7 +209,7 @@ public class CesTests
 		store.AddSubscriptionPairing(new SubscriptionPairing("Value", output.m_cesID, PublisherUpdateMethod.Override));
 
 		Start(ces);
-		EngineHost.Run(0.1f, Frame);
+		EngineHost.Run(0.1f, TestHost.Frame);
 
 		Assert.True(store.IsComplete);
 		Assert.Equal(50f, db.GetFloatValue("Total"));

@@ -10,8 +10,6 @@ using Xunit;
 // animator's states itself where the controller's transitions would (the state hashes are the game's).
 public class CharacterAnimationTests
 {
-	const float Frame = 1f / 60f;
-
 	public CharacterAnimationTests()
 	{
 		TestHost.Reset();
@@ -57,7 +55,7 @@ public class CharacterAnimationTests
 		BootAndPlay();
 		CharacterAnimBase fox = MakeCharacter<FoxAnimController>("Fox", new Vector3(-3f, 0f, 0f));
 		CharacterAnimBase girl = MakeCharacter<GirlAnimController>("Girl", new Vector3(3f, 0f, 0f));
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 
 		foreach (CharacterAnimBase character in new CharacterAnimBase[] { fox, girl })
 		{
@@ -67,13 +65,13 @@ public class CharacterAnimationTests
 
 			anim.SetBool("ForceIdle", true);
 			anim.Play("Main.Idle");
-			EngineHost.Step(Frame);
+			EngineHost.Step(TestHost.Frame);
 			Assert.True(character.IsInIdleState());
 			Assert.False(anim.GetBool("ForceIdle"));   // CharacterIdleState.OnEnterTransition
 			Assert.True(character.IsInteractible);     // CharacterIdleState.OnEnter
 
 			anim.Play("Main.Motion");
-			EngineHost.Step(Frame);
+			EngineHost.Step(TestHost.Frame);
 			Assert.True(character.IsInMotionState());
 			Assert.Equal(SlipperyDriftType.InMotion, character.SlipperyMotionType);   // idle OnExit, then motion OnEnter
 
@@ -91,7 +89,7 @@ public class CharacterAnimationTests
 		Animator girlAnim = girl.GetComponent<Animator>();
 		girlAnim.SetBool("PickUp", true);
 		girlAnim.Play("Carry.PickUp");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.False(foxAnim.GetBool(FoxAnimController.PARAM_CURL_UP));   // FoxCurlUpState
 		Assert.False(girlAnim.GetBool("PickUp"));                         // GirlPickUpState
 	}
@@ -119,11 +117,11 @@ public class CharacterAnimationTests
 		path.pathGuide = guide;
 		path.controller = girl.GetComponent<ActorController>();
 		Animator anim = girl.GetComponent<Animator>();
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("Main.Idle");
 
 		EngineHost.SetKey(KeyCode.D, true);
-		EngineHost.Run(3f, Frame);
+		EngineHost.Run(3f, TestHost.Frame);
 
 		Assert.Equal(1f, girl.DesiredSpeed);
 		Assert.True(girl.CurrentSpeed > 0.9f);
@@ -134,7 +132,7 @@ public class CharacterAnimationTests
 		// the stick the other way: the idle state asks the animator for a turn
 		EngineHost.SetKey(KeyCode.D, false);
 		EngineHost.SetKey(KeyCode.A, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(anim.GetBool(CharacterAnimBase.PARAM_TURN));
 		Assert.False(girl.IsForwardDirection);
 	}
@@ -152,12 +150,12 @@ public class CharacterAnimationTests
 			if (obj == girl.gameObject)
 				landings.Add(args as JumpLandArgs);
 		}, GameEvent.Land);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("Main.Idle");
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 
 		EngineHost.SetKey(KeyCode.Space, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(anim.GetBool(CharacterAnimBase.PARAM_JUMP));   // GirlIdleState: jump requested
 
 		float highest = 0f;
@@ -170,7 +168,7 @@ public class CharacterAnimationTests
 				anim.Play("Jumping.JumpFall");
 			else if (girl.IsInJumpFallState() && anim.GetBool(CharacterAnimBase.PARAM_LAND))
 				anim.Play("Jumping.JumpLand");
-			EngineHost.Step(Frame);
+			EngineHost.Step(TestHost.Frame);
 			highest = Mathf.Max(highest, girl.transform.position.y);
 		}
 		EngineHost.SetKey(KeyCode.Space, false);
@@ -200,24 +198,24 @@ public class CharacterAnimationTests
 			Assert.Same(ledge.gameObject, args.m_ledge);
 			dangles.Add(args.m_dangleType);
 		};
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("Main.Idle");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.False(anim.GetBool(CharacterAnimBase.PARAM_HANG));
 
 		girl.transform.position = new Vector3(0.2f, 0f, 0f);   // under the ledge
-		EngineHost.Step(Frame);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.Same(ledge, girl.ActiveLedgeTrigger);
 		Assert.True(anim.GetBool(CharacterAnimBase.PARAM_HANG));
 
 		anim.Play("Hang.LedgeHang");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(girl.IsDangling);
 		Assert.False(anim.GetBool(CharacterAnimBase.PARAM_HANG));   // CharacterLedgeHangState took the flag
 
 		anim.Play("Hang.LedgeDangle");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.Equal(new List<LedgeDangleEventType> { LedgeDangleEventType.Initiate, LedgeDangleEventType.Start }, dangles);
 	}
 
@@ -237,24 +235,24 @@ public class CharacterAnimationTests
 		Animator anim = girl.GetComponent<Animator>();
 		List<bool> transitions = new List<bool>();
 		girl.SwimTransitionOccurred += delegate(CharacterAnimBase animCtrl, SwimTransitionArgs args) { transitions.Add(args.m_isSwimming); };
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("Main.Idle");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 
 		girl.transform.position = new Vector3(0f, 0f, 0f);   // in the water
-		EngineHost.Step(Frame);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.Equal(new List<bool> { true }, transitions);
 		Assert.Same(water, girl.ActiveSwimTrigger);
 		Assert.True(anim.GetBool(CharacterAnimBase.PARAM_TREAD));
 
 		anim.Play("Swimming.TreadWater");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(girl.IsSwimming);
 
 		float startX = girl.transform.position.x;
 		EngineHost.SetKey(KeyCode.D, true);
-		EngineHost.Run(1f, Frame);
+		EngineHost.Run(1f, TestHost.Frame);
 		Assert.True(girl.transform.position.x > startX + 0.1f);
 	}
 
@@ -274,24 +272,24 @@ public class CharacterAnimationTests
 		fox.gameObject.AddComponent<Player>();
 		GamestateManager.Instance.SetPlayer(ActorType.Girl, girl.gameObject);
 		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox.gameObject);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		girl.GetComponent<Animator>().Play("Main.Idle");
 		fox.GetComponent<Animator>().Play("Main.Idle");
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 
 		Assert.Same(girl.gameObject, GamestateManager.Instance.GetActivePlayer());
 		Assert.IsType<PlayerAnimInputProxy>(girl.InputProxy);
 		Assert.True(fox.InputProxy.IsAI());
 
 		TestHost.TapKey(KeyCode.Q);   // Toggle
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 
 		Assert.Same(fox.gameObject, GamestateManager.Instance.GetActivePlayer());
 		Assert.IsType<PlayerAnimInputProxy>(fox.InputProxy);
 		Assert.Same(girl.GetComponent<GirlCompanionAI>(), girl.InputProxy);
 
 		EngineHost.SetKey(KeyCode.D, true);
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 		Assert.Equal(1f, fox.DesiredSpeed);
 		Assert.NotEqual(1f, girl.DesiredSpeed);
 	}
@@ -305,15 +303,15 @@ public class CharacterAnimationTests
 		Animator anim = bear.GetComponent<Animator>();
 		List<string> events = new List<string>();
 		bear.AnimEventFired += delegate(BasicAnimation animCtrl, AnimEventArgs args) { events.Add(args.m_param); };
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		anim.Play("CombatStanding.RoarTurnR");
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Quaternion before = bear.transform.rotation;
 		Assert.False(bear.DoingBearTurn);
 
 		// the roar-turn clip's curve crosses one half where the bear starts to spin
 		anim.SetFloat(BearAnimController.EVENT_COMBAT_TURN, 1f);
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 
 		Assert.Equal(new List<string> { BearAnimController.EVENT_COMBAT_TURN }, events);
 		Assert.True(bear.DoingBearTurn);

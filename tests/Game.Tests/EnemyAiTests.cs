@@ -4,8 +4,6 @@ using Xunit;
 // The level's other creatures: the blizzard man at his tools, the fox hunting a rabbit.
 public class EnemyAiTests
 {
-	const float Frame = 1f / 60f;
-
 	public EnemyAiTests()
 	{
 		TestHost.Reset();
@@ -42,10 +40,10 @@ public class EnemyAiTests
 		ai.m_shovelDestination = new GameObject("Shovel").transform;
 		ai.m_shovelDestination.position = new Vector3(6f, 0f, 0f);
 
-		EngineHost.Run(0.5f, Frame);
+		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(ai.AIEnabled);
 		Assert.True(ai.IsInState((int)BlizzardManAIStateID.ADZE));
-		EngineHost.Run(1f, Frame);
+		EngineHost.Run(1f, TestHost.Frame);
 		Assert.True(ai.IsInState((int)BlizzardManAIStateID.TRAVERSE));
 		Assert.True(ai.GetDesiredSpeed() > 0f);
 	}
@@ -67,12 +65,12 @@ public class EnemyAiTests
 		GameObject meat = new GameObject("Consumable");   // what the girl picks up once it is dead
 		meat.transform.parent = rabbit.transform;
 		meat.AddComponent<InteractionTrigger>();
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 		Assert.False(rabbitAI.IsDead);
 
 		// the fox's dash attack: its jaws close on the rabbit in front of its mouth
 		fox.GetComponent<Animator>().Play("Main.DashAttack");
-		EngineHost.Run(0.2f, Frame);
+		EngineHost.Run(0.2f, TestHost.Frame);
 		Assert.Equal(hunting.m_attackBone, rabbit.transform.parent);
 		Assert.True(rabbitAI.IsDead);
 		Assert.True(rabbitAI.IsInState((int)PreyAIStateID.DEAD));

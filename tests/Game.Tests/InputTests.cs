@@ -7,8 +7,6 @@ using Xunit;
 
 public class InputTests
 {
-	const float Frame = 1f / 60f;
-
 	public InputTests()
 	{
 		TestHost.Reset();
@@ -24,9 +22,9 @@ public class InputTests
 	static void Tap(KeyCode key)
 	{
 		EngineHost.SetKey(key, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		EngineHost.SetKey(key, false);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 	}
 
 	[Fact]
@@ -39,22 +37,22 @@ public class InputTests
 		Assert.IsType<MouseAndKeyboardInputDevice>(keyboard);
 
 		EngineHost.SetKey(KeyCode.Space, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(keyboard.GetActionDown(InputAction.Action.Jump));
 		Assert.True(keyboard.GetActionHeld(InputAction.Action.Jump));
 
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.False(keyboard.GetActionDown(InputAction.Action.Jump));
 		Assert.True(keyboard.GetActionHeld(InputAction.Action.Jump));
 
 		EngineHost.SetKey(KeyCode.Space, false);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(keyboard.GetActionUp(InputAction.Action.Jump));
 		Assert.False(keyboard.GetActionHeld(InputAction.Action.Jump));
 
 		// a movement key moves the player and steers the menus
 		EngineHost.SetKey(KeyCode.A, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.Equal(-1f, keyboard.GetActionValue(InputAction.Action.Horizontal));
 		Assert.True(keyboard.GetActionDown(InputAction.Action.Left));
 	}
@@ -86,7 +84,7 @@ public class InputTests
 
 		Tap(KeyCode.Return);
 		EngineHost.SetKey(KeyCode.J, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(InputSystem.MasterInputDevice.GetActionDown(InputAction.Action.Jump));
 	}
 
@@ -107,13 +105,13 @@ public class InputTests
 		Assert.IsType<MouseAndKeyboardInputDevice>(InputSystem.MasterInputDevice);
 
 		EngineHost.SetKey(KeyCode.Joystick1Button0, true);
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.True(pad.GetActionDown(InputAction.Action.Jump));
 		Assert.False(InputSystem.MasterInputDevice.GetActionHeld(InputAction.Action.Jump));
 
 		EngineHost.SetKey(KeyCode.Joystick1Button0, false);
 		EngineHost.SetJoystickNames();
-		EngineHost.Step(Frame);
+		EngineHost.Step(TestHost.Frame);
 		Assert.Equal(1, sessions.GetUserCount());
 		Assert.Null(InputSystem.SecondaryInputDevice);
 		Assert.Null(InputSystem.GetDevicebyId(1));

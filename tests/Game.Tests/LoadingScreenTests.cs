@@ -7,9 +7,7 @@ public class LoadingScreenTests
 	public LoadingScreenTests()
 	{
 		TestHost.Reset();
-		EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
-		BootScene.BuildGame();
-		BootScene.BuildLogoScreens();
+		BootScene.BuildBoot();
 	}
 
 	[Fact]

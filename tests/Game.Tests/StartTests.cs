@@ -9,9 +9,7 @@ public class StartTests
 	public StartTests()
 	{
 		TestHost.Reset();
-		EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
-		BootScene.BuildGame();
-		BootScene.BuildLogoScreens();
+		BootScene.BuildBoot();
 	}
 
 	static bool Showing(MenuPanel prefab)

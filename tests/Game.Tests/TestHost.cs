@@ -73,10 +73,7 @@ public static class TestHost
 	public static void StartToTitle()
 	{
 		Reset();
-		EngineHost.LevelLoading += (index, name) => BootScene.BuildLevel(index);
-		BootScene.BuildGame();
-		BootScene.BuildTitle();
-		BootScene.BuildLogoScreens();
+		BootScene.BuildBoot();
 		RunUntil(() => GamestateManager.Instance.GetGamestate() == GamestateManager.Gamestate.Loading, 2f);
 		TapKey(KeyCode.Return);
 		TapKey(KeyCode.Return);
