@@ -123,6 +123,10 @@ public class CameraRampTrigger : RampTrigger
                 {
                     m_activeTriggeringObject = other.gameObject;
                 }
+                else
+                {
+                    return;
+                }
             }
             else
             {
