@@ -579,6 +579,7 @@ namespace Ash
             }
 
             m_farLocator = m_interactiveTrigger.m_pushPullCorners[minYIndex];
+            return;
             m_farLocator = m_locator;
             Logging.LogWarning("Couldn't determine push locator properly");
         }
