@@ -176,6 +176,7 @@ public static class BootScene
 		GameObject zoneObject = new GameObject("Zone" + zoneId);
 		zoneObject.SetActive(false);
 		GameObject cameraObject = new GameObject("ZoneCamera");
+		cameraObject.tag = "MainCamera";
 		cameraObject.transform.parent = zoneObject.transform;
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<DynamicCamera>();

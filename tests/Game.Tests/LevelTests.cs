@@ -1,0 +1,27 @@
+using UnityEngine;
+using Xunit;
+
+// A chapter's level as the example builds it (BootScene.BuildLevel): its triggers work once the players are in.
+public class LevelTests
+{
+	public LevelTests()
+	{
+		TestHost.Reset();
+	}
+
+	[Fact]
+	public void AnInsightTriggerInTheLevelUnlocksItsInsightWhenTheGirlEntersIt()
+	{
+		TestHost.Boot();
+		Zone zone = BootScene.BuildLevel(12);
+		InsightTrigger trigger = TestHost.MakeTrigger<InsightTrigger>(new Vector3(6f, 1f, 0f), new Vector3(2f, 2f, 2f));
+		trigger.transform.parent = zone.transform;
+		trigger.m_insightId = "4";
+		EngineHost.Run(1f, TestHost.Frame);
+
+		PlayerManager.GetPlayer(ActorType.Girl).transform.position = new Vector3(6f, 0f, 0f);
+		EngineHost.Run(0.5f, TestHost.Frame);
+
+		Assert.Contains("4", Game.AcquireComponent<SaveLoadManager>().GetUnlockedInsightIds());
+	}
+}
