@@ -131,7 +131,7 @@ public static class BootScene
 		return null;
 	}
 
-	/// <summary>A player prefab: the character on its motor, its animation controller, its path, the player with its health (the girl with her attachment nodes and inventory).</summary>
+	/// <summary>A player prefab: the character on its motor, its animation controller, its path, the player with its health, the deadzone the camera follows (the girl with her attachment nodes and inventory).</summary>
 	public static GameObject PlayerPrefab<T>(string name) where T : CharacterAnimBase
 	{
 		GameObject prefab = EngineHost.CreatePrefab(name);
@@ -144,6 +144,7 @@ public static class BootScene
 		prefab.AddComponent<T>();
 		prefab.AddComponent<PathController>();
 		prefab.AddComponent<Player>();
+		prefab.AddComponent<Deadzone>();
 		if (typeof(T) == typeof(GirlAnimController))
 		{
 			prefab.AddComponent<AttachmentNodes>();

@@ -24,4 +24,18 @@ public class LevelTests
 
 		Assert.Contains("4", Game.AcquireComponent<SaveLoadManager>().GetUnlockedInsightIds());
 	}
+
+	[Fact]
+	public void TheCameraFollowsThePlayersAlongTheLevel()
+	{
+		TestHost.Boot();
+		BootScene.BuildLevel(12);
+		EngineHost.Run(1f, TestHost.Frame);
+
+		PlayerManager.GetPlayer(ActorType.Girl).transform.position = new Vector3(20f, 0f, 0f);
+		PlayerManager.GetPlayer(ActorType.Companion).transform.position = new Vector3(19f, 0f, 0f);
+		EngineHost.Run(3f, TestHost.Frame);
+
+		Assert.InRange(Camera.main.transform.position.x, 18f, 21f);
+	}
 }
