@@ -13,7 +13,7 @@ public static class BootScene
 {
 	// The menu prefabs, for whoever needs to find their instances.
 	public static MenuPanel TitleMenu, PauseMenu, OptionsMenu, AudioMenu, VideoMenu, LanguageMenu, ChapterMenu, InsightMenu, CreditsMenu, ConfirmMenu;
-	public static MenuPanel ControlsMenu, BindingsMenu, RumbleMenu;
+	public static MenuPanel ControlsMenu, BindingsMenu, RumbleMenu, JoinConfirmMenu;
 
 	/// <summary>The game's Assets folder: the 001_Assets/src/Assets above the program or the working folder.</summary>
 	public static string FindAssets()
@@ -649,7 +649,10 @@ public static class BootScene
 		global::PauseMenu pause = PauseMenu.gameObject.AddComponent<global::PauseMenu>();
 		pause.m_pauseMenu = PauseMenu;
 		pause.m_coopIndex = 2;
-		pause.m_confirmPlayer2 = ConfirmMenu;
+		// the join waits for the second controller's button (PauseMenu.Update), with a way back
+		JoinConfirmMenu = Panel("JoinConfirmMenu", "UI.Confirm.Title", Option(MenuPanel.MenuOptionAction.Cancel, "UI.Back"));
+		Label("Prompt", JoinConfirmMenu.gameObject, "UI.Error.PromptForPlayer2Control.Description");
+		pause.m_confirmPlayer2 = JoinConfirmMenu;
 		pause.m_confirmDropPlayer2 = ConfirmMenu;
 		MenuPanel player2 = Panel("Player2Menu", "UI.Player2Menu.Title",
 			Option(MenuPanel.MenuOptionAction.Resume, "UI.PauseMenu.Resume"));

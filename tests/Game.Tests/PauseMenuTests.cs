@@ -1,3 +1,5 @@
+using System;
+using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -45,7 +47,7 @@ public class PauseMenuTests
 		TestHost.Select("Game Mode");
 		TestHost.Tap("UI_RIGHT");
 		TestHost.Tap("UI_ENTER");
-		Assert.Same(TestHost.Current(BootScene.ConfirmMenu), TestHost.Showing());
+		Assert.Same(TestHost.Current(BootScene.JoinConfirmMenu), TestHost.Showing());
 		TestHost.TapKey(KeyCode.Joystick1Button0);
 		TestHost.RunUntil(() => gm.IsGamePlaying(), 2f);
 		TestHost.TapKey(KeyCode.Joystick1Button0); // player 2 takes the fox
@@ -59,5 +61,32 @@ public class PauseMenuTests
 		Assert.False(PlayerManager.IsTwoPlayer);
 		Assert.Equal(1, SessionManager.Instance.GetUserCount());
 		Assert.True(gm.IsGamePlaying());
+	}
+
+	// the join dialog waits for the second controller's button: choosing its option, then the button, logs no exception
+	[Fact]
+	public void TheCoopJoinDialogsOptionThenTheControllersButtonLogNoException()
+	{
+		NewGame();
+		EngineHost.SetJoystickNames("Controller 1 (XBOX 360 For Windows)");
+		Pause();
+		TestHost.Select("Game Mode");
+		TestHost.Tap("UI_RIGHT");
+		TestHost.Tap("UI_ENTER");
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			TestHost.Tap("UI_ENTER");
+			TestHost.TapKey(KeyCode.Joystick1Button0);
+			EngineHost.Run(1f, TestHost.Frame);
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		Assert.Contains("PLAYER TWO HAS JOINED", log.ToString());
+		Assert.DoesNotContain("Exception", log.ToString());
 	}
 }
