@@ -1,7 +1,7 @@
 using UnityEngine;
 using Xunit;
 
-// A chapter's level as the example builds it (BootScene.BuildLevel): its triggers work once the players are in.
+// A chapter's level as the example builds it (BootScene.BuildLevel): its triggers work once the players are in, and its camera follows them.
 public class LevelTests
 {
 	public LevelTests()
