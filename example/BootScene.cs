@@ -13,7 +13,7 @@ public static class BootScene
 {
 	// The menu prefabs, for whoever needs to find their instances.
 	public static MenuPanel TitleMenu, PauseMenu, OptionsMenu, AudioMenu, VideoMenu, LanguageMenu, ChapterMenu, InsightMenu, CreditsMenu, ConfirmMenu;
-	public static MenuPanel ControlsMenu, BindingsMenu, RumbleMenu;
+	public static MenuPanel ControlsMenu, BindingsMenu, RumbleMenu, JoinConfirmMenu;
 
 	/// <summary>The game's Assets folder: the 001_Assets/src/Assets above the program or the working folder.</summary>
 	public static string FindAssets()
@@ -131,7 +131,7 @@ public static class BootScene
 		return null;
 	}
 
-	/// <summary>A player prefab: the character on its motor, its animation controller, its path, the player with its health (the girl with her attachment nodes and inventory).</summary>
+	/// <summary>A player prefab: the character on its motor, its animation controller, its path, the player with its health, the deadzone the camera follows (the girl with her attachment nodes and inventory).</summary>
 	public static GameObject PlayerPrefab<T>(string name) where T : CharacterAnimBase
 	{
 		GameObject prefab = EngineHost.CreatePrefab(name);
@@ -144,6 +144,7 @@ public static class BootScene
 		prefab.AddComponent<T>();
 		prefab.AddComponent<PathController>();
 		prefab.AddComponent<Player>();
+		prefab.AddComponent<Deadzone>();
 		if (typeof(T) == typeof(GirlAnimController))
 		{
 			prefab.AddComponent<AttachmentNodes>();
@@ -176,6 +177,7 @@ public static class BootScene
 		GameObject zoneObject = new GameObject("Zone" + zoneId);
 		zoneObject.SetActive(false);
 		GameObject cameraObject = new GameObject("ZoneCamera");
+		cameraObject.tag = "MainCamera";
 		cameraObject.transform.parent = zoneObject.transform;
 		cameraObject.AddComponent<Camera>();
 		cameraObject.AddComponent<DynamicCamera>();
@@ -647,7 +649,10 @@ public static class BootScene
 		global::PauseMenu pause = PauseMenu.gameObject.AddComponent<global::PauseMenu>();
 		pause.m_pauseMenu = PauseMenu;
 		pause.m_coopIndex = 2;
-		pause.m_confirmPlayer2 = ConfirmMenu;
+		// the join waits for the second controller's button (PauseMenu.Update), with a way back
+		JoinConfirmMenu = Panel("JoinConfirmMenu", "UI.Confirm.Title", Option(MenuPanel.MenuOptionAction.Cancel, "UI.Back"));
+		Label("Prompt", JoinConfirmMenu.gameObject, "UI.Error.PromptForPlayer2Control.Description");
+		pause.m_confirmPlayer2 = JoinConfirmMenu;
 		pause.m_confirmDropPlayer2 = ConfirmMenu;
 		MenuPanel player2 = Panel("Player2Menu", "UI.Player2Menu.Title",
 			Option(MenuPanel.MenuOptionAction.Resume, "UI.PauseMenu.Resume"));
