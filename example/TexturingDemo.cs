@@ -6,10 +6,10 @@ using UnityEngine;
 /// <summary>
 /// The scenes of the texturing asset's demo (002_Assets), as Unity's player would load them: "Title" holds the
 /// ChoiceGUI; each terrain scene holds a First Person Controller (MouseLook around y) with its Main Camera (MouseLook
-/// around x), a QualityManager with the quality settings XML, a Terrain with TerrainTextureBlending, and the
-/// AdvancedTexturingDemo pointing at them. The converted terrain's manager has the QualityDemo; the others have the
-/// DemoPopup (Q), the externally generated terrain a flickering torch and the tiled terrain a control splatmap that
-/// grows moss. Art is left blank.
+/// around x), a QualityManager with the quality settings XML and a Terrain with TerrainTextureBlending. The converted
+/// terrain's manager has the QualityDemo; the externally generated terrain has a flickering torch and the
+/// AdvancedTexturingDemo (F, the displacement of the title's "How to use", which knows no quality level); the tiled
+/// terrain's manager has the DemoPopup (Q) and its control splatmap grows moss. Art is left blank.
 /// </summary>
 public static class TexturingDemo
 {
@@ -44,7 +44,7 @@ public static class TexturingDemo
 		manager.AddComponent<QualityManager>().m_qualitySettingsXML = Resources.Load<TextAsset>("AdvancedTexturing/QualitySettings");
 		if (name == "SimpleTerrain")
 			manager.AddComponent<QualityDemo>();
-		else
+		else if (name == "TiledTerrain")
 		{
 			DemoPopup popup = manager.AddComponent<DemoPopup>();
 			popup.m_mouseLookX = controller.GetComponent<MouseLook>();
@@ -80,14 +80,14 @@ public static class TexturingDemo
 			flicker.m_darkColour = new Color(0.6f, 0.3f, 0f);
 			flicker.m_brightColour = new Color(1f, 0.8f, 0.4f);
 			torch.SetActive(true);
-		}
 
-		GameObject demo = new GameObject("AdvancedTexturingDemo");
-		demo.SetActive(false);
-		AdvancedTexturingDemo advanced = demo.AddComponent<AdvancedTexturingDemo>();
-		advanced.m_texturedObject = terrain;
-		advanced.m_fpControl = controller;
-		advanced.m_camera = camera;
-		demo.SetActive(true);
+			GameObject demo = new GameObject("AdvancedTexturingDemo");
+			demo.SetActive(false);
+			AdvancedTexturingDemo advanced = demo.AddComponent<AdvancedTexturingDemo>();
+			advanced.m_texturedObject = terrain;
+			advanced.m_fpControl = controller;
+			advanced.m_camera = camera;
+			demo.SetActive(true);
+		}
 	}
 }

@@ -36,6 +36,18 @@ public class TexturingTests
 	}
 
 	[Fact]
+	public void HighInTheConvertedDemoGivesTheHighShader()
+	{
+		Click("Run Converted Unity Terrain Demo");
+
+		Click("High");
+
+		Material material = Object.FindObjectOfType<Terrain>().materialTemplate;
+		Assert.Equal("AdvTex4/Terrain/AT4POMwHeightBlendingandShadows", material.shader.name);
+		Assert.Equal(0.3f, material.GetFloat("_DisplacementDist"));
+	}
+
+	[Fact]
 	public void AQualityChangeRaisesTheLevelsAttributesFromTheXmlAndTheTerrainMaterialTakesThem()
 	{
 		Application.LoadLevel("SimpleTerrain");
@@ -60,7 +72,7 @@ public class TexturingTests
 	[Fact]
 	public void TheDemosGuiFreezesTheLooksWithFAndReturnsToTheTitleForASecondDemo()
 	{
-		Click("Run Converted Unity Terrain Demo");
+		Click("Run Externally Generated Terrain Demo");
 		Assert.Contains("Return to title", EngineHost.GuiTexts);
 
 		TestHost.TapKey(KeyCode.F);
@@ -70,13 +82,13 @@ public class TexturingTests
 		Assert.Equal("Title", Application.loadedLevelName);
 		Click("Run Terrain Seam Demo");
 		Assert.Equal("TiledTerrain", Application.loadedLevelName);
-		Assert.Contains("Return to title", EngineHost.GuiTexts);
+		Assert.Contains("Restart", EngineHost.GuiTexts);
 	}
 
 	[Fact]
 	public void QShowsThePopupsQualityWindowWhoseButtonsSetTheQuality()
 	{
-		Click("Run Externally Generated Terrain Demo");
+		Click("Run Terrain Seam Demo");
 		QualityManager manager = Object.FindObjectOfType<QualityManager>();
 		Assert.Equal(QualityTypes.Quality._Medium, manager.qualityLevel);
 
@@ -85,6 +97,7 @@ public class TexturingTests
 
 		Assert.Contains("Quality Settings", EngineHost.GuiTexts);
 		Assert.Equal(QualityTypes.Quality._High, manager.qualityLevel);
+		Assert.Contains("POM", Object.FindObjectOfType<Terrain>().materialTemplate.shader.name);
 		Assert.Equal(new[] { false, false }, System.Array.ConvertAll(Object.FindObjectsOfType<MouseLook>(), look => look.enabled));
 	}
 
