@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using UnityEngine;
 using Xunit;
 
@@ -73,20 +71,13 @@ public class PauseMenuTests
 		TestHost.Select("Game Mode");
 		TestHost.Tap("UI_RIGHT");
 		TestHost.Tap("UI_ENTER");
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = TestHost.Log(() =>
 		{
 			TestHost.Tap("UI_ENTER");
 			TestHost.TapKey(KeyCode.Joystick1Button0);
 			EngineHost.Run(1f, TestHost.Frame);
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-		}
-		Assert.Contains("PLAYER TWO HAS JOINED", log.ToString());
-		Assert.DoesNotContain("Exception", log.ToString());
+		});
+		Assert.Contains("PLAYER TWO HAS JOINED", log);
+		Assert.DoesNotContain("Exception", log);
 	}
 }

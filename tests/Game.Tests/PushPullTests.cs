@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Ash;
 using UnityEngine;
 using Xunit;
@@ -61,18 +59,8 @@ public class PushPullTests
 		anim.Play("Main.Idle");
 		EngineHost.Step(TestHost.Frame);
 
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
-		{
-			interaction.ForceInteraction(crate);
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-		}
+		string log = TestHost.Log(() => interaction.ForceInteraction(crate));
 
-		Assert.DoesNotContain("Couldn't determine push locator properly", log.ToString());
+		Assert.DoesNotContain("Couldn't determine push locator properly", log);
 	}
 }

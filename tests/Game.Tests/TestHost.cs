@@ -90,6 +90,23 @@ public static class TestHost
 		EngineHost.Step(Frame);
 	}
 
+	/// <summary>What the game logs while the steps run.</summary>
+	public static string Log(Action steps)
+	{
+		TextWriter stdout = Console.Out;
+		StringWriter log = new StringWriter();
+		Console.SetOut(log);
+		try
+		{
+			steps();
+		}
+		finally
+		{
+			Console.SetOut(stdout);
+		}
+		return log.ToString();
+	}
+
 	public static void RunUntil(Func<bool> done, float seconds)
 	{
 		for (float t = 0f; t < seconds && !done(); t += Frame)

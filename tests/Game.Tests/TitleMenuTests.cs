@@ -1,5 +1,3 @@
-using System;
-using System.IO;
 using Xunit;
 
 // The title at boot holds the default zone 0, so a resolution change on the first title resets the zone's view.
@@ -8,10 +6,7 @@ public class TitleMenuTests
 	[Fact]
 	public void AResolutionChangeOnTheBootTitleFindsTheTitleZone()
 	{
-		TextWriter stdout = Console.Out;
-		StringWriter log = new StringWriter();
-		Console.SetOut(log);
-		try
+		string log = TestHost.Log(() =>
 		{
 			TestHost.StartToTitle();
 			Assert.Equal(0, ZoneManager.Instance.ActiveZone);
@@ -21,12 +16,8 @@ public class TitleMenuTests
 			TestHost.Tap("UI_RIGHT");
 			TestHost.Choose("Back");
 			TestHost.Choose("Yes");
-		}
-		finally
-		{
-			Console.SetOut(stdout);
-		}
-		Assert.DoesNotContain("VideoSettings.Update", log.ToString());
+		});
+		Assert.DoesNotContain("VideoSettings.Update", log);
 	}
 
 	// Options offers the game's progress actions: UnlockChapters unlocks every chapter of the chapter select
