@@ -245,6 +245,47 @@ public static class TestHost
 		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox);
 	}
 
+	// The girl on a ground, as a level holds her to take hold of things: her capsule on the motor, the animator and her
+	// animation controller, attachment nodes, inventory and interaction, registered as the girl
+	public static GameObject MakeInteractingGirl()
+	{
+		GameObject ground = new GameObject("Ground");
+		ground.AddComponent<BoxCollider>().size = new Vector3(50f, 1f, 10f);
+		ground.transform.position = new Vector3(0f, -0.5f, 0f);
+
+		GameObject girl = new GameObject("Girl");
+		girl.layer = LayerMask.NameToLayer("Player");
+		girl.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		girl.AddComponent<Animator>();
+		CapsuleCollider capsule = girl.AddComponent<CapsuleCollider>();
+		capsule.height = 1.5f;
+		capsule.radius = 0.3f;
+		capsule.center = new Vector3(0f, 0.75f, 0f);
+		girl.AddComponent<Rigidbody>();
+		girl.AddComponent<ActorController>();
+		girl.AddComponent<GirlAnimController>();
+		girl.AddComponent<AttachmentNodes>();
+		girl.AddComponent<Inventory>();
+		girl.AddComponent<ActorInteraction>();
+		GamestateManager.Instance.SetPlayer(ActorType.Girl, girl);
+		return girl;
+	}
+
+	// An object's interaction handle: a child trigger volume of the given size and type
+	public static InteractionTrigger MakeInteraction(GameObject owner, InteractionType type, Vector3 size)
+	{
+		GameObject handle = new GameObject(type.ToString());
+		handle.transform.parent = owner.transform;
+		handle.transform.localPosition = Vector3.zero;
+		BoxCollider volume = handle.AddComponent<BoxCollider>();
+		volume.size = size;
+		volume.isTrigger = true;
+		InteractionTrigger trigger = handle.AddComponent<InteractionTrigger>();
+		trigger.m_interactionType = type;
+		trigger.m_playerAnimParameter = trigger.m_objectAnimParameter = "";   // as the scene serializes them
+		return trigger;
+	}
+
 	// A box trigger volume that any actor engages
 	public static T MakeTrigger<T>(Vector3 position, Vector3 size) where T : TriggerBase
 	{
