@@ -117,6 +117,14 @@ public class DamageTrigger : TriggerBase
             if (c.rigidbody != null && m_stuck.Contains(c.rigidbody))
             {
                 m_stuck.Remove(c.rigidbody);
+                foreach (FixedJoint j in c.gameObject.GetComponents<FixedJoint>())
+                {
+                    if (j.connectedBody != null && j.connectedBody.transform.parent == transform)
+                    {
+                        Destroy(j.connectedBody.gameObject);
+                        Destroy(j);
+                    }
+                }
                 c.rigidbody.isKinematic = false;
 
                 if (m_stickyVector == null)
