@@ -61,7 +61,7 @@ public class EnableObjectRegion : TriggerBase
 
         foreach (GameObject go in m_enableWhileInRegion)
         {
-            if (Increment(go) && go != null)
+            if (go != null && Increment(go))
             {
                 Logging.Log("Region: Enable Components on " + go.name);
                 EnableComponents(go);
@@ -80,7 +80,7 @@ public class EnableObjectRegion : TriggerBase
         {
             foreach (GameObject go in m_enableWhileInRegion)
             {
-                if (Decrement(go) && go != null)
+                if (go != null && Decrement(go))
                 {
                     Logging.Log("Region: Disable Components on " + go.name);
                     DisableComponents(go);
