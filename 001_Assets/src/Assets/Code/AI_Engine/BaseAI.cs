@@ -683,7 +683,7 @@ public abstract class BaseAI : MonoBehaviour, IDebugInfoPublisher
 			if (m_destination.y < this.transform.position.y)
 			{
 				bool movingFwd = (m_animCtrl.IsForwardDirection && (m_destination.x < this.transform.position.x));
-				bool movingBck = (!m_animCtrl.IsForwardDirection && (m_destination.x < this.transform.position.x));
+				bool movingBck = (!m_animCtrl.IsForwardDirection && (m_destination.x > this.transform.position.x));
 				
 				if (movingFwd || movingBck)
 				{
