@@ -129,4 +129,27 @@ public class MenuTests
 		TestHost.Tap("UI_DOWN");
 		Assert.NotEqual(selected, UICamera.selectedObject);
 	}
+
+	[Fact]
+	public void AControllerDialogAnsweredOnTopOfAnotherErrorLeavesThatErrorShowing()
+	{
+		TestHost.BootToTitle();
+
+		ErrorHandler.Instance.PushError(ErrorHandler.ErrorDialogType.NoFreeSpace);
+		EngineHost.Run(0.5f, TestHost.Frame);
+		ErrorHandler.Instance.PushError(ErrorHandler.ErrorDialogType.ControllerDisconnect);
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.Equal(2, Object.FindObjectsOfType<ErrorDialog>().Length);
+
+		// one confirm answers the controller dialog only
+		TestHost.Tap("UI_ENTER");
+		Assert.True(ErrorHandler.IsShowing);
+		ErrorDialog[] dialogs = Object.FindObjectsOfType<ErrorDialog>();
+		Assert.Single(dialogs);
+		Assert.Equal(ErrorHandler.ErrorDialogType.NoFreeSpace, dialogs[0].m_dialogDef.m_type);
+
+		TestHost.Tap("UI_ENTER");
+		Assert.False(ErrorHandler.IsShowing);
+		Assert.Empty(Object.FindObjectsOfType<ErrorDialog>());
+	}
 }

@@ -142,6 +142,10 @@ public class ErrorHandler : MonoBehaviour
 		int deviceId = -1;
 		InputDevice masterInputDevice = InputSystem.MasterInputDevice;
 		this.HandleAction(masterInputDevice, dialogDef);
+		if (!this.m_acceptInput)
+		{
+			return;
+		}
 		if (dialogDef.m_type == ErrorHandler.ErrorDialogType.ControllerDisconnect || dialogDef.m_type == ErrorHandler.ErrorDialogType.PromptForPlayer2Control)
 		{
 			SessionManager sessionManager2 = Game.Acquire<SessionManager>();
