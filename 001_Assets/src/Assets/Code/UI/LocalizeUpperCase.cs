@@ -36,6 +36,6 @@ public class LocalizeUpperCase : MonoBehaviour
 
 	public void UpdateLanguage()
 	{
-		this.Localize(this.m_localizationKey, string.Empty, false);
+		this.Localize(this.m_localizationKey, this.m_prefix, false);
 	}
 }
