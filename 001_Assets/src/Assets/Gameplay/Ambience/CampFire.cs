@@ -84,7 +84,7 @@ public class FireObject : CharacterDelegateListener
                 m_fadeTimer.StopTiming();
             }
 
-            if(fadeT <= 0.05)
+            if(!m_fadeIn && 1 - fadeT <= 0.05)
             {
                  m_fireObject.SetActive(false);
             }
