@@ -149,6 +149,8 @@ public class MultiObjectFollower : MonoBehaviour
                 	    default:
                 	        break;
                 	}
+
+                	entry.Follower.transform.rotation = Quaternion.Euler(angle);
                 }
             }
         }
