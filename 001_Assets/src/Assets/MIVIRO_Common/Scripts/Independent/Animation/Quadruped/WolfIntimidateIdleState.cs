@@ -18,7 +18,7 @@ public class WolfIntimidateIdleState : WolfAnimState
 
   public override void OnExit()
   {
-    base.OnEnterTransition();
+    base.OnExit();
     m_wolfCtrl.IsIntimidating = false;
   }
 }
