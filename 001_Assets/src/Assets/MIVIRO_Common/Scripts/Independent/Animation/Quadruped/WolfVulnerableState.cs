@@ -22,7 +22,7 @@ public class WolfVulnerableState : WolfAnimState
   public override void OnExit()
   {
     // Call the parent method first.
-    base.OnEnterTransition();
+    base.OnExit();
 
     // Reset UnStun animation flag.
     m_wolfCtrl.SetAnimFlag("UnStun", false);
