@@ -1275,14 +1275,14 @@ public class DynamicCamera : MonoBehaviour
 
                 if (col.bounds.min.y < m_minPositionY)
                 {
-                    m_minPositionY = col.bounds.max.y;
+                    m_minPositionY = col.bounds.min.y;
                     m_minObjectY = obj.m_gameObject;
                     m_minPositionYTether = m_minPositionY;
                 }
 
                 if (col.bounds.max.y > m_maxPositionY)
                 {
-                    m_maxPositionY = col.bounds.min.y;
+                    m_maxPositionY = col.bounds.max.y;
                     m_maxObjectY = obj.m_gameObject;
                     m_maxPositionYTether = m_maxPositionY;
                 }
@@ -1527,6 +1527,9 @@ public class DynamicCamera : MonoBehaviour
         m_girl = girl;
         m_fox = fox;
 
+        if (girl == null || fox == null)
+            return;
+
         m_girlAnim = girl.GetComponent<GirlAnimController>();
         m_foxAnim = fox.GetComponent<CharacterAnimBase>();
 
@@ -1623,7 +1626,7 @@ public class DynamicCamera : MonoBehaviour
             return m_enforceXExtents; 
         }
         set { 
-            m_enforceXExtents = false;
+            m_enforceXExtents = value;
 
             if (!m_enforceXExtents)
             {
