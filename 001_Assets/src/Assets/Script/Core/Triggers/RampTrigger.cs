@@ -130,6 +130,6 @@ public abstract class RampTrigger : TriggerBase
                 break;
         }
 
-        SetRamp(lerp);
+        SetRamp(m_reverseDirection ? 1.0f - lerp : lerp);
     }
 }
