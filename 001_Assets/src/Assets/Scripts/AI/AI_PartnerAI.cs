@@ -1184,6 +1184,8 @@ public abstract class PartnerAI : BaseAI, IAnimationInput, IMonoBehaviourProxy
             for (int i = 0; i < m_animCtrl.ActiveSwimTrigger.m_egressPoints.Count; i++)
             {
                 Transform egressPt = m_animCtrl.ActiveSwimTrigger.m_egressPoints[i];
+                if (egressPt == null)
+                    continue;
                 float currDist = Vector3.SqrMagnitude(egressPt.position - m_partnerAI.transform.position);
                 if (Vector3.SqrMagnitude(egressPt.position - m_partnerAI.transform.position) < minDist)
                 {
