@@ -121,7 +121,7 @@ public class WormAI : FloatingThreatAI
     protected override void SetRotationDirection(float currentEuler, float desiredEuler)
     {
         float diff = Mathf.Abs(desiredEuler - currentEuler);
-        bool rotateClockWise = desiredEuler > currentEuler || diff > 180.0f;
+        bool rotateClockWise = (desiredEuler > currentEuler) != (diff > 180.0f);
 
         //Make angles go from 0 -> 360
         if (currentEuler < 0.0f)
