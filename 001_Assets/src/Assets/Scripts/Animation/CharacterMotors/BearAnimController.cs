@@ -789,7 +789,7 @@ public class BearLookBackState : BearAnimState
 	
 	public override void OnEnterTransition()
 	{
-		base.OnExitTransition();
+		base.OnEnterTransition();
 		m_bearCtrl.ProhibitLooking = true;
 	}
 	
