@@ -75,4 +75,41 @@ public class EnemyAiTests
 		Assert.True(rabbitAI.IsDead);
 		Assert.True(rabbitAI.IsInState((int)PreyAIStateID.DEAD));
 	}
+
+	[Fact]
+	public void TheFoxBitesATargetOncePerAttackAndHuntsAgainAfterIt()
+	{
+		GameObject fox = MakeCreature("Fox", Vector3.zero, "Player");
+		fox.AddComponent<FoxAnimController>();
+		Hunting hunting = fox.AddComponent<Hunting>();
+		hunting.m_attackBone = new GameObject("Mouth").transform;
+		hunting.m_attackBone.parent = fox.transform;
+		hunting.m_attackBone.localPosition = new Vector3(0f, 0.2f, 0.65f);
+		int bites = 0;
+		GameEventManager.Instance.Subscribe(delegate(GameEvent evt, GameObject instigator, GameEventArgs args) { bites++; }, GameEvent.HuntingAttack);
+
+		// a target that is no prey: a log in front of its mouth
+		GameObject log = new GameObject("Log");
+		log.transform.position = new Vector3(0.7f, 0f, 0f);
+		log.AddComponent<Targetable>();
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Animator anim = fox.GetComponent<Animator>();
+		anim.Play("Main.DashAttack");
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.Equal(1, bites);
+		anim.Play("Main.Idle");
+		EngineHost.Run(0.2f, TestHost.Frame);
+
+		// the log is gone from its mouth and a rabbit is there: the next attack catches it
+		log.transform.position = new Vector3(5f, 0f, 0f);
+		GameObject rabbit = MakeCreature("Rabbit", new Vector3(0.7f, 0f, 0f));
+		rabbit.AddComponent<RabbitAnimController>();
+		RabbitAI rabbitAI = rabbit.AddComponent<RabbitAI>();
+		rabbit.AddComponent<Targetable>();
+		EngineHost.Run(0.2f, TestHost.Frame);
+		anim.Play("Main.DashAttack");
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Assert.Equal(hunting.m_attackBone, rabbit.transform.parent);
+		Assert.True(rabbitAI.IsDead);
+	}
 }

@@ -41,6 +41,9 @@ public class Hunting : MonoBehaviour {
 				m_curTarget.transform.localPosition = preyai.m_predatorDeathPosition;
 				m_curTarget.transform.localEulerAngles = preyai.m_predatorDeathRotation;
 			}
+			else if(!m_animCtrl.IsAttacking) {
+				m_curTarget = null;
+			}
 		}
 	  else if(m_animCtrl.IsAttacking) {
 				if(SearchForTargets()) {
@@ -107,6 +110,7 @@ public class Hunting : MonoBehaviour {
 		
 		if(ai) {
 			if(ai.IsDead) {
+				m_curTarget = null;
 				return;
 			}
 			if(ai is PreyAI) {
