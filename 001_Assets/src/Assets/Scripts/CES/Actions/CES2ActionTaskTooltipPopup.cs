@@ -55,11 +55,11 @@ public class CES2ActionTaskTooltipPopup : CESActionTask
 
 				if(inputDeviceAssets != null && inputDeviceAssets is MouseAndKeyboardInputDevice)
 				{
-					UnityEngine.KeyCode key = inputDevice.FindPrimaryKeyCode(m_tooltipActionL, m_tooltipActionValL);
+					UnityEngine.KeyCode key = inputDeviceAssets.FindPrimaryKeyCode(m_tooltipActionL, m_tooltipActionValL);
 					string keyNameL = (key == UnityEngine.KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName(key, true);
-					key = inputDevice.FindPrimaryKeyCode(m_tooltipActionR, m_tooltipActionValR);
+					key = inputDeviceAssets.FindPrimaryKeyCode(m_tooltipActionR, m_tooltipActionValR);
 					string keyNameR = (key == UnityEngine.KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName(key, true);
-					key = inputDevice.FindPrimaryKeyCode(m_tooltipActionC, m_tooltipActionValC);
+					key = inputDeviceAssets.FindPrimaryKeyCode(m_tooltipActionC, m_tooltipActionValC);
 					string keyNameC = (key == UnityEngine.KeyCode.None) ? string.Empty : KeyCodeUtils.GetKeyFriendlyName(key, true);
 
 					mgr.ShowTooltip(localizedString, inputDeviceAssets, keyNameC, keyNameL, keyNameR, m_dualCmdBoth);
