@@ -10,7 +10,7 @@ public class CES2ConditionTaskOrientation : CESConditionTask
 
 	public override ConditionTaskType GetTaskType()
 	{
-		return ConditionTaskType.Carrying;
+		return ConditionTaskType.CharacterOrientation;
 	}
 
 	public override string GetTaskIconPath()
