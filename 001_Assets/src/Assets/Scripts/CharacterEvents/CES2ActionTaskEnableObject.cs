@@ -64,11 +64,14 @@ public class CES2ActionTaskEnableObject : CESActionTask
             // Grab all the attached actors, so that we can take them
             // out of their parent's hierarchies for CES control
             //
-            m_actors = m_theSubject.GetComponentsInChildren<ActorController>();
+            if (m_theSubject)
+            {
+                m_actors = m_theSubject.GetComponentsInChildren<ActorController>();
 
-            // Grab the alpha blender object.
-            //
-            m_alphaBlendObject = m_theSubject.GetComponent<AlphaBlendObject>();
+                // Grab the alpha blender object.
+                //
+                m_alphaBlendObject = m_theSubject.GetComponent<AlphaBlendObject>();
+            }
         }
 	}
 
