@@ -81,6 +81,8 @@ public class CES2ActionTaskFixSwimRotation : CESActionTask
         base.DoUpdate();
 		if( m_theSubject == null )
 		{
+			m_parent.ActionCompleted = true;
+            DebugTools.EndProfile();
             return;
 		}
 		
