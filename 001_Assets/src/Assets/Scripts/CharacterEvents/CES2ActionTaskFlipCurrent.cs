@@ -23,7 +23,7 @@ public class CES2ActionTaskFlipCurrent : CESActionTask
 	public override void AddReferences(CES2Object theObject, ref List<CESReferenceObject> referenceList)
 	{
 		// Make sure our external references are valid
-		m_currentTrigger = theObject.ValidateCESMapping<SurfaceCurrentTrigger>("m_otherSwimSubject", m_currentTrigger);
+		m_currentTrigger = theObject.ValidateCESMapping<SurfaceCurrentTrigger>("m_currentTrigger", m_currentTrigger);
 
 		// Add references to our reference list
 		if(m_currentTrigger)		referenceList.Add(new CESReferenceObject(m_currentTrigger.gameObject, CESObjectType.Action));
