@@ -62,7 +62,10 @@ public class CES2ActionTaskEnableComponent : CESActionTask
 	public override void DoWork()
 	{
         if (m_theSubject == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskEnableComponent.DoWork");
 

@@ -37,7 +37,10 @@ public class CES2ActionTaskEnableRenderer : CESActionTask
 	public override void DoWork()
 	{
         if (!m_rendererObject)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskEnableRenderer.DoWork");
 

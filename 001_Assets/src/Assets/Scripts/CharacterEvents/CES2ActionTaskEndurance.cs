@@ -58,7 +58,10 @@ public class CES2ActionTaskEndurance : CESActionTask
 	public override void DoWork()
 	{
         if (m_theSubject == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskEndurance.DoWork");
 

@@ -116,7 +116,10 @@ public class CES2ActionTaskFaceObject : CESActionTask
 	public override void DoWork()
 	{
         if (m_theSubject == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskFaceObject.DoWork");
 

@@ -83,7 +83,10 @@ public class CES2ActionTaskFollowSpline : CESActionTask
     public override void DoWork()
     {
         if (m_theSubject == null || m_splinePathGuide == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskFollowSpline.DoWork");
 

@@ -24,7 +24,10 @@ public class CES2ActionTaskFoxBoyEncourage : CESActionTask
     public override void DoWork()
     {
         if (m_foxBoy == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskFoxBoyEncourage.DoWork");
 

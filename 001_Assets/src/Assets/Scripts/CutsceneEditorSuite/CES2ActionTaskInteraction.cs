@@ -45,7 +45,10 @@ public class CES2ActionTaskInteraction : CESActionTask
     public override void DoWork()
     {
         if (m_theSubject == null)
+        {
+            m_parent.ActionCompleted = true;
             return;
+        }
 
         DebugTools.BeginProfile("CES2ActionTaskInteraction.DoWork");
 
