@@ -21,7 +21,8 @@ public class CES2ActionTaskLerpCamera : CESActionTask
     {
         base.Init(parent);
 
-        m_dof = m_lerpToCamera.GetComponent<DepthOfField34>();
+        if (m_lerpToCamera != null)
+            m_dof = m_lerpToCamera.GetComponent<DepthOfField34>();
 
         Camera primaryCamera = CameraManager.Instance.ActiveCamera;
 
@@ -48,6 +49,7 @@ public class CES2ActionTaskLerpCamera : CESActionTask
         {
             Logging.LogError("LerpToCamera Error: Camera is NULL in Action "+m_parent.m_name + " ( CES "+m_parent.System.name+")");
             m_parent.ActionCompleted = true;
+            DebugTools.EndProfile();
             return;
         }
 
@@ -55,6 +57,7 @@ public class CES2ActionTaskLerpCamera : CESActionTask
         {
             Logging.LogError("CameraTransitionManager was null");
             m_parent.ActionCompleted = true;
+            DebugTools.EndProfile();
             return;
         }
 
