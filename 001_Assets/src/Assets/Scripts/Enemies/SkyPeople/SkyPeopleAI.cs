@@ -413,7 +413,7 @@ public class SkyPeopleAI : FloatingThreatAI
   	//--------------------------------
   	public void UpdateGrabbing()
   	{
-  	    if (!m_grabTimer.IsTiming())
+  	    if (!m_grabTimer.IsTiming() || m_captive == null)
    	        return;
    	    
         float tlerp = m_grabTimer.GetElapsedPercentage(m_grabDuration);
