@@ -460,7 +460,7 @@ public class GameObjectDisabler : MonoBehaviour
 				FloatingThreatAnimController floatingThreatAnim = trans.GetComponent<FloatingThreatAnimController>();
 				if ( characterAnim != null || floatingThreatAnim != null )
 				{
-					if ( trans != goPlayer.transform && trans != goCompanion.transform )
+					if ( trans != goPlayer.transform && ( goCompanion == null || trans != goCompanion.transform ) )
 					{
 						bCharacter = true;
 					}
