@@ -44,8 +44,10 @@ public abstract class MultistepKeyframeCurve<T> : UnityEngine.MonoBehaviour, IMu
                     Logging.LogError(("No EnvironmentManager found in zone for object " + gameObject.name));
                     return;
                 }
+                env.TimeOfDayEventOccurred -= HandleResetEvent;
                 env.TimeOfDayEventOccurred += HandleResetEvent;
 
+                ZoneManager.Instance.ZoneEventOccurred -= HandleZoneEvent;
                 ZoneManager.Instance.ZoneEventOccurred += HandleZoneEvent;
             }
             Reset();
@@ -140,7 +142,7 @@ public abstract class MultistepKeyframeCurve<T> : UnityEngine.MonoBehaviour, IMu
         }
 
         int keyframeIndex = GetKeyframeIndex(time);
-        int nextkeyframe = keyframeIndex + 1 % m_dataObjects.Count;
+        int nextkeyframe = (keyframeIndex + 1) % m_dataObjects.Count;
         if(m_currKeyframeIndex != keyframeIndex)
         {
             int increment = (m_currKeyframeIndex + 1) % m_dataObjects.Count;
@@ -159,7 +161,7 @@ public abstract class MultistepKeyframeCurve<T> : UnityEngine.MonoBehaviour, IMu
                 
             }
             m_currKeyframeIndex = keyframeIndex;
-            nextkeyframe = keyframeIndex + 1 % m_dataObjects.Count;
+            nextkeyframe = (keyframeIndex + 1) % m_dataObjects.Count;
         }
 
         float start = m_transitionKeyframes[keyframeIndex].value;
@@ -247,6 +249,7 @@ public abstract class MultistepKeyframeCurve<T> : UnityEngine.MonoBehaviour, IMu
         if(keyframeIndex >= m_dataObjects.Count || keyframeIndex < 0)
         {
             Logging.LogError(gameObject.name + " does not have enough GameObjects transitions (" + keyframeIndex + ")");
+            return;
         }
         SetNextObject(m_dataObjects[keyframeIndex]);
         SetNextObject(m_dataObjects[nextkeyframe]);
