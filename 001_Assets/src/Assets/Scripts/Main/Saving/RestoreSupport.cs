@@ -231,9 +231,11 @@ public class RestoreSupport : MonoBehaviour {
                         Logging.LogError("Missing original object for: " + m_relatedRestorableObjects[i].name);
                     }
                 } else {
-                    m_relatedRestorableObjects[i].IsDeleting = true;
-                    m_relatedRestorableObjects[i].gameObject.SetActive(false);
-                    Destroy(m_relatedRestorableObjects[i].gameObject);
+                    if (m_relatedRestorableObjects[i] != null) {
+                        m_relatedRestorableObjects[i].IsDeleting = true;
+                        m_relatedRestorableObjects[i].gameObject.SetActive(false);
+                        Destroy(m_relatedRestorableObjects[i].gameObject);
+                    }
 
                     GameObject relatedRestoredObject = Instantiate(m_originalRestorable[i].gameObject) as GameObject;
                     relatedRestoredObject.GetComponent<UniqueObject>().IsOriginalReference = false;
@@ -451,7 +453,7 @@ public class RestoreSupport : MonoBehaviour {
 
         MonoBehaviour[] components = GetComponents<MonoBehaviour>();
         foreach (MonoBehaviour behaviour in components) {
-            if (behaviour is ISerializable<MonoBehaviour>) {
+            if (behaviour is ISerializable<ISerializer<MonoBehaviour>>) {
                 ISerializable<ISerializer<MonoBehaviour>> serializableBehaviour =
                     behaviour as ISerializable<ISerializer<MonoBehaviour>>;
 
