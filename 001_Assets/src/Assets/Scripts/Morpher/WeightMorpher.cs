@@ -42,6 +42,7 @@ public class WeightMorpher : Morpher
 		
         float weightChange = m_weightCurve.Evaluate(m_Percentage);
 		m_character.m_defaultWeight = weightChange;
+		m_PrevPercentage = m_Percentage;
 	}
 
     public override void SetSliderValue(float _value)
@@ -52,6 +53,6 @@ public class WeightMorpher : Morpher
     public CharacterAnimBase Character
     {
         get { return m_character; }
-        set { m_character = value; }
+        set { m_character = value; m_PrevPercentage = 1.0f; }
     }
 }
