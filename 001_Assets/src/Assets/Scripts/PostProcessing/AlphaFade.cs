@@ -24,10 +24,6 @@ public class AlphaFade : MonoBehaviour
 	{
 		Setup();
 		
-		if(m_startFadeOnAwake)
-		{
-			TriggerOn();
-		}
 		if(renderer)
 		{
 			m_materials = renderer.materials;
@@ -36,6 +32,11 @@ public class AlphaFade : MonoBehaviour
 		if(m_alphaChildren)
 		{
 			m_alphaFadeComponents = GetComponentsInChildren<AlphaFade>();
+		}
+		
+		if(m_startFadeOnAwake)
+		{
+			TriggerOn();
 		}
 	}
 //------------------------------------------------------------------------
@@ -133,6 +134,8 @@ public class AlphaFade : MonoBehaviour
 		
 		for( int i=0; i < m_alphaFadeComponents.Length; ++i )
 		{
+			if(m_alphaFadeComponents[i] == this)
+				continue;
 			m_alphaFadeComponents[i].m_alpha = blendedAlpha;
 		}
 
