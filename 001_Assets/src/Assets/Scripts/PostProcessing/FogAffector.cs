@@ -12,11 +12,12 @@ public class FogAffector : ObjectEventListener
 	
 	// cache these values when we're OnEventStart() / OnEventStop()
 	Color lerpToColor = Color.white;
+	Color originalFogColor = Color.white;
 	
 	// Use this for initialization
 	void Start () 
 	{
-		
+		originalFogColor = RenderSettings.fogColor;
 	}
 	
 	// Update is called once per frame
@@ -54,6 +55,7 @@ public class FogAffector : ObjectEventListener
 	public override void OnEventStop()
 	{
 		Logging.Log("END", false);
+		lerpToColor = originalFogColor;
 		
 		m_timer.StartTiming();
 	}
