@@ -20,10 +20,19 @@ public class LightAffector : ObjectEventListener
 	Color lerpToColor = Color.white;
 	float lerpToIntensity = 0.5f;
 	
+	// original light values, restored on OnEventStop()
+	Color m_OriginalColor = Color.white;
+	float m_OriginalIntensity = 0.5f;
+	
 	// Use this for initialization
 	void Start () 
 	{
 		m_Light = gameObject.GetComponent<Light>();
+		if(m_Light)
+		{
+			m_OriginalColor = m_Light.color;
+			m_OriginalIntensity = m_Light.intensity;
+		}
 	}
 	
 	// Update is called once per frame
@@ -67,6 +76,9 @@ public class LightAffector : ObjectEventListener
 	}
 	public override void OnEventStop()
 	{
+		lerpToColor = m_OriginalColor;
+		lerpToIntensity = m_OriginalIntensity;
+		
 		m_timer.StartTiming();
 	}
 }
