@@ -78,6 +78,7 @@ public class BloomAffector : ObjectEventListener
 		{
 			if(Mathf.Approximately(m_duration, 0))
 			{
+				m_timer.StopTiming();
 				return;
 			}
 			
@@ -103,6 +104,7 @@ public class BloomAffector : ObjectEventListener
 		{
 			if(Mathf.Approximately(m_outroDuration, 0))
 			{
+				m_outroTimer.StopTiming();
 				return;
 			}
 			

@@ -30,6 +30,9 @@ public class FogAffector : ObjectEventListener
 		
 		if(Mathf.Approximately(m_LerpTime, 0))
 		{
+			RenderSettings.fogColor = lerpToColor;
+			
+			m_timer.StopTiming();
 			return;
 		}
 		

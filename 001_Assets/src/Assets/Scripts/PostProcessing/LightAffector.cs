@@ -50,6 +50,10 @@ public class LightAffector : ObjectEventListener
 		
 		if(Mathf.Approximately(m_LerpTime, 0))
 		{
+			m_Light.color = lerpToColor;
+			m_Light.intensity = lerpToIntensity;
+			
+			m_timer.StopTiming();
 			return;
 		}
 		

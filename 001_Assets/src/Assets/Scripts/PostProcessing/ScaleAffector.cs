@@ -23,6 +23,9 @@ public class ScaleAffector : ObjectEventListener
 		
 		if(Mathf.Approximately(m_LerpTime, 0))
 		{
+			transform.localScale = lerpToScale;
+			
+			m_timer.StopTiming();
 			return;
 		}
 		
