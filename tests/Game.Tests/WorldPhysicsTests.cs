@@ -129,4 +129,25 @@ public class WorldPhysicsTests
 		Assert.Equal(1, parentings);
 		Assert.InRange(carrier.LateralVelocity.x, 2.9f, 3.1f);
 	}
+
+	[Fact]
+	public void AGirlWalkingIntoAWallMovesUpToIt()
+	{
+		TestHost.Boot();
+		GameObject girl = TestHost.MakeInteractingGirl();
+		GameObject wall = new GameObject("Wall");
+		wall.AddComponent<BoxCollider>().size = new Vector3(1f, 3f, 4f);
+		wall.transform.position = new Vector3(2f, 1.5f, 0f);   // its face at x = 1.5
+		ActorController controller = girl.GetComponent<ActorController>();
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.InRange(girl.transform.position.x, -0.01f, 0.01f);
+
+		// a step longer than the gap to the wall: she closes in on it and stops there, not where she stood
+		for (int i = 0; i < 30; i++)
+		{
+			controller.Move(Vector3.right * 1.5f);
+			EngineHost.Step(TestHost.Frame);
+		}
+		Assert.InRange(girl.transform.position.x, 1.0f, 1.2f);
+	}
 }

@@ -1034,7 +1034,7 @@ public class ActorController : MonoBehaviour, IDebugInfoPublisher
                 if (!isVertical && !ShouldCollisionBeSkippedFromStepHeight(deltaMove, motionHit))
                 {
                     float adjustedHitDist = motionHit.distance - SkinRadius;
-                    float moveAmt = Mathf.Min(adjustedHitDist / deltaMove.magnitude * m_allowedMotionFactor, 0f);
+                    float moveAmt = Mathf.Max(adjustedHitDist / deltaMove.magnitude * m_allowedMotionFactor, 0f);
                     if (moveAmt < closest)
                     {
                         closest = moveAmt;
@@ -1049,7 +1049,7 @@ public class ActorController : MonoBehaviour, IDebugInfoPublisher
             else
             {
                 float adjustedHitDist = motionHit.distance - SkinRadius;
-                float moveAmt = Mathf.Min(adjustedHitDist / deltaMove.magnitude * m_allowedMotionFactor, 0f);
+                float moveAmt = Mathf.Max(adjustedHitDist / deltaMove.magnitude * m_allowedMotionFactor, 0f);
                 if (UseReflectiveSliding)
                     DoReflectiveSliding(deltaMove, isVertical, motionHit);
 
