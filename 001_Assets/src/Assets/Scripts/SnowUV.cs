@@ -211,10 +211,10 @@ public class SnowUV : MonoBehaviour
             m_sharedMaterials[materialIndex].SetTextureOffset(s_mainTex3, new Vector2(uvOffset[3].x * texScale3.x, uvOffset[3].y * texScale3.y));
 
             float windMag = m_strengthToIntensity.Evaluate(Mathf.Abs(windIntensity));
-            SetMaterialParameters(m_sharedMaterial, m_textureType[0], s_texAlpha0, s_fMagMix0, snowIntensity, windMag, windVelocity);
-            SetMaterialParameters(m_sharedMaterial, m_textureType[1], s_texAlpha1, s_fMagMix1, snowIntensity, windMag, windVelocity);
-            SetMaterialParameters(m_sharedMaterial, m_textureType[2], s_texAlpha2, s_fMagMix2, snowIntensity, windMag, windVelocity);
-            SetMaterialParameters(m_sharedMaterial, m_textureType[3], s_texAlpha3, s_fMagMix3, snowIntensity, windMag, windVelocity);
+            SetMaterialParameters(m_sharedMaterials[materialIndex], m_textureType[0], s_texAlpha0, s_fMagMix0, snowIntensity, windMag, windVelocity);
+            SetMaterialParameters(m_sharedMaterials[materialIndex], m_textureType[1], s_texAlpha1, s_fMagMix1, snowIntensity, windMag, windVelocity);
+            SetMaterialParameters(m_sharedMaterials[materialIndex], m_textureType[2], s_texAlpha2, s_fMagMix2, snowIntensity, windMag, windVelocity);
+            SetMaterialParameters(m_sharedMaterials[materialIndex], m_textureType[3], s_texAlpha3, s_fMagMix3, snowIntensity, windMag, windVelocity);
         }
     }
 
