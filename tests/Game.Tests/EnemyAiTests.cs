@@ -112,4 +112,27 @@ public class EnemyAiTests
 		Assert.Equal(hunting.m_attackBone, rabbit.transform.parent);
 		Assert.True(rabbitAI.IsDead);
 	}
+
+	[Fact]
+	public void ARabbitThatRunsIntoADeathTriggerDies()
+	{
+		TestHost.MakeTrigger<DeathTrigger>(new Vector3(10f, 0f, 0f), new Vector3(2f, 2f, 2f));
+		GameObject rabbit = MakeCreature("Rabbit", Vector3.zero);
+		rabbit.tag = "CanTrigger";
+		rabbit.AddComponent<RabbitAnimController>();
+		RabbitAI rabbitAI = rabbit.AddComponent<RabbitAI>();
+		rabbit.AddComponent<Targetable>();
+		Health health = rabbit.AddComponent<Health>();
+		GameObject meat = new GameObject("Consumable");
+		meat.transform.parent = rabbit.transform;
+		meat.AddComponent<InteractionTrigger>();
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Assert.False(rabbitAI.IsDead);
+
+		rabbit.transform.position = new Vector3(10f, 0f, 0f);
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Assert.True(health.IsDead);
+		Assert.True(rabbitAI.IsDead);
+		Assert.True(rabbitAI.IsInState((int)PreyAIStateID.DEAD));
+	}
 }

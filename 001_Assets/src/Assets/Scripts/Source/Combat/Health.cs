@@ -225,7 +225,12 @@ public class Health : MonoBehaviour
 			Logging.LogInEditor( "Damage: " + this.gameObject.name + " took " + dmg + " damage from " + type.ToString() + " by " + m_lastAttacker.name );
 		}
 		
+		bool wasAlive		= m_currentHealth > 0;
 		m_currentHealth 	-= dmg;
+		if (wasAlive && m_currentHealth <= 0)
+		{
+			this.SendMessage( "OnDeath" );
+		}
 	}
 	#endregion
 	
