@@ -106,7 +106,12 @@ public class SpiritWalkerAnimController : SpiritObject
             {
                 return base.InfluencingPosition;
             }
-            return m_leftIsInfluencing ? m_leftBranchInfluence.position : m_rightBranchInfluence.position;
+            Transform influence = m_leftIsInfluencing ? m_leftBranchInfluence : m_rightBranchInfluence;
+            if (influence == null)
+            {
+                influence = m_leftIsInfluencing ? m_rightBranchInfluence : m_leftBranchInfluence;
+            }
+            return influence.position;
         }
     }
 
