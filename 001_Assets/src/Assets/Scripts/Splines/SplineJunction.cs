@@ -30,12 +30,20 @@ public class SplineJunction : MonoBehaviour
 
     private bool m_upPressed = false;
     private bool m_downPressed = false;
+    private bool m_inputSeenByPhysics = false;
+
+    void FixedUpdate()
+    {
+        if (m_inputSeenByPhysics)
+        {
+            m_upPressed = false;
+            m_downPressed = false;
+        }
+        m_inputSeenByPhysics = true;
+    }
 
     void Update()
     {
-        m_upPressed = false;
-        m_downPressed = false;
-
         InputDevice inputDevice = InputSystem.MasterInputDevice;
         if (inputDevice == null)
         {
@@ -45,11 +53,13 @@ public class SplineJunction : MonoBehaviour
         if (InputSystem.GetButtonDown("UI_UP", false) || (inputDevice.GetActionDown(InputAction.Action.Vertical) && inputDevice.GetSnappedActionValue(InputAction.Action.Vertical) == 1))
         {
             m_upPressed = true;
+            m_inputSeenByPhysics = false;
         }
 
         if (InputSystem.GetButtonDown("UI_DOWN", false) || (inputDevice.GetActionDown(InputAction.Action.Vertical) && inputDevice.GetSnappedActionValue(InputAction.Action.Vertical) == -1))
         {
             m_downPressed = true;
+            m_inputSeenByPhysics = false;
         }
     }
 
