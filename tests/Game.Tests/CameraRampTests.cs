@@ -62,4 +62,18 @@ public class CameraRampTests
 
 		Assert.InRange(dynamicCamera.m_offset.m_offsetPosition.z, -4.01f, -3.99f);
 	}
+
+	// the ramp the other way round: the girl walks out past its end, where the reversed ramp starts
+	[Fact]
+	public void AReversedRampLeftPastItsEndLeavesTheCameraAtTheRampsStart()
+	{
+		GameObject girl, fox;
+		DynamicCamera dynamicCamera = BuildRamp(out girl, out fox);
+		Object.FindObjectOfType<CameraRampTrigger>().m_reverseDirection = true;
+
+		Walk(girl, 1f, 10f);
+		EngineHost.Run(6f, TestHost.Frame);
+
+		Assert.InRange(dynamicCamera.m_offset.m_offsetPosition.z, -1.01f, -0.99f);
+	}
 }

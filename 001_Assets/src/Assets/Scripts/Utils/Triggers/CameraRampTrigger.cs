@@ -159,7 +159,7 @@ public class CameraRampTrigger : RampTrigger
             switch(m_axis)
             {
                 case Axis.X:
-                    if (other.bounds.min.x < collider.bounds.min.x && !m_reverseDirection)
+                    if ((other.bounds.min.x < collider.bounds.min.x) != m_reverseDirection)
                     {
                         SetRamp(0);
                     }
@@ -169,7 +169,7 @@ public class CameraRampTrigger : RampTrigger
                     }
                     break;
                 case Axis.Y:
-                    if (other.bounds.min.y < collider.bounds.min.y && !m_reverseDirection)
+                    if ((other.bounds.min.y < collider.bounds.min.y) != m_reverseDirection)
                     {
                         SetRamp(0);
                     }
