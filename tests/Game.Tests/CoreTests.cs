@@ -83,4 +83,23 @@ public class CoreTests
 
 		Assert.Equal(1, vdb.GetIntValue("coretest_keys"));
 	}
+
+	// a save's variable database, written where the decimal point is '.', read where it is ','
+	[Fact]
+	public void TheVariableDatabaseReadsAFloatWrittenUnderAnotherLocale()
+	{
+		VariableDatabase vdb = Game.Acquire<VariableDatabase>();
+		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
+		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		try
+		{
+			vdb.FromJSON("{ \"entry\": { \"key\": \"coretest_speed\", \"value\": \"1.5\", \"type\": \"Float\" } }");
+		}
+		finally
+		{
+			System.Globalization.CultureInfo.CurrentCulture = culture;
+		}
+
+		Assert.Equal(1.5f, vdb.GetFloatValue("coretest_speed"));
+	}
 }

@@ -15,6 +15,7 @@ using System.Collections.Generic;
 using System.Collections;
 using System.Collections.Specialized;
 using System.IO;
+using System.Globalization;
 using UnityEngine;
 
 
@@ -447,7 +448,7 @@ public class VariableDatabase : GameSystem
                     variable_data.AddField("type", "Integer");
                     break;
                 case VarType.Float:
-                    variable_data.AddField("value", ((float)variable.m_var).ToString());
+                    variable_data.AddField("value", ((float)variable.m_var).ToString(CultureInfo.InvariantCulture));
                     variable_data.AddField("type", "Float");
                     break;
                 default:
@@ -492,7 +493,7 @@ public class VariableDatabase : GameSystem
                     case "Float":
                         try 
                         {
-                            float varval = float.Parse(value);
+                            float varval = float.Parse(value, CultureInfo.InvariantCulture);
                             SetFloat(key, varval, true);
                         }
                         catch (Exception oEx)
