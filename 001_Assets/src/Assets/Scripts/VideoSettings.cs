@@ -156,19 +156,26 @@ public class VideoSettings : MonoBehaviour
 		int id = panel.GetSelectedButtonIndex();
 		MenuList.MenuListOption selectedOption = list.Selected;
 		
-		if (id == m_resolutionIndex)
+		int mobileOffset;
+#if UNITY_IPHONE || UNITY_ANDROID
+		mobileOffset = 2;
+#else
+		mobileOffset = 0;
+#endif
+		
+		if (mobileOffset == 0 && id == m_resolutionIndex)
 		{
 			SetResolution(selectedOption);	
 		}
-		else if (id == m_fullScreenIndex)
+		else if (mobileOffset == 0 && id == m_fullScreenIndex)
 		{
 			SetFullScreen(selectedOption);
 		}
-		else if (id == m_gameSubtitlesIndex)
+		else if (id == m_gameSubtitlesIndex - mobileOffset)
 		{
 			m_showSubtitlesGame = selectedOption.m_index;
 		}
-		else if (id == m_insightSubtitlesIndex)
+		else if (id == m_insightSubtitlesIndex - mobileOffset)
 		{
 			m_showSubtitlesInsights = selectedOption.m_index;
 		}
