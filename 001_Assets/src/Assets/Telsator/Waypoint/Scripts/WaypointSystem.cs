@@ -301,11 +301,14 @@ public class WaypointSystem : MonoBehaviour
 
             if (wpt2)
             {
-                Vector3 dir = (wpt.transform.position - actor.WaypointPathNavigationPoint);
+                Vector3 dir = (wpt2.transform.position - actor.WaypointPathNavigationPoint);
                 float align = Vector3.Dot(actor.WaypointPathDirection, dir.normalized);
 
                 if( align < 0 )
-                    wpt.RemoveConnection(i--);
+                {
+                    wpt.RemoveConnection(conn.m_id);
+                    i--;
+                }
             }
         }
 
