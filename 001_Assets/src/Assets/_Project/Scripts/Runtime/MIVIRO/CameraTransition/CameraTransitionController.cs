@@ -322,6 +322,12 @@ public class CameraTransitionController : MonoBehaviour
 	{
 		m_dynCamera = GetComponent<DynamicCamera>();
 		m_aspectRatio = m_dynCamera.GetComponentInChildren<AspectRatio>() as AspectRatio;
+		if(m_transitionTimer.IsTiming()) {
+			m_transitionTimer.StopTiming();
+			m_cameraTo.m_state = CameraState.Dynamic;
+			m_cameraTo.m_focusTarget = m_girlTransform;
+			Cleanup(m_cameraTo);
+		}
 		m_transitionTimer.StopTiming();
 
 		m_cameraTo = new MIVIRO.CameraInfo();
