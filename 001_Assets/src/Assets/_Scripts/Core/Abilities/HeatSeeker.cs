@@ -47,6 +47,7 @@ public class HeatSeeker : MonoBehaviour {
     private Timer m_destroyTimer;
     private bool m_enteredLossRange = false;
     private bool m_targetLost = false;
+    private Transform m_lastHit = null;
 
     public void Fire(Vector3 direction) {
         m_lifespanTimer = new Timer();
@@ -55,6 +56,7 @@ public class HeatSeeker : MonoBehaviour {
         m_currentHeading = direction;
         m_enteredLossRange = false;
         m_targetLost = false;
+        m_lastHit = null;
 
         if (m_lifespan > 0) {
             m_lifespanTimer.StartTiming();
@@ -94,7 +96,8 @@ public class HeatSeeker : MonoBehaviour {
 
         RaycastHit hit = new RaycastHit();
         int mask = m_canHitPlayers ? PhysicsUtils.IgnoreEnemiesMask : PhysicsUtils.IgnoreCharactersMask;
-        if (Physics.Raycast(transform.position, m_currentHeading, out hit, m_hitDetectRange, mask)) {
+        if (Physics.Raycast(transform.position, m_currentHeading, out hit, m_hitDetectRange, mask) && hit.transform != m_lastHit) {
+            m_lastHit = hit.transform;
             GameEventManager.Instance.FireEvent(GameEvent.AmmoImpact, gameObject,
                 new AmmoImpactArgs(gameObject, Shooter, AmmoImpactArgs.EventType.Hit, hit.point, hit.transform));
 
