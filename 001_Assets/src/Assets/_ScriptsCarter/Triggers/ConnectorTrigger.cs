@@ -17,12 +17,15 @@ public class ConnectorTrigger : TriggerBase
     public ConnectorSpawner m_companionSpawner;
 
     private bool m_working = false;
+    private float m_pressFixedTime = 0f;
 
     protected override void Update() {
         base.Update();
 
-        m_upPressed = false;
-        m_downPressed = false;
+        if(Time.fixedTime != m_pressFixedTime) {
+            m_upPressed = false;
+            m_downPressed = false;
+        }
 
         InputDevice inputDevice = InputSystem.MasterInputDevice;
 
@@ -32,10 +35,12 @@ public class ConnectorTrigger : TriggerBase
 
         if(InputSystem.GetButtonDown( "UI_UP", false ) || ((inputDevice.GetActionDown( InputAction.Action.Vertical ) == true) && (inputDevice.GetSnappedActionValue( InputAction.Action.Vertical ) == 1))) {
             m_upPressed = true;
+            m_pressFixedTime = Time.fixedTime;
         }
 
         if(InputSystem.GetButtonDown( "UI_DOWN", false ) || ((inputDevice.GetActionDown( InputAction.Action.Vertical ) == true) && (inputDevice.GetSnappedActionValue( InputAction.Action.Vertical ) == -1))) {
             m_downPressed = true;
+            m_pressFixedTime = Time.fixedTime;
         }
     }
 
