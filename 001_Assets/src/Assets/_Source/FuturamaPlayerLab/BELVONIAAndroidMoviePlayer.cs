@@ -67,7 +67,7 @@ public class BELVONIAAndroidMoviePlayer : GenericMoviePlayer
 	IEnumerator WaitForVideoAndAudioPlaybackInitialization()
 	{
 		Logging.Log("Waiting for video playback initialization, _mediaControl = " + _mediaControl);
-		if (!IsPlaying())
+		while (!IsPlaying())
 		{
 			yield return new WaitForEndOfFrame();
 		}
