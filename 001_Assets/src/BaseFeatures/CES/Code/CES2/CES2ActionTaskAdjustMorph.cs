@@ -93,7 +93,7 @@ public class CES2ActionTaskAdjustMorph : CESActionTask
 
     base.DoUpdate();
 
-    m_scrubPercentage = m_timer.GetElapsed() / m_morphDuration;
+    m_scrubPercentage = m_morphDuration > 0.0f ? m_timer.GetElapsed() / m_morphDuration : 1.0f;
     m_parent.UpdateSubscriptions();
 
     float finalMorphAmount = m_morphIsIncrement ? m_morphAmount : m_morphAmount - m_initialMorphVal;
