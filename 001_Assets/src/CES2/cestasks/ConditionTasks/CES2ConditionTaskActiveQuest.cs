@@ -43,5 +43,9 @@ public class CES2ConditionTaskActiveQuest : CESConditionTask
 		{
 			m_parent.ConditionSatisfied = ( activeQuest.m_title == m_questName );
 		}
+		else
+		{
+			m_parent.ConditionSatisfied = false;
+		}
 	}
 }
