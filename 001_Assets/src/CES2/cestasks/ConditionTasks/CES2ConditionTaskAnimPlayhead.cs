@@ -87,12 +87,14 @@ public class CES2ConditionTaskAnimPlayhead : CESConditionTask
 		
 		if ( m_useLegacyAnim )
 		{
+			bool stateFound = false;
 			if ( m_theLegacySubject.isPlaying )
 			{
 				foreach(AnimationState anim in m_theLegacySubject)
 				{
 					if(anim.enabled)
 					{
+						stateFound = true;
 						// Just check the first one...
 						switch ( m_parent.m_varCompType )
 						{
@@ -112,6 +114,10 @@ public class CES2ConditionTaskAnimPlayhead : CESConditionTask
 						break;
 					}
 				}
+			}
+			if ( !stateFound )
+			{
+				m_parent.ConditionSatisfied = false;
 			}
 		}
 		else
