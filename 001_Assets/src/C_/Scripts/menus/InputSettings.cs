@@ -121,6 +121,7 @@ public class InputSettings : MonoBehaviour
         {
             rumbleSystem.Enabled = false;
         }
+        m_rumble = rumbleSystem.Enabled;
 
         // save settings to gamestate
         SaveLoadManager saveLoadManager = Game.AcquireComponent<SaveLoadManager>();
