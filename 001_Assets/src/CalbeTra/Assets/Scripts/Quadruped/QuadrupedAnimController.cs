@@ -682,7 +682,7 @@ public class QuadrupedAnimController : CharacterAnimBase {
     {
         LookAtPoint lPoint = null;
         float lookWeight = GetLookAtPointWeight(ref lPoint);
-        if (IsLookingAtPoint)
+        if (IsLookingAtPoint && m_lookBone != null)
         {
             if (lookWeight > 10000)
             {
