@@ -160,12 +160,14 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 
         if (!IsSwimming && !IsDrowning)
         {
-            m_laggedDriftStick = m_currentAbsSpeedVal;
-
             if (m_usesGroundConditions && m_anim.GetFloat(PARAM_GROUND_CONDITION) < -0.1f)
             {
                 m_laggedDriftStick = Mathf.Lerp(m_laggedDriftStick, m_currentAbsSpeedVal, Time.deltaTime * m_slipperyLagFactor);
                 m_laggedDriftStick = Mathf.Clamp(m_laggedDriftStick, DEADZONE_H, 1f);
+            }
+            else
+            {
+                m_laggedDriftStick = m_currentAbsSpeedVal;
             }
 
             MomentumDrift();
@@ -937,7 +939,7 @@ public abstract partial class CharacterAnimBase : BasicAnimation
         }
 
         float delta2 = ( 180f - m_cumulativeTurn );
-        delta = Mathf.Min( delta, delta2 );
+        delta = Mathf.Sign( delta ) * Mathf.Min( Mathf.Abs( delta ), delta2 );
 
         // in case we're clamping, only add what we're actually turning into the cumulative
         m_cumulativeTurn += Mathf.Abs( delta );
