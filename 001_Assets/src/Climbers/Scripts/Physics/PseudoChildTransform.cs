@@ -110,8 +110,8 @@ namespace MIVIRO
 		{
 			if (Parent != null)
 			{
-				LocalPosition = m_transform.position - m_parent.position;
-		        LocalRotation = m_transform.rotation * Quaternion.Inverse(m_parent.rotation);
+				LocalPosition = m_parent.InverseTransformPoint(m_transform.position);
+		        LocalRotation = Quaternion.Inverse(m_parent.rotation) * m_transform.rotation;
 			}
 	        else
 	        {
