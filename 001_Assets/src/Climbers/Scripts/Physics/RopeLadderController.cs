@@ -32,7 +32,7 @@ public class RopeLadderController : CharacterDelegateListener
     // When the girl starts dangling from the ledge, unfold the rope ladder.
     void OnDangle(CharacterAnimBase animCtrl, LedgeDangleArgs args)
     {
-        if (args.m_ledge == m_ledge || args.m_dangleType == LedgeDangleEventType.Start)
+        if (args.m_ledge == m_ledge && args.m_dangleType == LedgeDangleEventType.Start)
         {
             animCtrl.SetAnimFlag("Hang", false);
             animCtrl.SetAnimFlag("Drop", true);
