@@ -208,7 +208,7 @@ public class RangedAttack : MonoBehaviour
 	//--------------------------------------------------
 	private void StartFireDelay()
 	{
-		float variance = -1.0f + UnityEngine.Random.value * m_ammunition.m_fireDelayVariance * 2.0f;
+		float variance = (-1.0f + UnityEngine.Random.value * 2.0f) * m_ammunition.m_fireDelayVariance;
 		
 		m_currentFireDelay = m_ammunition.m_fireDelay + variance;
 		
