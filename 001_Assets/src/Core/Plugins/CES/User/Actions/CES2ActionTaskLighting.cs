@@ -112,11 +112,23 @@ public class CES2ActionTaskLighting : CESActionTask
                 }
                 m_timerColor.StartTiming();
             }
+            else if (m_useAmbientLight)
+            {
+                RenderSettings.ambientLight = m_lightingColor;
+            }
+            else if (m_light != null)
+            {
+                m_light.color = m_lightingColor;
+            }
             if (!m_useAmbientLight  && (m_lightingIntensityDuration > 0.0f) )
             {
                 m_intensityDone = false;
                 m_originalIntensity = m_light.intensity;
                 m_timerIntensity.StartTiming();
+            }
+            else if (!m_useAmbientLight && (m_light != null))
+            {
+                m_light.intensity = m_lightingIntensity;
             }
         }
 
