@@ -100,7 +100,8 @@ public class CES2ActionTaskWalkForward : CESActionTask
 	{
 		m_timer.StopTiming();
 		
-		m_theSubject.OverrideSpeed = -1;
+		if(m_theSubject)
+			m_theSubject.OverrideSpeed = -1;
 		m_parent.ActionCompleted = true;
 	}
 	
