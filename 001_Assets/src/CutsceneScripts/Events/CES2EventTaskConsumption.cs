@@ -12,7 +12,7 @@ public class CES2EventTaskConsumption : CESEventTask
 	/// <returns>The task type.</returns>
 	public override EventTaskType GetTaskType()
 	{
-		return EventTaskType.CameraExtentsReached;
+		return EventTaskType.Consumption;
 	}
 
 	/// <summary>
