@@ -159,16 +159,18 @@ public class CES2ActionTaskScaleObject : CESActionTask
 		
 		Vector3 scalePrev = m_theSubject.localScale;
 		float scaleScaleChange = 0f;
+		int scaleAxis = (m_initialScale.x != m_scaleValue.x) ? 0 : ((m_initialScale.y != m_scaleValue.y) ? 1 : 2);
+		float scaleRange = Mathf.Abs( m_initialScale[scaleAxis] - m_scaleValue[scaleAxis] );
 		
 		if ( m_reverse )
 		{
 			m_theSubject.localScale = Vector3.Lerp( m_scaleValue, m_initialScale, scaleScale );
-			scaleScaleChange = (scalePrev.x - m_theSubject.localScale.x) / Mathf.Abs( m_initialScale.x - m_scaleValue.x );
+			if (scaleRange > 0f) scaleScaleChange = (scalePrev[scaleAxis] - m_theSubject.localScale[scaleAxis]) / scaleRange;
 		}
 		else
 		{
 			m_theSubject.localScale = Vector3.Lerp( m_initialScale, m_scaleValue, scaleScale );
-			scaleScaleChange = (m_theSubject.localScale.x - scalePrev.x) / Mathf.Abs( m_initialScale.x - m_scaleValue.x );
+			if (scaleRange > 0f) scaleScaleChange = (m_theSubject.localScale[scaleAxis] - scalePrev[scaleAxis]) / scaleRange;
 		}
 		
 		Vector3 vTrans = m_theSubject.position;
