@@ -177,6 +177,25 @@ public class CesTests
 	}
 
 	[Fact]
+	public void ASpawnActionWithNoSpawnerLetsTheActionsThatFollowItRun()
+	{
+		TestHost.Boot();
+		VariableDatabase db = Game.Acquire<VariableDatabase>();
+		CauseAndEffectSystem ces = NewSystem();
+
+		CES2Action spawn = AddAction(ces, ActionTaskType.Spawn);		// its spawner left unmapped
+		CES2Action after = AddSetVariable(ces, "Spawned", VarType.Integer, 1);
+		after.PrerequisiteList.Add(spawn.m_cesID);
+
+		Start(ces);
+		EngineHost.Run(0.5f, TestHost.Frame);
+
+		Assert.True(spawn.IsComplete);
+		Assert.True(after.IsComplete);
+		Assert.Equal(1, db.GetIntValue("Spawned"));
+	}
+
+	[Fact]
 	public void AFormulaPublisherFeedsItsValueToASubscribedAction()
 	{
 		TestHost.Boot();

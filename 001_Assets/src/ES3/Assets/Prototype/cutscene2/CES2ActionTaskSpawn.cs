@@ -37,6 +37,7 @@ public class CES2ActionTaskSpawn : CESActionTask
     {
         if (m_spawner == null)
         {
+            m_parent.ActionCompleted = true;
             return;
         }
         DebugTools.BeginProfile("CES2ActionTaskSpawn.DoWork");
