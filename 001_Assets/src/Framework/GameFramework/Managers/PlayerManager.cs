@@ -456,14 +456,14 @@ public class PlayerManager : GameSystem, ISystemNotifyReceiver
                     foxAcb.OnSwitchFromAI();
                 }
 
-                // Make the girl the focus of hte depth of field
+                // Make the companion the focus of hte depth of field
                 GameObject cameraGo = CameraManager.Instance.ActiveCameraObject;
                 if (cameraGo != null)
                 {
                     DepthOfField34 dof = cameraGo.GetComponent<DepthOfField34>();
                     if (dof)
                     {
-                        dof.objectFocus = girlGO.transform;
+                        dof.objectFocus = foxGO.transform;
                     }
                 }
             }
