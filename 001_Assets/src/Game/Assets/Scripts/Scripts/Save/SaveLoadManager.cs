@@ -974,6 +974,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver {
         }
         else
         {
+            m_checkpointedSwimTriggerGirl = null;
             m_isSwimmingGirl = false;
         }
         if (((triggeringObject != null) && (fox == triggeringObject)) || (ckpt.m_forceSwimming == true))
@@ -984,6 +985,7 @@ public class SaveLoadManager : MonoBehaviour, ISystemNotifyReceiver {
         }
         else
         {
+            m_checkpointedSwimTriggerFox = null;
             m_isSwimmingFox = false;
         }
     }
