@@ -144,7 +144,7 @@ public class CES2ActionTaskCameraOffset : CESActionTask
 			m_dynamicCamera.m_offset.m_offsetLookatLock = m_cameraOffsetLookat * offsetScale;
 			m_dynamicCamera.m_offset.m_offsetRotationLock = m_cameraOffsetRotation * offsetScale;
 			
-			if(m_timer.IsRunElapsed(m_totalTime) && m_waitForOffsetCompletion) {
+			if(m_timer.IsRunElapsed(m_totalTime)) {
 				m_timer.StopTiming();
 				m_parent.ActionCompleted = true;
 				
