@@ -39,7 +39,7 @@ public class CES2ActionTaskCameraOverlay : CESActionTask
 	{
 		base.Init(parent);
 
-		m_maxTime = m_camerafadeCurve.keys[m_camerafadeCurve.keys.Length-1].time;
+		m_maxTime = (m_camerafadeCurve != null && m_camerafadeCurve.keys.Length > 0) ? m_camerafadeCurve.keys[m_camerafadeCurve.keys.Length-1].time : 0f;
 
 		CameraManager cameraManager = Game.Acquire<CameraManager>();
 		GameObject camera = cameraManager.ActiveCameraObject;
@@ -74,6 +74,7 @@ public class CES2ActionTaskCameraOverlay : CESActionTask
 
 					if(m_completeOnFadeStart) {
 						m_overlay.Fade(m_camerafadeCurve, true);
+						InputSystem.SetPlayerInputIgnored(false);
 						m_parent.ActionCompleted = true;
 						return;
 					}
