@@ -940,7 +940,7 @@ public class CameraBehavior : MonoBehaviour
 		GameObject activePlayer = GamestateManager.Instance.GetActivePlayer();
 		GameObject inactivePlayer = GamestateManager.Instance.GetInactivePlayer();
 		
-		if(inactivePlayer != null && inactivePlayer.transform.collider != null)
+		if(inactivePlayer != null && activePlayer != null && inactivePlayer.transform.collider != null)
 		{
 			bool inAutomatonState=false;
 			PartnerAI partnerAIScript=inactivePlayer.GetComponent<PartnerAI>();
@@ -1052,9 +1052,12 @@ public class CameraBehavior : MonoBehaviour
 					
 					float tempEdgePixels = m_edgePixels;
 					// this is obviously the limiter on offscreen motion.
+					Vector3 prevCamPosition = cam.transform.position;
 					cam.transform.position = new Vector3(m_lockCamExtentsX, cam.transform.position.y, halfWayPoint.z - furthestPoint);
 					Vector3 left2 = cam.ScreenToWorldPoint(new Vector3(tempEdgePixels, Screen.height / 2, halfWayPoint.z - cam.transform.position.z));
 					Vector3 right2 = cam.ScreenToWorldPoint(new Vector3(Screen.width-tempEdgePixels, Screen.height / 2, halfWayPoint.z - cam.transform.position.z));
+					if (m_calcValuesOnly)
+						cam.transform.position = prevCamPosition;
 					if(activeBounds.x < left2.x && m_lockCamExtentsX != 0f)
 					{
 						offscreenLeft = true;
@@ -1156,7 +1159,7 @@ public class CameraBehavior : MonoBehaviour
 			}
 			else
 			{
-				left = activePlayer.transform.position;
+				left = inactivePlayer.transform.position;
 				right = inactivePlayer.transform.position;
 			}
 
@@ -1196,19 +1199,19 @@ public class CameraBehavior : MonoBehaviour
 		if(bestMatch != null)
 		{
 			Logging.Log ("Setting to camera ramp offset in " + bestMatch.gameObject.name);
-			float cameraOffsetPositionX = (bestMatch.m_cameraOffsetPositionX == null || bestMatch.m_cameraOffsetPositionX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionX.Evaluate(bestMatch.m_cameraOffsetPositionX.keys[bestMatch.m_cameraOffsetPositionX.keys.Length - 1].value);
-			float cameraOffsetPositionY = (bestMatch.m_cameraOffsetPositionY == null || bestMatch.m_cameraOffsetPositionY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionY.Evaluate(bestMatch.m_cameraOffsetPositionY.keys[bestMatch.m_cameraOffsetPositionY.keys.Length - 1].value);
-			float cameraOffsetPositionZ = (bestMatch.m_cameraOffsetPositionZ == null || bestMatch.m_cameraOffsetPositionZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionZ.Evaluate(bestMatch.m_cameraOffsetPositionZ.keys[bestMatch.m_cameraOffsetPositionZ.keys.Length - 1].value);
+			float cameraOffsetPositionX = (bestMatch.m_cameraOffsetPositionX == null || bestMatch.m_cameraOffsetPositionX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionX.Evaluate(bestMatch.m_cameraOffsetPositionX.keys[bestMatch.m_cameraOffsetPositionX.keys.Length - 1].time);
+			float cameraOffsetPositionY = (bestMatch.m_cameraOffsetPositionY == null || bestMatch.m_cameraOffsetPositionY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionY.Evaluate(bestMatch.m_cameraOffsetPositionY.keys[bestMatch.m_cameraOffsetPositionY.keys.Length - 1].time);
+			float cameraOffsetPositionZ = (bestMatch.m_cameraOffsetPositionZ == null || bestMatch.m_cameraOffsetPositionZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetPositionZ.Evaluate(bestMatch.m_cameraOffsetPositionZ.keys[bestMatch.m_cameraOffsetPositionZ.keys.Length - 1].time);
 			m_cameraOffsetPosition = new Vector3(cameraOffsetPositionX, cameraOffsetPositionY, cameraOffsetPositionZ);
 			
-			float cameraOffsetRotationX = (bestMatch.m_cameraOffsetRotationX == null || bestMatch.m_cameraOffsetRotationX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationX.Evaluate(bestMatch.m_cameraOffsetRotationX.keys[bestMatch.m_cameraOffsetRotationX.keys.Length - 1].value);
-			float cameraOffsetRotationY = (bestMatch.m_cameraOffsetRotationY == null || bestMatch.m_cameraOffsetRotationY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationY.Evaluate(bestMatch.m_cameraOffsetRotationY.keys[bestMatch.m_cameraOffsetRotationY.keys.Length - 1].value);
-			float cameraOffsetRotationZ = (bestMatch.m_cameraOffsetRotationZ == null || bestMatch.m_cameraOffsetRotationZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationZ.Evaluate(bestMatch.m_cameraOffsetRotationZ.keys[bestMatch.m_cameraOffsetRotationZ.keys.Length - 1].value);
+			float cameraOffsetRotationX = (bestMatch.m_cameraOffsetRotationX == null || bestMatch.m_cameraOffsetRotationX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationX.Evaluate(bestMatch.m_cameraOffsetRotationX.keys[bestMatch.m_cameraOffsetRotationX.keys.Length - 1].time);
+			float cameraOffsetRotationY = (bestMatch.m_cameraOffsetRotationY == null || bestMatch.m_cameraOffsetRotationY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationY.Evaluate(bestMatch.m_cameraOffsetRotationY.keys[bestMatch.m_cameraOffsetRotationY.keys.Length - 1].time);
+			float cameraOffsetRotationZ = (bestMatch.m_cameraOffsetRotationZ == null || bestMatch.m_cameraOffsetRotationZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetRotationZ.Evaluate(bestMatch.m_cameraOffsetRotationZ.keys[bestMatch.m_cameraOffsetRotationZ.keys.Length - 1].time);
 			m_cameraOffsetRotation = new Vector3(cameraOffsetRotationX, cameraOffsetRotationY, cameraOffsetRotationZ);
 			
-			float cameraOffsetLookatX = (bestMatch.m_cameraOffsetLookatX == null || bestMatch.m_cameraOffsetLookatX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatX.Evaluate(bestMatch.m_cameraOffsetLookatX.keys[bestMatch.m_cameraOffsetLookatX.keys.Length - 1].value);
-			float cameraOffsetLookatY = (bestMatch.m_cameraOffsetLookatY == null || bestMatch.m_cameraOffsetLookatY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatY.Evaluate(bestMatch.m_cameraOffsetLookatY.keys[bestMatch.m_cameraOffsetLookatY.keys.Length - 1].value);
-			float cameraOffsetLookatZ = (bestMatch.m_cameraOffsetLookatZ == null || bestMatch.m_cameraOffsetLookatZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatZ.Evaluate(bestMatch.m_cameraOffsetLookatZ.keys[bestMatch.m_cameraOffsetLookatZ.keys.Length - 1].value);
+			float cameraOffsetLookatX = (bestMatch.m_cameraOffsetLookatX == null || bestMatch.m_cameraOffsetLookatX.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatX.Evaluate(bestMatch.m_cameraOffsetLookatX.keys[bestMatch.m_cameraOffsetLookatX.keys.Length - 1].time);
+			float cameraOffsetLookatY = (bestMatch.m_cameraOffsetLookatY == null || bestMatch.m_cameraOffsetLookatY.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatY.Evaluate(bestMatch.m_cameraOffsetLookatY.keys[bestMatch.m_cameraOffsetLookatY.keys.Length - 1].time);
+			float cameraOffsetLookatZ = (bestMatch.m_cameraOffsetLookatZ == null || bestMatch.m_cameraOffsetLookatZ.keys.Length < 2) ? 0f : bestMatch.m_cameraOffsetLookatZ.Evaluate(bestMatch.m_cameraOffsetLookatZ.keys[bestMatch.m_cameraOffsetLookatZ.keys.Length - 1].time);
 			m_cameraOffsetLookat = new Vector3(cameraOffsetLookatX, cameraOffsetLookatY, cameraOffsetLookatZ);
 
 			float focalSize = -1;
