@@ -1054,7 +1054,7 @@ public class GamestateManager : GameObjectSingleton<GamestateManager>, ISystemNo
         if (Application.loadedLevel == 0 || Application.loadedLevel == 1)
         {
             int i = InputSystem.GetDeviceCount();
-            for (int j = 0; j < i; ++j)
+            for (int j = 0; j < i && j < m_idleTimeoutPlayers.Length; ++j)
             {
                 InputDevice device = InputSystem.GetDeviceByIndex(j);
                 if (device == null)
