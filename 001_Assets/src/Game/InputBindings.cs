@@ -151,6 +151,10 @@ public class InputBindings
 
         public bool CompareBindings(ref List<InputBinding> bindings)
         {
+            if (m_bindings.Count != bindings.Count)
+            {
+                return false;
+            }
             for (int i = 0; i < m_bindings.Count; ++i)
             {
                 if (i >= bindings.Count)
