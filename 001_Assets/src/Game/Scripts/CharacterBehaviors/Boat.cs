@@ -190,7 +190,7 @@ public class Boat : MonoBehaviour
 		
 		if(AbsoluteAccumulatedVelocity > 0)
 		{
-			float compDrag = m_dragCurve.Evaluate(AbsoluteAccumulatedVelocity / m_maxSpeed) * m_dragForce;
+			float compDrag = m_dragCurve.Evaluate(AbsoluteAccumulatedVelocity / m_maxSpeed) * m_dragForce * Time.deltaTime * 60f; // drag force is tuned per frame at 60 fps
 			m_accumulatedVelocity -= Mathf.Sign(m_accumulatedVelocity) * compDrag;
 			if((ForwardMotionRestricted == true && m_accumulatedVelocity > 0) || (ReverseMotionRestricted == true && m_accumulatedVelocity < 0))
 			{
