@@ -60,7 +60,7 @@ public class MenuButton : MenuWidget
             }
         }
 
-        TweenAlpha glow = (TweenAlpha)m_thumbnailFrameGlow.GetComponent<TweenAlpha>();
+        TweenAlpha glow = m_thumbnailFrameGlow != null ? (TweenAlpha)m_thumbnailFrameGlow.GetComponent<TweenAlpha>() : null;
         if (glow != null)
         {
             if(hover)
@@ -225,7 +225,7 @@ public class MenuButton : MenuWidget
             {
                 m_locked.gameObject.SetActive(true);
                 m_icon.gameObject.SetActive(false);
-                m_newIcon.gameObject.SetActive(false);
+                if (m_newIcon != null) m_newIcon.gameObject.SetActive(false);
                 m_label.leftAnchor.relative = .04f;
             }
             else
