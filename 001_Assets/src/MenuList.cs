@@ -102,8 +102,11 @@ public class MenuList : MenuWidget {
             l.bitmapFont = ui.m_fontUISmall;
         }
 
-        m_options[m_index].alpha = 1f;
-        m_options[m_index].transform.localPosition = new Vector3(0, 0, 0);
+        if (m_options.Count > 0)
+        {
+            m_options[m_index].alpha = 1f;
+            m_options[m_index].transform.localPosition = new Vector3(0, 0, 0);
+        }
 
         UIPanel panel = GetComponentInChildren<UIPanel>();
         if (panel != null)
