@@ -206,7 +206,7 @@ public class CameraBehavior : MonoBehaviour
 		Vector3 rayToGround = Vector3.Cross(crossCameraCenterAndGround,transform.up);
 		rayToGround.Normalize();
 		
-		float angle = Mathf.Acos(Vector3.Dot(transform.forward,rayToGround));
+		float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward,rayToGround), -1f, 1f));
 		
 		float distanceToPlayer = Mathf.Abs(activePlayer.transform.position.z-transform.position.z);
 		float displacement = Mathf.Tan(angle) * distanceToPlayer;
@@ -370,7 +370,7 @@ public class CameraBehavior : MonoBehaviour
 		float midpointToCameraDistance = Vector3.Distance(m_cam.transform.position, midPoint);
 
 		// Project the mid point onto the ground from the camera...
-		float angle = Mathf.Acos(Vector3.Dot(transform.forward,rayToGround));
+		float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward,rayToGround), -1f, 1f));
 		
 		// Get the displacement in the x axis from the camera forward ray to the projected point on the ground.
 		float displacement = Mathf.Tan(angle);
@@ -574,7 +574,7 @@ public class CameraBehavior : MonoBehaviour
 		Debug.DrawRay(m_cam.transform.position,m_cam.transform.forward * midpointToCameraDistance,Color.blue);
 		
 		// Project this onto the ground...
-		float angle = Mathf.Acos(Vector3.Dot(transform.forward,rayToGround));
+		float angle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward,rayToGround), -1f, 1f));
 		
 		float secondaryIntersectionDisplacement = Mathf.Tan(angle);
 		float horiziontalToMidpointOffset = midpointToCameraDistance * secondaryIntersectionDisplacement;

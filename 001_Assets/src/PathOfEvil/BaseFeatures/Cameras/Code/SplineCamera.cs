@@ -113,7 +113,7 @@ public class SplineCamera : MonoBehaviour
 
 			Debug.DrawRay(transform.position, -lookAheadTargetForward * 10.0f, Color.green);
 
-			float lookAheadAngle = Mathf.Acos(Vector3.Dot(transform.forward, inFrontOfTargetForward));
+			float lookAheadAngle = Mathf.Acos(Mathf.Clamp(Vector3.Dot(transform.forward, inFrontOfTargetForward), -1.0f, 1.0f));
 
 			float targetCrossDistanceFromCam = Mathf.Abs(target.position.z - transform.position.z);
 
