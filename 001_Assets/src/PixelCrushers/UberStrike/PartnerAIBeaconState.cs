@@ -49,5 +49,6 @@ public class PartnerAIBeaconState : PartnerAIState
  		base.OnExit();
  
  		m_animCtrl.SetAnimFlag( "Wait", false );
+ 		m_animCtrl.SetAnimFlag( "Hunker", false );
 	}
 }
