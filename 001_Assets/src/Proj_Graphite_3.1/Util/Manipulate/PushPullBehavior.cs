@@ -219,6 +219,8 @@ namespace Ash
                     }
                     if (m_isMoving && m_isPushing != m_wasPushing)
                     {
+                        m_timeToMaxSpeed = m_isPushing ? m_pushTimeToMaxSpeedByWeights[(int)m_finalEffort] : m_pullTimeToMaxSpeedByWeights[(int)m_finalEffort];
+                        m_speedRamp = m_isPushing ? m_pushSpeedRampByWeights[(int)m_finalEffort] : m_pullSpeedRampByWeights[(int)m_finalEffort];
                         ResetPushPull();
                     }
 
