@@ -374,7 +374,7 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 			}
 			
 			Vector3 downwardForce = Vector3.down * DOWNWARD_FORCE * m_defaultWeight;
-			rigidBody.AddForceAtPosition(downwardForce * m_defaultWeight, hit.point);
+			rigidBody.AddForceAtPosition(downwardForce, hit.point);
 		}
 		else if (hit.side == ActorControllerHitSide.FrontSide || hit.side == ActorControllerHitSide.BackSide)
 		{
@@ -521,8 +521,8 @@ public abstract partial class CharacterAnimBase : BasicAnimation
 		Quaternion slerpedRotation = Quaternion.Slerp(Quaternion.LookRotation(headingVector), groundedQuat, GetQuadrupedRotationWeight());
 		
 		Quaternion diffQuat = slerpedRotation * Quaternion.Inverse(transform.rotation);
-		QuadrupedRotationInProgress = Mathf.Abs(diffQuat.eulerAngles.x) > m_quadrupedRotationThreshold || Mathf.Abs(diffQuat.eulerAngles.y) > m_quadrupedRotationThreshold || Mathf.Abs(diffQuat.eulerAngles.z) > m_quadrupedRotationThreshold;
-		m_charCtrl.IgnoreBackupCheck = Mathf.Abs(diffQuat.eulerAngles.x) > m_quadrupedRotationIgnoreBackup || Mathf.Abs(diffQuat.eulerAngles.y) > m_quadrupedRotationIgnoreBackup || Mathf.Abs(diffQuat.eulerAngles.z) > m_quadrupedRotationIgnoreBackup;
+		QuadrupedRotationInProgress = Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.x)) > m_quadrupedRotationThreshold || Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.y)) > m_quadrupedRotationThreshold || Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.z)) > m_quadrupedRotationThreshold;
+		m_charCtrl.IgnoreBackupCheck = Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.x)) > m_quadrupedRotationIgnoreBackup || Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.y)) > m_quadrupedRotationIgnoreBackup || Mathf.Abs(Mathf.DeltaAngle(0.0f, diffQuat.eulerAngles.z)) > m_quadrupedRotationIgnoreBackup;
 		
 		Quaternion finalQuat = Quaternion.Slerp(transform.rotation, slerpedRotation, Time.deltaTime * m_quadrupedRotationStrength);
 		
