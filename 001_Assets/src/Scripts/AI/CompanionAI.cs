@@ -436,7 +436,10 @@ public class CompanionAI : PartnerAI
 	{
 		if (Partner == null || !m_aiEnabled || !m_foxAnimCtrl.IsOnABoat)
 		{
-			m_foxAnimCtrl.SetSitLook(0.0f);
+			if (!m_foxAnimCtrl.IsSitting)
+			{
+				m_foxAnimCtrl.SetSitLook(0.0f);
+			}
 			return;
 		}
 		
