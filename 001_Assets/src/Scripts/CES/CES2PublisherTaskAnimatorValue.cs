@@ -17,7 +17,7 @@ public class CES2PublisherTaskAnimatorValue : CESPublisherTask
 	#region Runtime
 	public override PublisherTaskType GetTaskType()
 	{
-		return PublisherTaskType.AnimationPlayhead;
+		return PublisherTaskType.AnimatorValue;
 	}
 	
 	public override string GetTaskIconPath()
@@ -33,10 +33,10 @@ public class CES2PublisherTaskAnimatorValue : CESPublisherTask
 
 	public override void AddReferences( CES2Object theObject, ref List<CESReferenceObject> referenceList )
 	{
-		m_theMecanimSubject = theObject.ValidateCESMapping<BasicAnimation>("m_theMecanimSubject", m_theMecanimSubject);
-		if (m_theMecanimSubject)
+		m_otherAnimationSubject = theObject.ValidateCESMapping<BasicAnimation>("m_otherAnimationSubject", m_otherAnimationSubject);
+		if (m_otherAnimationSubject)
 		{
-			referenceList.Add(new CESReferenceObject(m_theMecanimSubject.gameObject, CESObjectType.Publisher));
+			referenceList.Add(new CESReferenceObject(m_otherAnimationSubject.gameObject, CESObjectType.Publisher));
 		}
 	}
 	
