@@ -142,7 +142,7 @@ public class CES2PublisherTaskDistance : CESPublisherTask
 		}
 		else
 		{
-			Vector3 distVector = m_distanceTo.position - m_distanceFrom.position;
+			Vector3 distVector = fromPosition - toPosition;
 			if (m_distanceUsePlaneXY)
 			{
 				distVector.z = 0;
