@@ -73,7 +73,7 @@ public class CES2EventTaskHunting : CESEventTask
             case GameEvent.HuntingAttack:
                 if (args is HuntingArgs)
                 {
-                    OnHuntingEvent(m_theSubject, args as HuntingArgs);
+                    OnHuntingEvent((bool)obj ? obj.GetComponent<Hunting>() : null, args as HuntingArgs);
                 }
                 break;
         }
