@@ -128,6 +128,40 @@ public class CesTests
 	}
 
 	[Fact]
+	public void AFacingConditionHoldsOnlyInsideItsCone()
+	{
+		TestHost.Boot();
+		CauseAndEffectSystem ces = NewSystem();
+		Transform guard = new GameObject("Guard").transform;
+		guard.rotation = Quaternion.LookRotation(Vector3.right);
+		Transform girl = new GameObject("Girl").transform;
+		girl.position = new Vector3(5f, 0f, 5f);	// 45 degrees off the guard's sight
+		GameObject alarm = new GameObject("Alarm");
+		alarm.SetActive(false);
+
+		CES2Condition seen = new CES2Condition("Seen", ces);
+		seen.m_taskType = ConditionTaskType.Facing;
+		seen.CreateTask();
+		seen.m_subjectType = CESSubjectType.Other;
+		CES2ConditionTaskFacing task = (CES2ConditionTaskFacing)seen.Task;
+		task.m_otherFacingSubject = guard;
+		task.m_facingRefType = CESSubjectType.Other;
+		task.m_otherFacingReference = girl;
+		task.m_facingAngle = 60f;			// 30 degrees either side
+		ces.AddCondition(seen);
+		CES2Action raise = AddEnable(ces, alarm);
+		raise.PrerequisiteList.Add(seen.m_cesID);
+
+		Start(ces);
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.False(alarm.activeSelf);
+
+		girl.position = new Vector3(5f, 0f, 1f);	// about 11 degrees off
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Assert.True(alarm.activeSelf);
+	}
+
+	[Fact]
 	public void APrerequisiteHoldsTheActionBackUntilItIsMet()
 	{
 		TestHost.Boot();

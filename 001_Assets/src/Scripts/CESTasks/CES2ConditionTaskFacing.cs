@@ -90,7 +90,7 @@ public class CES2ConditionTaskFacing : CESConditionTask
         vecDest.Normalize();
 
         float dotVal = Vector3.Dot(m_facingSubject.forward, vecDest);
-        float angleCalc = 90f - (m_facingAngle / 2f);
+        float angleCalc = m_facingAngle / 2f;
         float dotCheck = Mathf.Cos(angleCalc * Mathf.Deg2Rad);
 
         m_parent.ConditionSatisfied = (dotVal > dotCheck);
