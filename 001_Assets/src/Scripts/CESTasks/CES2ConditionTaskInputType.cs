@@ -8,7 +8,7 @@ public class CES2ConditionTaskInputType : CESConditionTask
     
     public override ConditionTaskType GetTaskType()
     {
-        return ConditionTaskType.InsideTrigger;
+        return ConditionTaskType.InputType;
     }
 
     public override string GetTaskIconPath()
