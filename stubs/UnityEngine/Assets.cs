@@ -82,6 +82,9 @@ namespace UnityEngine
 			return null;
 		}
 
+		/// <summary>The file is read in the constructor: always true.</summary>
+		public bool isDone { get { return true; } }
+
 		/// <summary>Null on success, else why it failed.</summary>
 		public string error { get { return m_error; } }
 

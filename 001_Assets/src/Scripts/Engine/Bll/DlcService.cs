@@ -48,12 +48,12 @@ namespace Miviro.Engine.Bll
 				Dal.DlcRecord record = this.GetDlcRecord( dlcId );
 				if( record.DlcId > 0 )
 				{
-					this.m_currentRoutine = this.MountDlcRoutine( dlcId, FilePaths.DlcAssetBundlePath + "/" + record.AssetBundleFileName, handler );
+					this.m_currentRoutine = this.ChainRoutines( this.m_currentRoutine, this.MountDlcRoutine( dlcId, FilePaths.DlcAssetBundlePath + "/" + record.AssetBundleFileName, handler ) );
 				}
 			}
 		    else
 		    {
-				this.m_currentRoutine = this.DismountDlcRoutine( dlcId, handler );
+				this.m_currentRoutine = this.ChainRoutines( this.m_currentRoutine, this.DismountDlcRoutine( dlcId, handler ) );
 			}
 		}
 		#endregion
@@ -109,10 +109,28 @@ namespace Miviro.Engine.Bll
 			return target;
 		}
 
+		private IEnumerator ChainRoutines( IEnumerator first, IEnumerator second )
+		{
+			if( first != null )
+			{
+				while( first.MoveNext() )
+				{
+					yield return first.Current;
+				}
+			}
+			while( second.MoveNext() )
+			{
+				yield return second.Current;
+			}
+		}
+
 		private IEnumerator MountDlcRoutine( int dlcId, string filePath, SetDlcMountedCompletionHandler handler )
 		{
 			WWW download = new WWW( filePath );
-			yield return download;
+			while( download.isDone == false )
+			{
+				yield return null;
+			}
 			if( string.IsNullOrEmpty( download.error ) == true )
 			{
 				this.m_mountedAssetBundles[(uint)dlcId] = download.assetBundle;
