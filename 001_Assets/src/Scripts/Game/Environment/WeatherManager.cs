@@ -137,7 +137,7 @@ public class WeatherManager : MonoBehaviour
 
         intensity = Mathf.Clamp(Mathf.Abs(intensity), 0, 1);
 
-        s_audioIntensityAverage = (s_audioIntensityAverage * s_numWindControllers + intensity) / s_numWindControllers;
+        s_audioIntensityAverage = (s_audioIntensityAverage * (s_numWindControllers - 1) + intensity) / s_numWindControllers;
     }
 
     public void RegisterWindSystem(ParticleWindProperties p)
