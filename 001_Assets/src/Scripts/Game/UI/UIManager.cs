@@ -1044,13 +1044,13 @@ public class UIManager : MonoBehaviour, ISystemNotifyReceiver
             CheckPauseMenu(p1);
         }
 
-        if (gm.IsGamePaused() && !m_pauseMenuShowing && !m_insightsShowing && !m_coopPopupIsShowing && m_inputInit) 
+        if (gm != null && gm.IsGamePaused() && !m_pauseMenuShowing && !m_insightsShowing && !m_coopPopupIsShowing && m_inputInit) 
         {
             ShowPauseMenu();
         }
         else if (InputSystem.GetButtonDown("UI_ENTER") || device != null && device.GetActionDown(InputAction.Action.Jump))
         {
-            if (ZoneManager.Instance.InDefaultZone)
+            if (gm != null && ZoneManager.Instance.InDefaultZone)
             {
                 gm.SetPaused(true, true);
             }
