@@ -1,3 +1,4 @@
+using System.Collections.Generic;
 using System.Text.RegularExpressions;
 using UnityEngine;
 
@@ -10,6 +11,9 @@ using UnityEngine;
 public class PlatformUtils
 {
     private static readonly Regex s_placeholder = new Regex(@"\b(xb1|pc)-([A-Za-z0-9]+)");
+
+    // Label without a key -> (its text with the original placeholders, the text it was given from it).
+    private static readonly Dictionary<UILabel, KeyValuePair<string, string>> s_keylessTexts = new Dictionary<UILabel, KeyValuePair<string, string>>();
 
     /// <summary>
     /// Alternative controller layout: confirm and cancel change buttons (A and B).
@@ -45,7 +49,14 @@ public class PlatformUtils
             return;
         }
 
-        label.text = PlatformizeString(label.text, false, forceGamepad);
+        string source = label.text;
+        KeyValuePair<string, string> known;
+        if (s_keylessTexts.TryGetValue(label, out known) && known.Value == source)
+        {
+            source = known.Key;
+        }
+        label.text = PlatformizeString(source, false, forceGamepad);
+        s_keylessTexts[label] = new KeyValuePair<string, string>(source, label.text);
     }
 
     /// <summary>
