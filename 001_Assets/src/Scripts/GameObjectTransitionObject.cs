@@ -94,9 +94,9 @@ public class GameObjectTransitionObject : MultistepKeyframeCurve<GameObject>, IM
 
 	public override void SetPrevObject(GameObject go)
 	{
-        if (m_current != null)
+        if (m_next != null)
         {
-            m_current.SetActive(false);
+            m_next.SetActive(false);
         }
 		m_next = m_current;
 		m_current = go;
