@@ -12,7 +12,7 @@ public class GameObjectUtils {
 			return null;
 		}
 
-		while (obj.parent != null) {
+		while (obj != null) {
 			T t = obj.GetComponent<T>();
 			if (t != null) {
 				return t;
