@@ -133,12 +133,12 @@ public class InputRecording
             }
 
             // Paranoid checks
-            if (m_currentEntryIndex > m_entries.Count-2)
+            if (m_currentEntryIndex > m_entries.Count-1)
                 m_currentEntryIndex = 0;
 
 
             // peek ahead to the next command
-            if (currentTimeStamp >= m_entries[m_currentEntryIndex + 1].m_timestamp)
+            if (m_currentEntryIndex < m_entries.Count-1 && currentTimeStamp >= m_entries[m_currentEntryIndex + 1].m_timestamp)
             {
                 // reached the next entry, so increment to that entry.
                 m_currentEntryIndex++;                
