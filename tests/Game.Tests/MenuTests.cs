@@ -72,6 +72,25 @@ public class MenuTests
 	}
 
 	[Fact]
+	public void AChapterChosenFromAChapterListLoads()
+	{
+		TestHost.BootToTitle();
+		// the chapter select holding its chapters in a list control
+		MenuPanel.MenuOption chapters = new MenuPanel.MenuOption();
+		chapters.m_type = MenuPanel.MenuOptionAction.Nothing;
+		chapters.m_style = MenuPanel.MenuOptionStyle.List;
+		chapters.m_listType = MenuList.MenuListAction.Chapters;
+		chapters.m_name = chapters.m_nameKey = chapters.m_subtitle = chapters.m_confirmText = chapters.m_confirmText2 = string.Empty;
+		BootScene.ChapterMenu.m_menuOptions = new[] { chapters };
+
+		TestHost.Choose("Chapters");
+		Assert.NotNull(UICamera.selectedObject.GetComponent<MenuList>());
+		TestHost.Tap("UI_ENTER");
+
+		TestHost.RunUntil(() => ZoneManager.Instance.IsLoadingScene, 5f);
+	}
+
+	[Fact]
 	public void CreditsRollAndPop()
 	{
 		TestHost.BootToTitle();

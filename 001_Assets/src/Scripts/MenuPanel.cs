@@ -1158,6 +1158,8 @@ public class MenuPanel : MonoBehaviour
 			gameState.SetPaused(false, true);
 			m_currButtonIndex = -1;
 			uimgr.HidePauseMenu();
+			InitLevelLoad();
+			ZoneManager.Instance.LoadScene(selected.m_levelIndex);
 			return;
 		case MenuList.MenuListAction.Insights:
 			GameObject insightObject = new GameObject();
@@ -1180,6 +1182,8 @@ public class MenuPanel : MonoBehaviour
 			gameState.SetPaused(false, true);
 			m_currButtonIndex = -1;
 			uimgr.HidePauseMenu();
+			InitLevelLoad();
+			Game.AcquireComponent<SaveLoadManager>().HardLoad(saveGame.m_slot);
 			return;
 		default:
 			SendMessage("OnListSelected", list);
@@ -1377,10 +1381,13 @@ public class MenuPanel : MonoBehaviour
 		childPanel.Reset();
 		childPanel.Init(true);
 
-		string title = localization.GetString(confirmPanel.m_title);
+		string title = confirmPanel.m_title;
 		childPanel.m_menuTitleInstance.text = title;
-		UILocalize localTitle = m_menuTitleInstance.GetComponent<UILocalize>();
-		localTitle.key = title;
+		UILocalize localTitle = childPanel.m_menuTitleInstance.GetComponent<UILocalize>();
+		if (localTitle != null)
+		{
+			localTitle.key = title;
+		}
 
 		m_confirmInstance.GetComponent<TweenAlpha>().PlayForward();
 		m_processConfirm = true;
@@ -1512,7 +1519,7 @@ public class MenuPanel : MonoBehaviour
 			scale.PlayReverse();
 
 			float amountViewed = m_currInsight.AmountViewed();
-			if (m_selectedButton.m_unlockedInsight != null)
+			if (m_selectedButton != null && m_selectedButton.m_unlockedInsight != null)
 			{
 				m_selectedButton.m_unlockedInsight.m_amountViewed = amountViewed;
 			}
