@@ -631,16 +631,16 @@ public abstract class TriggerBase : MonoBehaviour
                     switch (capsule.direction)
                     {
                         case (0):   //x is uppermost
-                            end1 = center + (capsule.transform.InverseTransformDirection(Vector3.right) * halfLen);
-                            end2 = center + (capsule.transform.InverseTransformDirection(-Vector3.right) * halfLen);
+                            end1 = center + (capsule.transform.TransformDirection(Vector3.right) * halfLen);
+                            end2 = center + (capsule.transform.TransformDirection(-Vector3.right) * halfLen);
                             break;
                         case (1):   //y is uppermost
-                            end1 = center + (capsule.transform.InverseTransformDirection(Vector3.up) * halfLen);
-                            end2 = center + (capsule.transform.InverseTransformDirection(Vector3.down) * halfLen);
+                            end1 = center + (capsule.transform.TransformDirection(Vector3.up) * halfLen);
+                            end2 = center + (capsule.transform.TransformDirection(Vector3.down) * halfLen);
                             break;
                         case (2):   //z is uppermost
-                            end1 = center + (capsule.transform.InverseTransformDirection(Vector3.forward) * halfLen);
-                            end2 = center + (capsule.transform.InverseTransformDirection(-Vector3.forward) * halfLen);
+                            end1 = center + (capsule.transform.TransformDirection(Vector3.forward) * halfLen);
+                            end2 = center + (capsule.transform.TransformDirection(-Vector3.forward) * halfLen);
                             break;
                     }
 
