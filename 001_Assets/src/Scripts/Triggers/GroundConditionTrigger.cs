@@ -30,6 +30,7 @@ public class GroundConditionTrigger : TriggerBase
 		// turn off the effect for a good measure
 		if (m_actorsInside == null || LocalActorsInsideCount == 0)
 		{
+			base.OnDisable();
 			return;
 		}
 

@@ -143,7 +143,11 @@ public class StanceTrigger : DirectionalTrigger {
 
 	protected override void OnDisable ()
 	{
-		if (LocalActorsInsideCount == 0) return;
+		if (LocalActorsInsideCount == 0)
+		{
+			base.OnDisable ();
+			return;
+		}
 		foreach (GameObject go in m_actorsInside)
 		{
 			if (go == null) continue;
