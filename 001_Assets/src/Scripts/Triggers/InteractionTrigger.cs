@@ -242,7 +242,7 @@ public class InteractionTrigger : TriggerBase
 
 		ActorInteraction actorInteraction = m_currentTriggeringObj.GetComponent<ActorInteraction>();
 		
-		if (actorInteraction != null && transform.parent)
+		if (actorInteraction != null)
 		{
 			actorInteraction.RemoveTriggeringObject(m_actualInteractiveObj);
 
