@@ -56,7 +56,7 @@ public class LadderMountTrigger : DirectionalTrigger
 			}
 			else
 			{
-				m_prohibitDismountWasDisabled = !prohibitedBefore && m_prohibitDismount;
+				m_prohibitDismountWasDisabled = !m_prohibitDismount;
 			}
 		}
 	}
