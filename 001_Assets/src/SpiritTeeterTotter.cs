@@ -39,7 +39,7 @@ public class SpiritTeeterTotter : SpiritPlatformBase
 
 		ActiveTeeter = ActiveTeeterType.None;
 		AnimatingForward = true;
-		TeeterIdleLeftUp = false;
+		TeeterIdleLeftUp = m_initialTeeterUp == ActiveTeeterType.Left;
 
 		m_movementTimer	= new Timer();
 	}
