@@ -92,11 +92,6 @@ public class ScrubbedAnimation : MonoBehaviour
         else if( m_scrubTimer.IsTiming() )
         {
             m_scrubberPos = m_scrubTimer.GetElapsed() / m_animationDuration;
-
-            if (Mathf.Approximately(m_scrubberPos, 1.0f))
-            {
-                EndScrubbing();
-            }
         }
         
         m_scrubberPos = Mathf.Clamp01(m_scrubberPos);
@@ -130,6 +125,11 @@ public class ScrubbedAnimation : MonoBehaviour
         if (!IsReverting && m_actor != null)
         {
             m_actor.transform.rotation = Quaternion.Slerp(m_actor.transform.rotation, m_ActorLocator.transform.rotation, m_scrubberPos);
+        }
+
+        if (m_scrubTimer.IsTiming() && m_scrubberPos >= 1.0f)
+        {
+            EndScrubbing();
         }
     }
 
