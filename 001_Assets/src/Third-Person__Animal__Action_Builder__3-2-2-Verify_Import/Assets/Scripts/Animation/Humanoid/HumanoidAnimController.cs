@@ -480,7 +480,7 @@ public class HumanoidAnimController : CharacterAnimBase {
 
 				Vector3 footUp = Vector3.Cross(m_hitInfo.normal, -transform.right);
 				footUp.Normalize();
-				if (Mathf.Abs(Vector3.Angle(footUp, transform.forward)) > m_maxFootIKAngle * Mathf.Rad2Deg) {
+				if (Mathf.Abs(Vector3.Angle(footUp, transform.forward)) > m_maxFootIKAngle) {
 					return;
 				}
 				Quaternion footRot = Quaternion.LookRotation(footUp);
@@ -493,7 +493,7 @@ public class HumanoidAnimController : CharacterAnimBase {
 
 				Vector3 footUp = Vector3.Cross(m_hitInfo.normal, -transform.right);
 				footUp.Normalize();
-				if (Mathf.Abs(Vector3.Angle(footUp, transform.forward)) > m_maxFootIKAngle * Mathf.Rad2Deg) {
+				if (Mathf.Abs(Vector3.Angle(footUp, transform.forward)) > m_maxFootIKAngle) {
 					return;
 				}
 				Quaternion footRot = Quaternion.LookRotation(footUp);
