@@ -123,6 +123,13 @@ namespace UnityEngine
 		}
 	}
 
+	public enum AnisotropicFiltering
+	{
+		Disable,
+		Enable,
+		ForceEnable
+	}
+
 	public static class QualitySettings
 	{
 		static readonly string[] s_names = { "Fastest", "Fast", "Simple", "Good", "Beautiful", "Fantastic" };
@@ -147,6 +154,7 @@ namespace UnityEngine
 		public static int vSyncCount { get; set; } = 1;
 		public static int pixelLightCount { get; set; } = 2;
 		public static int masterTextureLimit { get; set; }
+		public static AnisotropicFiltering anisotropicFiltering { get; set; } = AnisotropicFiltering.Enable;
 	}
 
 	public static class SystemInfo

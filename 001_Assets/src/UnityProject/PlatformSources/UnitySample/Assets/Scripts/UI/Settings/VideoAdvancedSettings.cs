@@ -111,6 +111,7 @@ public class VideoAdvancedSettings : MonoBehaviour
 
 		QualitySettings.masterTextureLimit = s_textureQuality ? FULL_TEXTURE_QUALITY : HALF_TEXTURE_QUALITY;
 		QualitySettings.pixelLightCount = s_pixelLighting ? HIGH_PIXEL_LIGHTING : LOW_PIXEL_LIGHTING;
+		QualitySettings.anisotropicFiltering = s_anisoFiltering ? AnisotropicFiltering.Enable : AnisotropicFiltering.Disable;
 		GamestateManager.SetVsync(s_vsync);
 	}
 
