@@ -535,8 +535,19 @@ namespace UnityEngine
 			m_format = format;
 		}
 
+		public RenderTextureFormat format { get { return m_format; } }
+
 		/// <summary>The render texture drawn into; null is the screen.</summary>
 		public static RenderTexture active { get; set; }
+
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer, RenderTextureFormat format)
+		{
+			return new RenderTexture(width, height, depthBuffer, format);
+		}
+
+		public static void ReleaseTemporary(RenderTexture temp)
+		{
+		}
 	}
 
 	// ----- meshes -----

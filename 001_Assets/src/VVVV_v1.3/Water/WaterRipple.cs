@@ -344,7 +344,10 @@ public class WaterRippleSurface : MonoBehaviour
             mWaterSimulationMaterial.SetVector(sWaterSimulationShaderParameterPerturbPosition, mPerturbances[i].UV);
             mWaterSimulationMaterial.SetFloat(sWaterSimulationShaderParameterPerturbRadius, mPerturbances[i].Radius);
             mWaterSimulationMaterial.SetFloat(sWaterSimulationShaderParameterPerturbStrength, mPerturbances[i].Strength);
-            Graphics.Blit(mBuffer1, mBuffer1, mWaterSimulationMaterial, sWaterSimulationShaderPassPerturb);
+            RenderTexture lPerturbBuffer = RenderTexture.GetTemporary(mBuffer1.width, mBuffer1.height, 0, mBuffer1.format);
+            Graphics.Blit(mBuffer1, lPerturbBuffer, mWaterSimulationMaterial, sWaterSimulationShaderPassPerturb);
+            Graphics.Blit(lPerturbBuffer, mBuffer1);
+            RenderTexture.ReleaseTemporary(lPerturbBuffer);
         }
         mPerturbances.Clear();
 
@@ -384,7 +387,7 @@ public class WaterRippleSurface : MonoBehaviour
             float avg = (val0 + val + val1) * d;
             float acc = -mCpuCalc2[x];
             float velocity = (avg + acc) * damping;
-            mCpuCalc2[x] = velocity > mSleepThreshold ? velocity : 0.0f;
+            mCpuCalc2[x] = Mathf.Abs(velocity) > mSleepThreshold ? velocity : 0.0f;
         }
 
         // swap crossections
