@@ -94,8 +94,13 @@ public abstract class PositionedInteractiveBehavior : InteractiveBehavior
                     {
                         backUsed = trigger.m_locatorForward;
                     }
-                    m_finalPos = m_animCtrl.IsForwardDirection?trigger.m_locatorForward.position:backUsed.position;
-                    m_finalRot = m_animCtrl.IsForwardDirection?trigger.m_locatorForward.rotation:backUsed.rotation;
+                    Transform forwardUsed = trigger.m_locatorForward;
+                    if (forwardUsed == null)
+                    {
+                        forwardUsed = trigger.m_locatorBackward;
+                    }
+                    m_finalPos = m_animCtrl.IsForwardDirection?forwardUsed.position:backUsed.position;
+                    m_finalRot = m_animCtrl.IsForwardDirection?forwardUsed.rotation:backUsed.rotation;
 
                     m_initPos = transform.position;
                     m_initRot = transform.rotation;
