@@ -560,25 +560,34 @@ public class BeaconTrigger : DirectionalTrigger, IMonoBehaviourProxy
         {
             Vector3 vel = velAgg1.GetSmoothedVelocity();
             
+            bool moved1;
             switch (m_movementType1)
             {
                 case BeaconMovementType.None:
-                    return (vel.sqrMagnitude < MathUtils.Square(m_velocityThresh));
+                    moved1 = (vel.sqrMagnitude < MathUtils.Square(m_velocityThresh));
+                    break;
                 case BeaconMovementType.Horizontal:
                     if (m_movementPositive1)
-                        return (vel.x >= m_velocityThresh);
+                        moved1 = (vel.x >= m_velocityThresh);
                     else
-                        return (vel.x <= -m_velocityThresh);
+                        moved1 = (vel.x <= -m_velocityThresh);
+                    break;
                 case BeaconMovementType.Vertical:
                     if (m_movementPositive1)
-                        return (vel.y >= m_velocityThresh);
+                        moved1 = (vel.y >= m_velocityThresh);
                     else
-                        return (vel.y <= -m_velocityThresh);
+                        moved1 = (vel.y <= -m_velocityThresh);
+                    break;
                 case BeaconMovementType.Any:
-                    return (vel.sqrMagnitude >= MathUtils.Square(m_velocityThresh));
+                    moved1 = (vel.sqrMagnitude >= MathUtils.Square(m_velocityThresh));
+                    break;
                 default:
-                    return false;
+                    moved1 = false;
+                    break;
             }
+
+            if (!moved1 || m_movementType2 == BeaconMovementType.None || velAgg2 == null)
+                return moved1;
         }  
         else if (m_movementType1 != BeaconMovementType.None && velAgg1 == null)
             Logging.LogWarning("Movement beacons require Velocity Aggregate scripts on its reference objects");
