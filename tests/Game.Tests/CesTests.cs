@@ -186,6 +186,25 @@ public class CesTests
 	}
 
 	[Fact]
+	public void ADialogAnimationWithNoOneToPlayItLetsTheScriptGoOn()
+	{
+		TestHost.Boot();
+		VariableDatabase db = Game.Acquire<VariableDatabase>();
+		CauseAndEffectSystem ces = NewSystem();
+
+		CES2Action talk = AddAction(ces, ActionTaskType.PlayerDialogAnimation);
+		talk.m_subjectType = CESSubjectType.Other;
+		CES2Action after = AddSetVariable(ces, "Talked", VarType.Integer, 1);
+		after.PrerequisiteList.Add(talk.m_cesID);
+
+		Start(ces);
+		EngineHost.Run(0.5f, TestHost.Frame);
+
+		Assert.True(talk.IsComplete);
+		Assert.Equal(1, db.GetIntValue("Talked"));
+	}
+
+	[Fact]
 	public void APostDelayDefersTheCompletionThatFollowersWaitFor()
 	{
 		TestHost.Boot();

@@ -63,6 +63,8 @@ public class CES2ActionTaskPlayerDialogAnimation : CESActionTask {
 			if (!m_waitForClipCompletion) {
 				m_parent.ActionCompleted = true;
 			}
+		} else {
+			m_parent.ActionCompleted = true;
 		}
 		
 		DebugTools.EndProfile();
