@@ -96,7 +96,7 @@ public class CES2ActionTaskRotateObject : CESActionTask {
 			m_finalRot = m_theSubject.localRotation * Quaternion.AngleAxis( m_rotateAngle, GetRotateAxis() );
 		} else {
 			m_initialRot = m_theSubject.rotation;
-			m_finalRot = m_theSubject.rotation * Quaternion.AngleAxis( m_rotateAngle, GetRotateAxis() );
+			m_finalRot = Quaternion.AngleAxis( m_rotateAngle, GetRotateAxis() ) * m_theSubject.rotation;
 		}
 	}
 	
