@@ -12,6 +12,7 @@ public class CES2ActionTaskApplyForce : CESActionTask
     public float m_forceDuration = 0.0f;
 
     private Vector3 m_theForce = Vector3.zero;
+    private Vector3 m_baseForce = Vector3.zero;
     private Timer m_timer = null;
     private Rigidbody m_theSubject = null;
     
@@ -80,6 +81,7 @@ public class CES2ActionTaskApplyForce : CESActionTask
         DebugTools.BeginProfile( "CES2ActionTaskApplyForce.DoWork" );
             m_parent.UpdateSubscriptions();
 
+            m_baseForce = m_appliedForce;
             m_theForce = m_appliedForce;
             m_theForce.x = MathUtils.RandomAdjustByPercentage( m_theForce.x, m_forceVariance.x );
             m_theForce.y = MathUtils.RandomAdjustByPercentage( m_theForce.y, m_forceVariance.y );
@@ -107,6 +109,13 @@ public class CES2ActionTaskApplyForce : CESActionTask
             m_parent.UpdateSubscriptions();
 
             if ( m_constantForce ) {
+                if ( m_appliedForce != m_baseForce ) {
+                    m_baseForce = m_appliedForce;
+                    m_theForce = m_appliedForce;
+                    m_theForce.x = MathUtils.RandomAdjustByPercentage( m_theForce.x, m_forceVariance.x );
+                    m_theForce.y = MathUtils.RandomAdjustByPercentage( m_theForce.y, m_forceVariance.y );
+                    m_theForce.z = MathUtils.RandomAdjustByPercentage( m_theForce.z, m_forceVariance.z );
+                }
                 m_theSubject.AddForce( m_theForce, ForceMode.Force );
             }
 
