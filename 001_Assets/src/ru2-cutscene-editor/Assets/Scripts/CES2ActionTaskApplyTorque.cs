@@ -12,6 +12,7 @@ public class CES2ActionTaskApplyTorque : CESActionTask
     public float m_torqueDuration = 0.0f;
 
     private Vector3 m_theTorque = Vector3.zero;
+    private Vector3 m_baseTorque = Vector3.zero;
     private Timer m_timer = null;
     private Rigidbody m_theSubject = null;
 
@@ -83,6 +84,7 @@ public class CES2ActionTaskApplyTorque : CESActionTask
                 m_theSubject.constraints = RigidbodyConstraints.FreezePositionZ;
             }
 
+            m_baseTorque = m_appliedTorque;
             m_theTorque = m_appliedTorque;
             m_theTorque.x = MathUtils.RandomAdjustByPercentage( m_theTorque.x, m_torqueVariance.x );
             m_theTorque.y = MathUtils.RandomAdjustByPercentage( m_theTorque.y, m_torqueVariance.y );
@@ -110,6 +112,13 @@ public class CES2ActionTaskApplyTorque : CESActionTask
             m_parent.UpdateSubscriptions();
 
             if ( m_constantTorque ) {
+                if ( m_appliedTorque != m_baseTorque ) {
+                    m_baseTorque = m_appliedTorque;
+                    m_theTorque = m_appliedTorque;
+                    m_theTorque.x = MathUtils.RandomAdjustByPercentage( m_theTorque.x, m_torqueVariance.x );
+                    m_theTorque.y = MathUtils.RandomAdjustByPercentage( m_theTorque.y, m_torqueVariance.y );
+                    m_theTorque.z = MathUtils.RandomAdjustByPercentage( m_theTorque.z, m_torqueVariance.z );
+                }
                 m_theSubject.AddTorque( m_theTorque, ForceMode.Force );
             }
 
