@@ -38,7 +38,7 @@ public class AdvancedTexturingDemo : MonoBehaviour
 	{
 		if(!m_onMobile)
 		{
-			if(Input.GetKey(KeyCode.F))
+			if(Input.GetKeyDown(KeyCode.F))
 			{
 				if(m_lock)
 				{
