@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using AdvTex4;
 using UnityEngine;
 using Xunit;
@@ -69,6 +70,27 @@ public class TexturingTests
 		Assert.Equal(0.2f, material.GetFloat("_DisplacementDist"));
 		Assert.Contains("Relief", material.shader.name);
 	}
+	[Fact]
+	public void TheXmlsDistancesReadTheSameOnACommaDecimalLocale()
+	{
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
+		try
+		{
+			Application.LoadLevel("SimpleTerrain");
+			EngineHost.Run(0.1f, TestHost.Frame);
+			QualityManager manager = Object.FindObjectOfType<QualityManager>();
+
+			manager.qualityLevel = QualityTypes.Quality._Medium;
+
+			Assert.Equal(0.2f, Object.FindObjectOfType<Terrain>().materialTemplate.GetFloat("_DisplacementDist"));
+		}
+		finally
+		{
+			CultureInfo.CurrentCulture = culture;
+		}
+	}
+
 	[Fact]
 	public void TheDemosGuiFreezesTheLooksWithFAndReturnsToTheTitleForASecondDemo()
 	{

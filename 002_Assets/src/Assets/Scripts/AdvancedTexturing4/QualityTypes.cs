@@ -1,6 +1,7 @@
 using UnityEngine;
 using System;
 using System.Xml;
+using System.Globalization;
 using TextureBlending = AdvTex4.TerrainTextureBlending;
 
 namespace AdvTex4
@@ -35,7 +36,7 @@ namespace AdvTex4
 	        child.Attributes.Append(type);
 
 	        XmlAttribute length = document.CreateAttribute("Distance");
-	        length.Value = attribute.m_displacementCutoff.ToString();
+	        length.Value = attribute.m_displacementCutoff.ToString(CultureInfo.InvariantCulture);
 	        child.Attributes.Append(length);
 	        
 	        root.AppendChild(child);
@@ -76,7 +77,7 @@ namespace AdvTex4
 							break;
 					}
 					
-					attribute.m_displacementCutoff = float.Parse(child.Attributes["Distance"].Value);
+					attribute.m_displacementCutoff = float.Parse(child.Attributes["Distance"].Value, CultureInfo.InvariantCulture);
 				}
 				else if(child.Name == "DepthBlend")
 					attribute.m_depthBlending = ((child.InnerText == "True") ? true : false);
