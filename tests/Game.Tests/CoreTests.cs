@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using System.Globalization;
 using System.IO;
 using UnityEngine;
 using Xunit;
@@ -89,15 +90,15 @@ public class CoreTests
 	public void TheVariableDatabaseReadsAFloatWrittenUnderAnotherLocale()
 	{
 		VariableDatabase vdb = Game.Acquire<VariableDatabase>();
-		System.Globalization.CultureInfo culture = System.Globalization.CultureInfo.CurrentCulture;
-		System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+		CultureInfo culture = CultureInfo.CurrentCulture;
+		CultureInfo.CurrentCulture = new CultureInfo("de-DE");
 		try
 		{
 			vdb.FromJSON("{ \"entry\": { \"key\": \"coretest_speed\", \"value\": \"1.5\", \"type\": \"Float\" } }");
 		}
 		finally
 		{
-			System.Globalization.CultureInfo.CurrentCulture = culture;
+			CultureInfo.CurrentCulture = culture;
 		}
 
 		Assert.Equal(1.5f, vdb.GetFloatValue("coretest_speed"));
