@@ -76,4 +76,22 @@ public class CameraRampTests
 
 		Assert.InRange(dynamicCamera.m_offset.m_offsetPosition.z, -1.01f, -0.99f);
 	}
+
+	// the ramp also narrows the depth of field: focal size 0.5 to 0.1, aperture f/4 to f/16
+	[Fact]
+	public void TheRampBringsTheCamerasDepthOfFieldToItsEndValues()
+	{
+		GameObject girl, fox;
+		DynamicCamera dynamicCamera = BuildRamp(out girl, out fox);
+		DepthOfField34 dof = dynamicCamera.gameObject.AddComponent<DepthOfField34>();
+		CameraRampTrigger ramp = Object.FindObjectOfType<CameraRampTrigger>();
+		ramp.m_focalSizeCurve = AnimationCurve.Linear(0f, 0.5f, 1f, 0.1f);
+		ramp.m_apertureCurve = AnimationCurve.Linear(0f, 4f, 1f, 16f);
+
+		Walk(girl, 1f, 10f);
+		EngineHost.Run(6f, TestHost.Frame);
+
+		Assert.InRange(dof.focalSize, 0.09f, 0.11f);
+		Assert.InRange(DepthOfField34.SmoothnessToAperture(dof.smoothness), 15.9f, 16.1f);
+	}
 }

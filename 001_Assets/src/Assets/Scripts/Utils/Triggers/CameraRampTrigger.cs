@@ -354,6 +354,7 @@ public class CameraRampTrigger : RampTrigger
             {
                 float ROUNDING_FACTOR = 100.0f;
                 finalAperture = (int)(Mathf.Round(DepthOfField34.SmoothnessToAperture(dofEffect.smoothness) * ROUNDING_FACTOR)) == (int)Mathf.Round(m_aperture * ROUNDING_FACTOR);
+                dofEffect.smoothness = Mathf.Lerp(dofEffect.smoothness, DepthOfField34.ApertureToSmoothness(m_aperture), Time.deltaTime / m_smoothingSpeed);
             }
             else
             {
@@ -364,6 +365,7 @@ public class CameraRampTrigger : RampTrigger
             {
                 float ROUNDING_FACTOR = 100.0f;
                 finalFocalLength = (int)(Mathf.Round(dofEffect.focalSize * ROUNDING_FACTOR)) == (int)(Mathf.Round(m_focalSize * ROUNDING_FACTOR));
+                dofEffect.focalSize = Mathf.Lerp(dofEffect.focalSize, m_focalSize, Time.deltaTime / m_smoothingSpeed);
             }
             else
             {
@@ -374,6 +376,7 @@ public class CameraRampTrigger : RampTrigger
             {
                 float ROUNDING_FACTOR = 100.0f;
                 finalMaxBlur = (int)(Mathf.Round(dofEffect.maxBlurSpread * ROUNDING_FACTOR)) == (int)(Mathf.Round(m_maxBlurSize * ROUNDING_FACTOR));
+                dofEffect.maxBlurSpread = Mathf.Lerp(dofEffect.maxBlurSpread, m_maxBlurSize, Time.deltaTime / m_smoothingSpeed);
             }
             else
             {
