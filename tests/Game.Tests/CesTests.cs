@@ -286,4 +286,42 @@ public class CesTests
 		Assert.True(store.IsComplete);
 		Assert.Equal(50f, db.GetFloatValue("Total"));
 	}
+
+	// the girl as the game builds her; the animator's landing state raises the landing
+	[Fact]
+	public void TheGirlLandingBeforeTheLandingEventIsReachedDoesNotFireIt()
+	{
+		TestHost.Boot();
+		VariableDatabase db = Game.Acquire<VariableDatabase>();
+		CauseAndEffectSystem ces = NewSystem();
+		GameObject go = new GameObject("Girl");
+		go.AddComponent<Animator>();
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<ActorController>();
+		GirlAnimController girl = go.AddComponent<GirlAnimController>();
+		Animator anim = go.GetComponent<Animator>();
+
+		CES2Condition onLedge = AddVariableCondition(ces, "OnLedge", 1);
+		CES2Event landed = AddEvent(ces, EventTaskType.Landing);
+		((CES2EventTaskLanding)landed.Task).m_otherLandingSubject = girl;
+		landed.PrerequisiteList.Add(onLedge.m_cesID);
+		CES2Action after = AddSetVariable(ces, "Landed", VarType.Integer, 1);
+		after.PrerequisiteList.Add(landed.m_cesID);
+
+		Start(ces);
+		EngineHost.Run(0.5f, TestHost.Frame);
+		anim.Play("Jumping.JumpLand");
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.False(landed.IsComplete);
+		Assert.Equal(0, db.GetIntValue("Landed"));
+
+		db.SetInt("OnLedge", 1, false);
+		anim.Play("Main.Idle");
+		EngineHost.Run(0.5f, TestHost.Frame);
+		anim.Play("Jumping.JumpLand");
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.True(landed.IsComplete);
+		Assert.Equal(1, db.GetIntValue("Landed"));
+	}
 }

@@ -56,7 +56,7 @@ public class CES2EventTaskLanding : CESEventTask
 
     private void OnGameEvent(GameEvent evt, GameObject obj, GameEventArgs args)
     {
-        if (evt == GameEvent.Land && !(m_theSubject == null) && !(obj != m_theSubject.gameObject))
+        if (m_parent.IsSystemActive && m_parent.IsActivated && evt == GameEvent.Land && !(m_theSubject == null) && !(obj != m_theSubject.gameObject))
         {
             JumpLandArgs jumpLandArgs = args as JumpLandArgs;
             if (jumpLandArgs != null && (!(m_landingObject != null) || !(jumpLandArgs.m_landObject != m_landingObject)) && (m_landingType == JumpLandEventType.ALL || jumpLandArgs.m_landType == m_landingType))
