@@ -38,4 +38,23 @@ public class LevelTests
 
 		Assert.InRange(Camera.main.transform.position.x, 18f, 21f);
 	}
+
+	// a lantern hanging at y=5 that follows the girl along the level, its height locked
+	[Fact]
+	public void AnObjectFollowingTheGirlWithItsHeightLockedKeepsItsHeight()
+	{
+		TestHost.Boot();
+		BootScene.BuildLevel(12);
+		GameObject lantern = new GameObject("Lantern");
+		lantern.transform.position = new Vector3(0f, 5f, 0f);
+		ObjectFollower follower = lantern.AddComponent<ObjectFollower>();
+		follower.m_lockY = true;
+		EngineHost.Run(1f, TestHost.Frame);
+
+		PlayerManager.GetPlayer(ActorType.Girl).transform.position = new Vector3(20f, 0f, 0f);
+		EngineHost.Run(0.5f, TestHost.Frame);
+
+		Assert.Equal(20f, lantern.transform.position.x, 2);
+		Assert.Equal(5f, lantern.transform.position.y, 2);
+	}
 }

@@ -40,10 +40,10 @@ public class ObjectFollower : MonoBehaviour
     void 
     Start () 
     {
+        m_initPosition = transform.position;
+
         if(m_master)
         {
-            m_initPosition = transform.position;
-
             m_offset = m_master.transform.position - transform.position;
         }
 
