@@ -70,6 +70,23 @@ public class TexturingTests
 		Assert.Equal(0.2f, material.GetFloat("_DisplacementDist"));
 		Assert.Contains("Relief", material.shader.name);
 	}
+
+	[Fact]
+	public void ATerrainTakenOutOfTheSceneNoLongerTakesTheQualityChanges()
+	{
+		Application.LoadLevel("SimpleTerrain");
+		EngineHost.Run(0.1f, TestHost.Frame);
+		QualityManager manager = Object.FindObjectOfType<QualityManager>();
+		TerrainTextureBlending blending = Object.FindObjectOfType<TerrainTextureBlending>();
+		TerrainTextureBlending.Displacement before = blending.m_displacement;
+		Object.Destroy(blending.gameObject);
+		EngineHost.Step(TestHost.Frame);
+
+		manager.qualityLevel = QualityTypes.Quality._Medium;
+
+		Assert.Equal(before, blending.m_displacement);
+	}
+
 	[Fact]
 	public void TheXmlsDistancesReadTheSameOnACommaDecimalLocale()
 	{

@@ -81,6 +81,13 @@ public class TerrainTextureBlending : MonoBehaviour
         m_init = false;
     }
 
+    void OnDestroy()
+    {
+        QualityManager mgr = (QualityManager) FindObjectOfType(typeof(QualityManager));
+        if (mgr != null)
+            mgr.QualityEvent -= ChangeQualityLevel;
+    }
+
     void Start()
     {
         m_useDX11Shaders = InDX11Mode();
