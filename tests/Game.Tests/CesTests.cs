@@ -248,6 +248,37 @@ public class CesTests
 		Assert.Equal(1, db.GetIntValue("Spawned"));
 	}
 
+	// a rabbit as the level places it, handed a waypoint system by the script
+	[Fact]
+	public void AWaypointSystemActionGivesTheAIItsWaypointsAndTheNextActionRuns()
+	{
+		TestHost.Boot();
+		VariableDatabase db = Game.Acquire<VariableDatabase>();
+		CauseAndEffectSystem ces = NewSystem();
+		GameObject rabbit = new GameObject("Rabbit");
+		rabbit.AddComponent<Animator>();
+		rabbit.AddComponent<CapsuleCollider>();
+		rabbit.AddComponent<Rigidbody>();
+		rabbit.AddComponent<ActorController>();
+		rabbit.AddComponent<RabbitAnimController>();
+		RabbitAI ai = rabbit.AddComponent<RabbitAI>();
+		WaypointSystem path = new GameObject("Path").AddComponent<WaypointSystem>();
+
+		CES2Action route = AddAction(ces, ActionTaskType.WaypointSystem);
+		CES2ActionTaskWaypointSystem task = (CES2ActionTaskWaypointSystem)route.Task;
+		task.m_otherWaypointSubject = ai;
+		task.m_waypointSystem = path;
+		CES2Action after = AddSetVariable(ces, "Routed", VarType.Integer, 1);
+		after.PrerequisiteList.Add(route.m_cesID);
+
+		Start(ces);
+		EngineHost.Run(0.5f, TestHost.Frame);
+
+		Assert.Same(path, typeof(BaseAI).GetField("m_waypoints", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(ai));
+		Assert.True(route.IsComplete);
+		Assert.Equal(1, db.GetIntValue("Routed"));
+	}
+
 	[Fact]
 	public void AFormulaPublisherFeedsItsValueToASubscribedAction()
 	{

@@ -54,11 +54,15 @@ public class CES2ActionTaskWaypointSystem : CESActionTask
 	public override void DoWork()
 	{
 		if(m_theSubject == null)
+		{
+			m_parent.ActionCompleted = true;
 			return;
+		}
 
 		DebugTools.BeginProfile("CES2ActionTaskWaypointSystem.DoWork");
 		m_theSubject.SetWaypoints(m_waypointSystem);
 		m_theSubject.ResetDestinations();
+		m_parent.ActionCompleted = true;
 		DebugTools.EndProfile();
 	}
 }
