@@ -71,6 +71,46 @@ public class AiTests
 		Assert.True(wolf.GetDesiredSpeed() > 0f);
 	}
 
+	// the wolf watches the girl in front of it; the fox is far behind it
+	[Fact]
+	public void AWolfWatchingTheGirlDoesNotCelebrateWhenTheFoxBehindItRagdolls()
+	{
+		TestHost.Boot();
+		GameObject girl = new GameObject("Girl");
+		girl.transform.position = new Vector3(3f, 0f, 0f);
+		girl.AddComponent<AttachmentNodes>();
+		girl.AddComponent<Inventory>();
+		GamestateManager.Instance.SetPlayer(ActorType.Girl, girl);
+		GameObject fox = new GameObject("Fox");
+		fox.layer = LayerMask.NameToLayer("Player");
+		fox.AddComponent<ActorController>();
+		FoxAnimController foxAnim = fox.AddComponent<FoxAnimController>();
+		foxAnim.m_ragdollPrefab = EngineHost.CreatePrefab("FoxRagdoll");
+		fox.transform.position = new Vector3(-8f, 0f, 0f);
+		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox);
+
+		GameObject wolfObj = new GameObject("Wolf");
+		wolfObj.layer = LayerMask.NameToLayer("Enemies");
+		wolfObj.transform.rotation = Quaternion.LookRotation(Vector3.right);	// facing the girl
+		wolfObj.AddComponent<ActorController>();
+		wolfObj.AddComponent<WolfAnimController>();
+		WolfAI wolf = wolfObj.AddComponent<WolfAI>();
+		wolf.m_attackBone = new GameObject("Mouth").transform;
+		wolf.m_attackBone.parent = wolfObj.transform;
+		wolf.m_detectionDistance = 5f;
+		wolf.m_blindDetectionDistance = 1f;
+
+		EngineHost.Run(0.5f, TestHost.Frame);
+		Assert.True(wolf.IsInState((int)PredatorAIStateID.ALERTED_OBSERVE));
+		Assert.Same(girl, wolf.GetCurrentTarget());
+
+		// the fox falls limp: the wolf keeps its eyes on the girl
+		Assert.NotNull(foxAnim.Ragdoll());
+		EngineHost.Run(0.2f, TestHost.Frame);
+		Assert.False(wolf.IsInState((int)PredatorAIStateID.VICTORY));
+		Assert.Same(girl, wolf.GetCurrentTarget());
+	}
+
 	[Fact]
 	public void TheCompanionAIFollowsTheActivePlayer()
 	{

@@ -159,9 +159,9 @@ public abstract class PredatorAI : NonPlayerAI
                 m_ragdoll = args.m_ragdollObject;
                 m_quadrupedAnimCtrl.MouthRagdollObject = m_ragdoll;
 		    }
-		}
 
-		GotoState(7);
+			GotoState(7);
+		}
 	}
 	
 	public void SelectRandomPatrolPoint()
