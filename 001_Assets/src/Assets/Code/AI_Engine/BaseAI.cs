@@ -264,6 +264,8 @@ public abstract class BaseAI : MonoBehaviour, IDebugInfoPublisher
 	/// </summary>
 	protected virtual void OnDestroy()
 	{
+		GameEventManager.Instance.Unsubscribe(OnSpawned, GameEvent.ObjectSpawned);
+
 		if (m_animCtrl)
 		{
 			m_animCtrl.AnimEventFired -= OnAnimationEventFired;
