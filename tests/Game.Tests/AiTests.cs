@@ -41,6 +41,22 @@ public class AiTests
 		Assert.Single(spawner.LivingChildren);
 	}
 
+	// a wolf at the origin facing right, that sees 5 units ahead and senses 1 unit around it
+	static WolfAI PlaceWolf()
+	{
+		GameObject wolfObj = new GameObject("Wolf");
+		wolfObj.layer = LayerMask.NameToLayer("Enemies");
+		wolfObj.transform.rotation = Quaternion.LookRotation(Vector3.right);
+		wolfObj.AddComponent<ActorController>();
+		wolfObj.AddComponent<WolfAnimController>();
+		WolfAI wolf = wolfObj.AddComponent<WolfAI>();
+		wolf.m_attackBone = new GameObject("Mouth").transform;
+		wolf.m_attackBone.parent = wolfObj.transform;
+		wolf.m_detectionDistance = 5f;
+		wolf.m_blindDetectionDistance = 1f;
+		return wolf;
+	}
+
 	[Fact]
 	public void AWolfNoticesATargetInFrontAndPursuesItWhenItComesClose()
 	{
@@ -49,16 +65,7 @@ public class AiTests
 		fox.transform.position = new Vector3(3f, 0f, 0f);
 		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox);
 
-		GameObject wolfObj = new GameObject("Wolf");
-		wolfObj.layer = LayerMask.NameToLayer("Enemies");
-		wolfObj.transform.rotation = Quaternion.LookRotation(Vector3.right);	// facing the fox
-		wolfObj.AddComponent<ActorController>();
-		wolfObj.AddComponent<WolfAnimController>();
-		WolfAI wolf = wolfObj.AddComponent<WolfAI>();
-		wolf.m_attackBone = new GameObject("Mouth").transform;
-		wolf.m_attackBone.parent = wolfObj.transform;
-		wolf.m_detectionDistance = 5f;
-		wolf.m_blindDetectionDistance = 1f;
+		WolfAI wolf = PlaceWolf();
 
 		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(wolf.IsInState((int)PredatorAIStateID.ALERTED_OBSERVE));
@@ -89,16 +96,7 @@ public class AiTests
 		fox.transform.position = new Vector3(-8f, 0f, 0f);
 		GamestateManager.Instance.SetPlayer(ActorType.Companion, fox);
 
-		GameObject wolfObj = new GameObject("Wolf");
-		wolfObj.layer = LayerMask.NameToLayer("Enemies");
-		wolfObj.transform.rotation = Quaternion.LookRotation(Vector3.right);	// facing the girl
-		wolfObj.AddComponent<ActorController>();
-		wolfObj.AddComponent<WolfAnimController>();
-		WolfAI wolf = wolfObj.AddComponent<WolfAI>();
-		wolf.m_attackBone = new GameObject("Mouth").transform;
-		wolf.m_attackBone.parent = wolfObj.transform;
-		wolf.m_detectionDistance = 5f;
-		wolf.m_blindDetectionDistance = 1f;
+		WolfAI wolf = PlaceWolf();
 
 		EngineHost.Run(0.5f, TestHost.Frame);
 		Assert.True(wolf.IsInState((int)PredatorAIStateID.ALERTED_OBSERVE));
