@@ -69,6 +69,17 @@ public class CesTests
 		return ac;
 	}
 
+	// a character as the level places it: animator, capsule, body, motor and its animation controller
+	static T MakeCharacter<T>(string name) where T : CharacterAnimBase
+	{
+		GameObject go = new GameObject(name);
+		go.AddComponent<Animator>();
+		go.AddComponent<CapsuleCollider>();
+		go.AddComponent<Rigidbody>();
+		go.AddComponent<ActorController>();
+		return go.AddComponent<T>();
+	}
+
 	static void Start(CauseAndEffectSystem ces)
 	{
 		EngineHost.Step(TestHost.Frame);
@@ -255,13 +266,7 @@ public class CesTests
 		TestHost.Boot();
 		VariableDatabase db = Game.Acquire<VariableDatabase>();
 		CauseAndEffectSystem ces = NewSystem();
-		GameObject rabbit = new GameObject("Rabbit");
-		rabbit.AddComponent<Animator>();
-		rabbit.AddComponent<CapsuleCollider>();
-		rabbit.AddComponent<Rigidbody>();
-		rabbit.AddComponent<ActorController>();
-		rabbit.AddComponent<RabbitAnimController>();
-		RabbitAI ai = rabbit.AddComponent<RabbitAI>();
+		RabbitAI ai = MakeCharacter<RabbitAnimController>("Rabbit").gameObject.AddComponent<RabbitAI>();
 		WaypointSystem path = new GameObject("Path").AddComponent<WaypointSystem>();
 
 		CES2Action route = AddAction(ces, ActionTaskType.WaypointSystem);
@@ -325,13 +330,8 @@ public class CesTests
 		TestHost.Boot();
 		VariableDatabase db = Game.Acquire<VariableDatabase>();
 		CauseAndEffectSystem ces = NewSystem();
-		GameObject go = new GameObject("Girl");
-		go.AddComponent<Animator>();
-		go.AddComponent<CapsuleCollider>();
-		go.AddComponent<Rigidbody>();
-		go.AddComponent<ActorController>();
-		GirlAnimController girl = go.AddComponent<GirlAnimController>();
-		Animator anim = go.GetComponent<Animator>();
+		GirlAnimController girl = MakeCharacter<GirlAnimController>("Girl");
+		Animator anim = girl.GetComponent<Animator>();
 
 		CES2Condition onLedge = AddVariableCondition(ces, "OnLedge", 1);
 		CES2Event landed = AddEvent(ces, EventTaskType.Landing);
